@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class EndOfTrack : MonoBehaviour
+{
+    public GameObject WinGFX;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("Player"))
+        {
+            // The player needs a PlayerHoverBoard. Finnish is sent to every script on it, and the
+            // stage resets 3 s later.
+            other.GetComponent<PlayerHoverBoard>().enabled = false;
+            other.SendMessage("Finnish");
+            FindObjectOfType<GameManager>();
+            Invoke("DelayToWin", 3);
+
+            WinGFX.SetActive(true);
+        }
+    }
+    void DelayToWin()
+    {
+        GameManager m_GameManager = FindObjectOfType<GameManager>();
+        m_GameManager.ResetStage();
+    }
+}

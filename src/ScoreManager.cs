@@ -1,0 +1,199 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Collects hit and trick points in scoreBank, shows the combo text, and then moves the bank into
+/// currentScore over time.
+/// </summary>
+public class ScoreManager : MonoBehaviour
+{
+  private Player playerInf;
+  private PlayerHoverBoard playerHov;
+  [Header("Overall Score")]
+  public int currentScore;
+  public int scoreBank;
+  public Text scoreText;
+  [Header("Tally")]
+  public int copsKilled;
+  public int citizensKilled;
+  public int destructiblesKilled;
+  public int creepsKilled;
+  public AudioSource aSrc;
+  [Header("Hierarchy Logos")]
+  public Text comboNameText;
+  public Text comboPointText;
+  public Animator comboDisplayAnim;
+  public Color chainColor;
+  public Color normalColor;
+  public Image chainMeter;
+  public bool isBankingScore;
+  public bool applyScore;
+  public int currentChain;
+  public bool isChaining;
+  public float chainRate = 0.1f;
+  public float displayLength = 1.2f;
+  private float rateHold;
+  private int incomingScore;
+  private bool isBuildingScore;
+  public static ScoreManager current;
+
+  private void Start()
+  {
+    ScoreManager.current = this;
+    this.playerInf = Player.current;
+    this.playerHov = this.playerInf.playerHov;
+    this.chainMeter.fillAmount = 0.0f;
+  }
+
+  private void Update()
+  {
+    if (!GameManager.instance.gameSessionStarted)
+      return;
+    GameManager.instance.currentStageScore = this.currentScore;
+    this.comboPointText.text = "+" + (object) this.scoreBank;
+    this.scoreText.text = this.currentScore.ToString();
+    // Once the bank holds points and no transfer is running, the transfer starts on the next
+    // frame.
+    if (this.isBankingScore || this.scoreBank <= 0)
+      return;
+    this.StartCoroutine("AccumulateScore");
+  }
+
+  public void FormChain()
+  {
+    if (!GameManager.instance.gameSessionStarted)
+      return;
+    this.incomingScore = 0;
+    // A new hit cancels any transfer already in progress, so the bank keeps growing while the
+    // chain is active.
+    this.StopCoroutine("AccumulateScore");
+    this.StopCoroutine("ChainBuild");
+    this.isChaining = false;
+    ++this.currentChain;
+    // The first hit gives 5 points, and every later hit gives the chain count times 10, for
+    // example 30 for the third hit.
+    if (this.currentChain < 2)
+    {
+      this.comboNameText.text = "1 Hit! (+5)";
+      this.scoreBank += 5;
+    }
+    else
+    {
+      if (this.currentChain > 2)
+        AudioManager.instance.Play("exppickup");
+      this.comboNameText.color = this.chainColor;
+      this.comboNameText.text = this.currentChain.ToString() + " Chain!! (+" + (object) (this.currentChain * 10) + ")";
+      this.scoreBank += this.currentChain * 10;
+    }
+    if (this.isChaining)
+      return;
+    this.StartCoroutine("ChainBuild");
+  }
+
+  private IEnumerator ChainBuild()
+  {
+    ScoreManager scoreManager = this;
+    scoreManager.isChaining = true;
+    scoreManager.chainMeter.fillAmount = 1f;
+    // The meter loses 0.008 per step, so it empties after about 125 steps, which is 12.5 seconds
+    // at the default rate of 0.1 s.
+    while ((double) scoreManager.chainMeter.fillAmount > 0.0)
+    {
+      scoreManager.chainMeter.fillAmount -= 0.008f;
+      yield return (object) new WaitForSeconds(scoreManager.chainRate);
+    }
+    scoreManager.currentChain = 0;
+    scoreManager.isChaining = false;
+    scoreManager.isBankingScore = false;
+    scoreManager.chainMeter.fillAmount = 0.0f;
+    scoreManager.comboNameText.color = scoreManager.normalColor;
+  }
+
+  public void FormTrick(string trickName, int score, float scoreRate)
+  {
+    if (!GameManager.instance.gameSessionStarted)
+      return;
+    this.incomingScore = 0;
+    this.StopCoroutine("AccumulateScore");
+    if (this.isChaining)
+      this.chainMeter.fillAmount += 0.003f;
+    this.comboNameText.text = trickName + " (+" + (object) score + ")";
+    // rateHold is set just before the comparison, so the two values are always equal and the
+    // branch below never runs.
+    this.rateHold = scoreRate;
+    if ((double) scoreRate != (double) this.rateHold)
+    {
+      this.isBuildingScore = false;
+      this.StopCoroutine("BuildScore");
+    }
+    // A rate of 0 banks the score at once. A nonzero rate banks it only if no BuildScore coroutine
+    // is already running, otherwise the score is dropped.
+    if ((double) scoreRate == 0.0)
+      this.scoreBank += score;
+    else if (!this.isBuildingScore)
+      this.StartCoroutine(this.BuildScore(score, scoreRate));
+    this.isBankingScore = false;
+  }
+
+  private IEnumerator BuildScore(int score, float rate)
+  {
+    this.isBuildingScore = true;
+    this.incomingScore = score;
+    ScoreManager scoreManager = this;
+    int num = scoreManager.scoreBank + scoreManager.incomingScore;
+    scoreManager.scoreBank = num;
+    while (this.incomingScore > 0)
+    {
+      yield return (object) new WaitForSeconds(rate);
+      this.incomingScore = 0;
+    }
+    this.isBuildingScore = false;
+  }
+
+  private IEnumerator AccumulateScore()
+  {
+    ScoreManager scoreManager = this;
+    int scoreCheck = scoreManager.scoreBank;
+    scoreManager.comboDisplayAnim.SetBool("isOn", true);
+    scoreManager.isBankingScore = true;
+    yield return (object) new WaitForSeconds(scoreManager.displayLength);
+    while (scoreManager.scoreBank > 0)
+    {
+      ++scoreManager.currentScore;
+      --scoreManager.scoreBank;
+      // Once the bank is above 300, the rest is moved in a single step instead of one point per
+      // tick.
+      if (scoreManager.scoreBank > 300)
+      {
+        scoreManager.currentScore += scoreManager.scoreBank;
+        scoreManager.scoreBank = 0;
+      }
+      yield return (object) new WaitForSeconds(0.0001f);
+    }
+    // The label uses the bank amount from the start of the transfer, and a value of exactly 100
+    // matches none of these checks.
+    if (scoreCheck < 100)
+      scoreManager.comboNameText.text = "Ok!";
+    if (scoreCheck > 100)
+      scoreManager.comboNameText.text = "Good!";
+    if (scoreCheck > 300)
+      scoreManager.comboNameText.text = "Nice!";
+    if (scoreCheck > 500)
+      scoreManager.comboNameText.text = "Awesome!!";
+    if (scoreCheck > 800)
+      scoreManager.comboNameText.text = "Devious Chang...";
+    yield return (object) new WaitForSeconds(0.6f);
+    scoreManager.comboDisplayAnim.SetBool("isOn", false);
+    scoreManager.isBankingScore = false;
+  }
+
+  public enum ScoreSet
+  {
+    low = 0,
+    midrange = 100,
+    decent = 300,
+    high = 500,
+    insane = 800,
+  }
+}
