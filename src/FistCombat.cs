@@ -40,7 +40,7 @@ public class FistCombat : MonoBehaviour
     {
 
         // Fist combat is turned off while a melee weapon is active or a non-zero weapon is
-        // selected; nothing here turns it back on.
+        // selected; Weapon turns it back on when slot 0 is taken up or control returns.
         if (playerMeleeWep.isActiveAndEnabled || playerWep.currentWeapon != 0) this.enabled = false;
         if (currentTime == attackTimer) currentTime = 0f;
 

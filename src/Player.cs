@@ -147,7 +147,13 @@ public class Player : MonoBehaviour
         playerAnim = playerModel.GetComponent<Animator>();
         playerMov.playerModel = playerModel.transform;
         playerMov.playerAnim = playerVis.playerAnim;
+        playerMov.playerVis = playerVis;
         playerHov.playerModel = playerModel.transform;
+        playerHov.playerVis = playerVis;
+        playerHov.playerAnim = playerVis.playerAnim;
+        playerHov.Base = playerModel.transform;
+        playerFol.playerVis = playerVis;
+        playerFol.playerAnim = playerVis.playerAnim;
         HoverboardTrail = playerVis.hoverTrail;
         HoverboardTrail.SetActive(false);
         HoverOffset = charInf.HoverOffset;

@@ -94,7 +94,7 @@ public class PlayerMovement : MonoBehaviour {
             vert = gm.vert;
             // Sprint reads the crouch axis, so the same button crouches on the board and sprints
             // on foot.
-            sprint = gm.crouch;
+            sprint = gm.sprint;
             jump = gm.jump;
             focus = gm.focus;
             //Sprinting Logic

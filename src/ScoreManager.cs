@@ -119,14 +119,12 @@ public class ScoreManager : MonoBehaviour
     if (this.isChaining)
       this.chainMeter.fillAmount += 0.003f;
     this.comboNameText.text = trickName + " (+" + (object) score + ")";
-    // rateHold is set just before the comparison, so the two values are always equal and the
-    // branch below never runs.
-    this.rateHold = scoreRate;
     if ((double) scoreRate != (double) this.rateHold)
     {
       this.isBuildingScore = false;
       this.StopCoroutine("BuildScore");
     }
+    this.rateHold = scoreRate;
     // A rate of 0 banks the score at once. A nonzero rate banks it only if no BuildScore coroutine
     // is already running, otherwise the score is dropped.
     if ((double) scoreRate == 0.0)
@@ -171,11 +169,10 @@ public class ScoreManager : MonoBehaviour
       }
       yield return (object) new WaitForSeconds(0.0001f);
     }
-    // The label uses the bank amount from the start of the transfer, and a value of exactly 100
-    // matches none of these checks.
+    // The label uses the bank amount from the start of the transfer.
     if (scoreCheck < 100)
       scoreManager.comboNameText.text = "Ok!";
-    if (scoreCheck > 100)
+    if (scoreCheck >= 100)
       scoreManager.comboNameText.text = "Good!";
     if (scoreCheck > 300)
       scoreManager.comboNameText.text = "Nice!";

@@ -61,6 +61,7 @@ public class StageManager : MonoBehaviour
         //Set Stage's specified Karma value upon entering a stage.
         playerInf.maxKarma = StageInf.KarmaNeeded;      
         KarmaNeeded = StageInf.KarmaNeeded;
+        GameManager.instance.FallResetDistance = StageInf.FallReset;
     }
 
     /// <summary>

@@ -399,9 +399,9 @@ public class Target : MonoBehaviour
     {
         if (targetInf.recievesForce && targetRB)
         {
-            // The flattened direction points from the target toward the player, so with a positive
-            // force the target is pushed toward the player along the ground.
-            Vector3 forceDir = playerTarget.position - transform.position;
+            // The flattened direction points from the player toward the target, so with a positive
+            // force the target is pushed away from the player along the ground.
+            Vector3 forceDir = transform.position - playerTarget.position;
             forceDir.y = 0f;
             targetRB.isKinematic = false;
             targetRB.AddForce(forceDir.normalized * force, ForceMode.Impulse);

@@ -91,12 +91,10 @@ public class Timer : MonoBehaviour
             t = Time.time - startTime;
         }
 
-        // Minutes and seconds are joined with no separator. For example, t = 125 gives "2" + "5",
-        // so the text reads "25".
         string minutes = ((int)t / 60).ToString();
         string seconds = (t % 60).ToString();
 
-        timerText.text = minutes + seconds;
+        timerText.text = minutes + ":" + seconds;
 
     }
 

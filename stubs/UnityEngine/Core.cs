@@ -883,6 +883,14 @@ namespace UnityEngine
             foreach (var t in go.transform.Hierarchy()) { t.go.isPrefab = true; Engine.objects.Remove(t.go); }
             return go;
         }
+        /// <summary>Runs code that builds objects without waking them, as a scene load does.</summary>
+        public static void Build(Action build)
+        {
+            bool was = Engine.building;
+            Engine.building = true;
+            try { build(); }
+            finally { Engine.building = was; }
+        }
         public static void Step(float dt = 1f / 60f) => Engine.Frame(dt);
         public static void Run(float seconds, float dt = 1f / 60f)
         {

@@ -252,6 +252,7 @@ namespace UnityEngine
         // ---- Simulation, called by the core after each fixed step's FixedUpdate calls. ----
         internal static void Step(float dt)
         {
+            ignored.RemoveWhere(p => p.Item1 == null || p.Item2 == null);
             var all = Colliders();
             var bodies = new List<Rigidbody>(Engine.Live<Rigidbody>());
             foreach (Rigidbody rb in bodies)

@@ -1,0 +1,81 @@
+// The example host: loads the game's scenes and plays them from typed input, one command a line.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main()
+    {
+        EngineHost.Reported += (kind, text) => { if (kind != "log") Console.WriteLine("[" + kind + "] " + text); };
+        Scenes.Register();
+        SceneManager.LoadScene("Scene_MainMenu");
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim() == "quit") break;
+            try { Commands.Run(line, Console.Out); }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+        }
+        return 0;
+    }
+}
+
+/// <summary>The commands the host reads: wait, press, hold, release, click, show.</summary>
+public static class Commands
+{
+    public const float Frame = 1f / 60f;
+
+    public static void Run(string line, TextWriter output)
+    {
+        var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return;
+        string arg = parts.Length > 1 ? parts[1] : null;
+        float value = parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f;
+        switch (parts[0])
+        {
+            case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "press": EngineHost.Press(arg); EngineHost.Step(Frame); break;
+            case "hold": EngineHost.Hold(arg, value); break;
+            case "release": EngineHost.Release(arg); break;
+            case "click": Click(arg, parts.Length > 2 ? value : (float?)null); break;
+            case "show": Show(output); break;
+            default: output.WriteLine("unknown command: " + parts[0]); break;
+        }
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (int i = 0; i < Mathf.RoundToInt(seconds / Frame) && !EngineHost.QuitRequested; i++) EngineHost.Step(Frame);
+    }
+
+    /// <summary>Clicks the named button, or sets the named slider, of the current scene.</summary>
+    public static void Click(string name, float? value = null)
+    {
+        var go = EngineHost.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && (g.GetComponent<Button>() || g.GetComponent<Slider>()));
+        if (go == null) throw new ArgumentException("no active button or slider named " + name);
+        var slider = go.GetComponent<Slider>();
+        if (slider) slider.value = value ?? slider.maxValue;
+        else go.GetComponent<Button>().onClick.Invoke();
+    }
+
+    public static void Show(TextWriter output)
+    {
+        output.WriteLine("scene " + SceneManager.GetActiveScene().name + " time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " timeScale " + Time.timeScale);
+        foreach (var g in EngineHost.SceneObjects.Where(g => g.activeInHierarchy))
+        {
+            var text = g.GetComponent<Text>();
+            if (text && text.enabled && text.text != "") output.WriteLine("  text " + g.name + ": " + text.text);
+            var image = g.GetComponent<Image>();
+            if (image && image.enabled && image.fillAmount < 1f) output.WriteLine("  fill " + g.name + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+        }
+        var p = Player.current;
+        if (p)
+            output.WriteLine("  player " + p.charInf?.CharacterName + " at " + p.transform.position + " health " + p.Health + " armor " + p.Armor
+                + " karma " + p.currentKarma + " hoverboard " + p.EnableHBoard + " grounded " + p.IsGrounded);
+    }
+}
