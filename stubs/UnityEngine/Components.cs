@@ -116,6 +116,7 @@ namespace UnityEngine
     public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5 }
 
     /// <summary>Keeps its module values and whether it is playing (a non-looping system stops after its duration).</summary>
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         /// <summary>A constant value where Unity allows curves.</summary>
@@ -219,6 +220,8 @@ namespace UnityEngine
 
         internal override void EngineAwake()
         {
+            // Unity adds the renderer together with the system.
+            if (GetComponent<ParticleSystemRenderer>() == null) gameObject.AddComponent<ParticleSystemRenderer>();
             if (m_playOnAwake) Play();
         }
     }
@@ -300,8 +303,16 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
+        private static Material defaultMaterial;
         public Sprite sprite;
         public Color color = Color.white;
+
+        // Like Unity's Sprites-Default: one material shared by every sprite renderer.
+        public SpriteRenderer()
+        {
+            if (defaultMaterial == null) defaultMaterial = new Material(Shader.Find("Sprites/Default"));
+            sharedMaterial = defaultMaterial;
+        }
     }
 
     public class LineRenderer : Renderer

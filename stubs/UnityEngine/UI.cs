@@ -4,7 +4,8 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Base of UI graphics: a colour and the object's RectTransform.</summary>
+    /// <summary>Base of UI graphics: a colour and the object's RectTransform (the host gives UI objects one).</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
