@@ -26,17 +26,6 @@ public class PlayerVisual : MonoBehaviour
     [Header("Blinking")]
     public float blinkInterval = 0.1f;
 
-    void Awake()
-    {
-        // Player swaps models at run time, so a new model hands itself to the movers.
-        Player playerInf = GetComponentInParent<Player>();
-        if (playerInf == null) { playerInf = Player.current; }
-        if (playerInf == null) { return; }
-        if (playerInf.playerMov) { playerInf.playerMov.playerVis = this; }
-        if (playerInf.playerHov) { playerInf.playerHov.playerVis = this; }
-        if (playerInf.playerFol) { playerInf.playerFol.playerVis = this; }
-    }
-
     /// <summary>
     /// Rotations are local to the player, so upright means facing the way the player faces.
     /// </summary>

@@ -592,7 +592,7 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
         internal static bool building, inFrame;
-        static float fixedAccumulator;
+        internal static float fixedAccumulator;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static IEnumerable<GameObject> Scene() => objects.Where(g => g.live && !g.destroyed && !g.isPrefab).ToList();
@@ -907,7 +907,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in Engine.objects.ToList()) g.destroyed = true;
-            Engine.objects.Clear(); Engine.destroyQueue.Clear();
+            Engine.objects.Clear(); Engine.destroyQueue.Clear(); Engine.fixedAccumulator = 0;
+            SceneManagement.SceneManager.pending.Clear();
             Resources.loaded.Clear();
             PlayerPrefs.prefs.Clear();
             Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); Input.pressOnly.Clear();
@@ -931,7 +932,7 @@ namespace UnityEngine.SceneManagement
     {
         static readonly List<(string name, int index, Action build)> scenes = new List<(string, int, Action)>();
         static Scene active;
-        static readonly List<(Scene scene, AsyncOperation op, int frame)> pending = new List<(Scene, AsyncOperation, int)>();
+        internal static readonly List<(Scene scene, AsyncOperation op, int frame)> pending = new List<(Scene, AsyncOperation, int)>();
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         internal static void Register(string name, int index, Action build)

@@ -79,7 +79,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public CollisionDetectionMode collisionDetectionMode;
-        internal Vector3 accel, lastVelocity; // accumulated Force/Acceleration; velocity before this step's stops
+        internal Vector3 accel, lastVelocity, lastMove; // accumulated Force/Acceleration; velocity before this step's stops; this step's move
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -258,6 +258,7 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies)
             {
                 if (rb == null || !rb.gameObject.activeInHierarchy) continue;
+                rb.lastMove = Vector3.zero;
                 if (rb.isKinematic) { rb.accel = Vector3.zero; rb.lastVelocity = rb.velocity; continue; }
                 Vector3 v = rb.velocity + (rb.accel + (rb.useGravity ? gravity : Vector3.zero)) * dt;
                 rb.accel = Vector3.zero;
@@ -324,11 +325,13 @@ namespace UnityEngine
                 }
                 rb.velocity = v;
                 if (offset != Vector3.zero) rb.transform.position += offset;
+                rb.lastMove = offset;
             }
             Contacts();
         }
 
         static Bounds Moved(Bounds b, Vector3 offset) { b.center += offset; return b; }
+        static Bounds Swept(Bounds b, Rigidbody r) { if (r != null && r.lastMove != Vector3.zero) b.Encapsulate(Moved(b, -r.lastMove)); return b; }
 
         // Overlap on the two axes other than a (touching does not count).
         static bool OverlapOthers(Bounds b, Bounds o, int a)
@@ -361,6 +364,7 @@ namespace UnityEngine
                     if (trig ? (ra == null && rb == null) : !((ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic))) continue;
                     Bounds a = bnd[i], b = bnd[j];
                     if (!trig) a.Expand(Skin * 2f);
+                    else { a = Swept(a, ra); b = Swept(b, rb); } // a fast body still meets a trigger it passed
                     if (a.Intersects(b)) now[(cols[i], cols[j])] = trig;
                 }
             var before = touching;
