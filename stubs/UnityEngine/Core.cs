@@ -906,9 +906,10 @@ namespace UnityEngine
         /// <summary>Clears every object, time, input, prefs and reports, for a fresh run.</summary>
         public static void Reset()
         {
-            foreach (var g in Engine.objects.ToList()) g.destroyed = true;
+            foreach (var g in Engine.objects.ToList()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             Engine.objects.Clear(); Engine.destroyQueue.Clear(); Engine.fixedAccumulator = 0;
             SceneManagement.SceneManager.pending.Clear();
+            Physics.Clear();
             Resources.loaded.Clear();
             PlayerPrefs.prefs.Clear();
             Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); Input.pressOnly.Clear();

@@ -161,6 +161,8 @@ namespace UnityEngine
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>(new PairCmp());
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>(new PairCmp());
 
+        internal static void Clear() { ignored.Clear(); touching.Clear(); }
+
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
         {
             if (ignore) ignored.Add((a, b)); else ignored.Remove((a, b));
@@ -253,9 +255,11 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             ignored.RemoveWhere(p => p.Item1 == null || p.Item2 == null);
-            var all = Colliders();
-            var bodies = new List<Rigidbody>(Engine.Live<Rigidbody>());
-            foreach (Rigidbody rb in bodies)
+            var cols = Colliders();
+            int n = cols.Count;
+            var bnd = new Bounds[n]; var rbs = new Rigidbody[n];
+            for (int i = 0; i < n; i++) { bnd[i] = cols[i].bounds; rbs[i] = cols[i].attachedRigidbody; }
+            foreach (Rigidbody rb in Engine.Live<Rigidbody>())
             {
                 if (rb == null || !rb.gameObject.activeInHierarchy) continue;
                 rb.lastMove = Vector3.zero;
@@ -267,22 +271,20 @@ namespace UnityEngine
                 Vector3 w = rb.angularVelocity * (1f / (1f + rb.angularDrag * dt));
                 if (w.magnitude > MaxAngular) w = w.normalized * MaxAngular;
                 rb.angularVelocity = w;
-                if (w.sqrMagnitude > 0f) rb.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * rb.transform.rotation;
+                bool turned = w.sqrMagnitude > 0f;
+                if (turned) rb.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * rb.transform.rotation;
 
                 // Own solid boxes and the solid boxes they can hit.
-                var own = new List<Bounds>(); var others = new List<Bounds>();
-                foreach (Collider c in all)
+                var own = new List<Bounds>(); var others = new List<Bounds>(); var mine = new List<Collider>();
+                for (int i = 0; i < n; i++)
                 {
-                    if (c.isTrigger) continue;
-                    Rigidbody r = c.attachedRigidbody;
-                    if (ReferenceEquals(r, rb)) own.Add(c.bounds);
+                    if (!ReferenceEquals(rbs[i], rb)) continue;
+                    if (turned) bnd[i] = cols[i].bounds;
+                    if (!cols[i].isTrigger) { own.Add(bnd[i]); mine.Add(cols[i]); }
                 }
                 if (own.Count > 0)
-                    foreach (Collider c in all)
-                    {
-                        if (c.isTrigger || ReferenceEquals(c.attachedRigidbody, rb) || IgnoredWith(c, rb, all)) continue;
-                        others.Add(c.bounds);
-                    }
+                    for (int i = 0; i < n; i++)
+                        if (!cols[i].isTrigger && !ReferenceEquals(rbs[i], rb) && !IgnoredWith(cols[i], mine)) others.Add(bnd[i]);
 
                 Vector3 offset = Vector3.zero;
                 // Push out of anything already overlapping, along the shallowest axis.
@@ -324,10 +326,12 @@ namespace UnityEngine
                     offset = With(offset, a, Get(offset, a) + allowed);
                 }
                 rb.velocity = v;
-                if (offset != Vector3.zero) rb.transform.position += offset;
                 rb.lastMove = offset;
+                if (offset == Vector3.zero) continue;
+                rb.transform.position += offset;
+                for (int i = 0; i < n; i++) if (ReferenceEquals(rbs[i], rb)) bnd[i] = Moved(bnd[i], offset);
             }
-            Contacts();
+            Contacts(cols, rbs, bnd);
         }
 
         static Bounds Moved(Bounds b, Vector3 offset) { b.center += offset; return b; }
@@ -341,19 +345,16 @@ namespace UnityEngine
             return true;
         }
 
-        static bool IgnoredWith(Collider c, Rigidbody rb, List<Collider> all)
+        static bool IgnoredWith(Collider c, List<Collider> mine)
         {
             if (ignored.Count == 0) return false;
-            foreach (Collider mine in all) if (ReferenceEquals(mine.attachedRigidbody, rb) && ignored.Contains((mine, c))) return true;
+            foreach (Collider m in mine) if (ignored.Contains((m, c))) return true;
             return false;
         }
 
         // ---- Contacts and triggers: compare this step's touching pairs with the last step's. ----
-        static void Contacts()
+        static void Contacts(List<Collider> cols, Rigidbody[] rbs, Bounds[] bnd)
         {
-            var cols = Colliders();
-            var bnd = new Bounds[cols.Count]; var rbs = new Rigidbody[cols.Count];
-            for (int i = 0; i < cols.Count; i++) { bnd[i] = cols[i].bounds; rbs[i] = cols[i].attachedRigidbody; }
             var now = new Dictionary<(Collider, Collider), bool>(new PairCmp());
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
@@ -382,7 +383,7 @@ namespace UnityEngine
         // Message to self's object (and its rigidbody's object when different) about other.
         static void Side(Collider self, Collider other, bool trig, string phase)
         {
-            if (self == null || !self.gameObject.activeInHierarchy || other == null) return;
+            if (self == null || !self.gameObject.activeInHierarchy || ReferenceEquals(other, null)) return; // a destroyed other still gets its Exit
             Rigidbody rs = self.attachedRigidbody;
             object arg = other;
             if (!trig)
