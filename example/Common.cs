@@ -81,7 +81,7 @@ public static partial class Common
         EngineHost.AddResource("ObjectPooling/ObjectPool", () => Build.Prefab("ObjectPool", go =>
             Build.Add<ObjectPool>(go, p => p.objects = PoolObjects())));
         EngineHost.AddResource("resource_audio/AudioObj", () => Build.Prefab("AudioObj", go => Build.Source(go)));
-        EngineHost.AddResource("resource_textMesh/3DtextDisp", () => Build.Prefab("3DtextDisp", go => Build.Add<TextMesh>(go)));
+        EngineHost.AddResource("resource_textMesh/3DtextDisp", () => Build.Prefab("3DtextDisp", go => { Build.Add<TextMesh>(go); Build.Add<DmgNum>(go); }));
         EngineHost.AddResource("resource_effects/particles/particle_flame", () => Build.Prefab("particle_flame", go => Build.Add<ParticleSystem>(go)));
         MoreResources();
     }

@@ -19,15 +19,15 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A grind rail (tagged grindRail, its path built from the waypoints) running toward -z from (200, 0, 250),
-    /// with chimes on two waypoints and the grindRail_end trigger at its last point.
+    /// A grind rail (tagged grindRail, its path built from the waypoints) running toward -z from (370, 0, -60),
+    /// with chimes on two waypoints and the grindRail_end trigger at its last point; the end's launch lands on the floor.
     /// </summary>
     static void GrindRail(Transform root)
     {
-        var rail = Build.Obj("GrindRail", root, new Vector3(200, 0, 250), "grindRail");
+        var rail = Build.Obj("GrindRail", root, new Vector3(370, 0, -60), "grindRail");
         Build.Add<BoxCollider>(rail, b => { b.isTrigger = true; b.center = new Vector3(0, 4, 0); b.size = new Vector3(8, 8, 8); });
         var line = Build.Add<LineRenderer>(rail);
-        var points = new[] { new Vector3(0, 4, 0), new Vector3(0, 5, -60), new Vector3(-20, 6, -120), new Vector3(-40, 5, -160) };
+        var points = new[] { new Vector3(0, 4, 0), new Vector3(0, 5, -60), new Vector3(-20, 6, -120), new Vector3(-40, 5, -200) };
         var waypoints = new Transform[points.Length];
         for (int i = 0; i < points.Length; i++) waypoints[i] = Build.Obj("Waypoint" + i, rail.transform, points[i]).transform;
         Build.Add<BezierPathGenerator>(rail, g => { g.waypoints = waypoints; g.setPoints = new List<Vector3>(); g.controlSpacing = 0.3f; });
@@ -61,20 +61,20 @@ public static partial class Scenes
         Build.Add<Billboard>(Build.Obj("Billboard", root, new Vector3(175, 4, -220)));
     }
 
-    /// <summary>The pads and fields of the z = -80 row, 40 apart.</summary>
+    /// <summary>The pads and fields in a row along +x from the spawn (z = 0), 40 apart, ending at the end of track.</summary>
     static void Pads(Transform root)
     {
-        var jump = Build.Box("JumpPad", root, new Vector3(120, 1, -80), new Vector3(6, 2, 6), true);
+        var jump = Build.Box("JumpPad", root, new Vector3(80, 1, 0), new Vector3(6, 2, 6), true);
         Build.Add<JumpPad>(jump.gameObject, j => { j.JumpPadSfx = Build.Clip("jumppad"); j.Velocity = 100; });
 
-        var speed = Build.Box("SpeedPad", root, new Vector3(160, 1, -80), new Vector3(6, 2, 6), true);
+        var speed = Build.Box("SpeedPad", root, new Vector3(120, 1, 0), new Vector3(6, 2, 6), true);
         var burst = Build.Prefab("SpeedBurst", g => Build.Add<ParticleSystem>(g));
         Build.Add<SpeedPad>(speed.gameObject, s => { s.BurstTrigger = burst; s.TriggerClip = Build.Clip("speedpad_in"); s.TriggerExit = Build.Clip("speedpad_out"); });
 
-        var field = Build.Box("DamageField", root, new Vector3(200, 2, -80), new Vector3(8, 4, 8), true);
+        var field = Build.Box("DamageField", root, new Vector3(160, 2, 0), new Vector3(8, 4, 8), true);
         Build.Add<DamageField>(field.gameObject, d => d.damage = 10);
 
-        var pickup = Build.Obj("HealthPickup", root, new Vector3(240, 1, -80));
+        var pickup = Build.Obj("HealthPickup", root, new Vector3(200, 1, 0));
         var visual = Build.Obj("PickupVisual", pickup.transform);
         Build.Add<MeshRenderer>(visual);
         var anim = Build.Add<Animator>(pickup);
@@ -90,8 +90,8 @@ public static partial class Scenes
         });
 
         // Entering opens the gate; 2.2 s later the timer event closes it; 5 s after that the trigger works again.
-        var gate = Build.Box("EventGate", root, new Vector3(280, 4, -92), new Vector3(10, 8, 1)).gameObject;
-        var trigger = Build.Box("EventTrigger", root, new Vector3(280, 2, -80), new Vector3(8, 4, 8), true);
+        var gate = Build.Box("EventGate", root, new Vector3(240, 4, 12), new Vector3(10, 8, 1)).gameObject;
+        var trigger = Build.Box("EventTrigger", root, new Vector3(240, 2, 0), new Vector3(8, 4, 8), true);
         var fieldAnim = Build.Anim("TriggerField", trigger.transform);
         Build.Add<EventTrigger>(trigger.gameObject, e =>
         {
@@ -103,12 +103,17 @@ public static partial class Scenes
             e.triggerFieldAnim = fieldAnim;
         });
 
-        var button = Build.Box("Switch", root, new Vector3(320, 0.5f, -80), new Vector3(4, 1, 4));
+        var button = Build.Box("Switch", root, new Vector3(280, 0.5f, 0), new Vector3(4, 1, 4));
         Build.Add<Animator>(button.gameObject);
         Build.Add<Switch>(button.gameObject);
+
+        var end = Build.Box("EndOfTrack", root, new Vector3(360, 3, 0), new Vector3(10, 6, 10), true);
+        var win = Build.Particles("WinGFX", end.transform).gameObject;
+        win.SetActive(false);
+        Build.Add<EndOfTrack>(end.gameObject, e => e.WinGFX = win);
     }
 
-    /// <summary>The z = -140 row: the moving platform, the end of track, the kill trigger and the crate with a loose ball.</summary>
+    /// <summary>The z = -140 row: the moving platform, the kill trigger and the crate with a loose ball.</summary>
     static void Platforms(Transform root)
     {
         // The platform rides a path from x = 100 to 140 and back; its trigger above the top carries the player.
@@ -120,18 +125,13 @@ public static partial class Scenes
         Build.Add<MovingPlatform>(platform);
         Build.Add<PathFollower>(platform, f => { f.pathCreator = path; f.speed = 5; f.endInstruction = EndOfPathInstruction.Reverse; });
 
-        var end = Build.Box("EndOfTrack", root, new Vector3(240, 3, -140), new Vector3(10, 6, 10), true);
-        var win = Build.Particles("WinGFX", end.transform).gameObject;
-        win.SetActive(false);
-        Build.Add<EndOfTrack>(end.gameObject, e => e.WinGFX = win);
-
         // Kinematic so that targets without a body still meet it.
-        var kill = Build.Box("KillTrigger", root, new Vector3(300, 3, -140), new Vector3(10, 6, 10), true);
+        var kill = Build.Box("KillTrigger", root, new Vector3(200, 3, -140), new Vector3(10, 6, 10), true);
         Build.Add<Rigidbody>(kill.gameObject, r => { r.isKinematic = true; r.useGravity = false; });
         Build.Add<KillTrigger>(kill.gameObject);
 
         // The ball inside the crate falls to the floor instead of being pushed out of the crate.
-        var crate = Build.Box("Crate", root, new Vector3(340, 2, -140), new Vector3(4, 4, 4));
+        var crate = Build.Box("Crate", root, new Vector3(240, 2, -140), new Vector3(4, 4, 4));
         var ball = Build.Box("Ball", crate.transform, Vector3.zero, Vector3.one);
         Build.Add<Rigidbody>(ball.gameObject);
         Build.Add<IgnoreChildsCollision>(crate.gameObject);

@@ -34,15 +34,17 @@ public static class Commands
     {
         var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0) return;
-        string arg = parts.Length > 1 ? parts[1] : null;
-        float value = parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f;
+        // A name may hold spaces ("Joy_LStick Horizontal"); a number at the end is the value.
+        bool hasValue = parts.Length > 2 && float.TryParse(parts[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+        string arg = parts.Length > 1 ? string.Join(" ", parts[1..(hasValue ? ^1 : ^0)]) : null;
+        float value = hasValue ? float.Parse(parts[^1], CultureInfo.InvariantCulture) : 1f;
         switch (parts[0])
         {
             case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
             case "press": EngineHost.Press(arg); EngineHost.Step(Frame); break;
             case "hold": EngineHost.Hold(arg, value); break;
             case "release": EngineHost.Release(arg); break;
-            case "click": Click(arg, parts.Length > 2 ? value : (float?)null); break;
+            case "click": Click(arg, hasValue ? value : (float?)null); break;
             case "show": Show(output); break;
             default: output.WriteLine("unknown command: " + parts[0]); break;
         }

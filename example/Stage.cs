@@ -105,6 +105,7 @@ public static class Stage
         });
         var melee = Build.Add<MeleeWeapon>(go, m => m.enabled = false);
         var fistCombat = Build.Add<FistCombat>(go);
+        Build.Add<WickWeapon>(Build.Obj("WickWeapon", t), Common.Curses);
         // Footsteps are animation events; the host calls them. See the report: character is not handed on by SetCharacter.
         Build.Add<CharacterSound>(go, s => { s.character = Common.Characters[1]; s.climbStep = Build.Clip("climbStep", 0.2f); });
         Build.Obj("CameraFollow", t, new Vector3(0, 3, 0));
@@ -200,6 +201,9 @@ public static class Stage
         Interface = Build.Add<Canvas>(Build.Obj("GameInterface"));
         var hud = Interface.transform;
 
+        // CharacterUI's object comes before the Timer's, so on a countdown stage the Timer is switched off
+        // before its Start and only starts counting at GameStartEffect.
+        var ev = Build.Obj("EventSystem");
         var timerText = Build.Text("TimerText", hud);
         var timerAnim = Build.Add<Animator>(timerText.gameObject);
         var timer = Build.Add<Timer>(Build.Obj("Timer"), x => x.timerText = timerText);
@@ -219,7 +223,6 @@ public static class Stage
         var wind = Build.Image("SpeedBoostWind", hud);
         Build.Add<Animator>(wind.gameObject);
 
-        var ev = Build.Obj("EventSystem");
         Build.Add<EventSystem>(ev);
         Ui = Build.Add<CharacterUI>(ev, u =>
         {
@@ -351,6 +354,11 @@ public static class Stage
             s.weaponMeshRend = Build.Add<MeshRenderer>(preview);
             s.weaponName = Build.Text("SummonWeaponName", shop.transform);
             s.weaponDescription = Build.Text("SummonWeaponDescription", shop.transform);
+            // Indices into the unlocked weapons (Blaster, Snowball Gun, Launcher, Ice Blade, Wick): one each, the Snowball Gun
+            // left to cycle to; selectedWeapons holds the same weapons, since the shop only fills the slots the player visits.
+            s.setSelections = new[] { 0, 2, 3, 4 };
+            var unlocked = Common.Weapons.Where(w => !w.startLocked).ToArray();
+            s.selectedWeapons = s.setSelections.Select(i => unlocked[i]).ToArray();
         });
 
         var glyph = Build.Obj("SummonGlyph", null, new Vector3(0, 0, 30));
@@ -385,6 +393,7 @@ public static class Stage
             d.ActorObj = Build.Obj("Actor", box.transform);
             d.ActorName = Build.Text("ActorName", box.transform);
             d.Facepic = Build.Image("Facepic", box.transform);
+            d.TextSpeed = 0.05f;
         });
     }
 
@@ -397,7 +406,8 @@ public static class Stage
         {
             m.aSrc = Build.Source(go);
             m.deathASRC = death;
-            m.sessionTracks = new[] { Build.Clip("music_session01", 30f), Build.Clip("music_session02", 30f) };
+            // Three short placeholder tracks, so the playlist's turn and wrap show within seconds.
+            m.sessionTracks = new[] { Build.Clip("music_session01", 3f), Build.Clip("music_session02", 3f), Build.Clip("music_session03", 3f) };
             m.IntroTrack = Build.Clip("music_intro", 10f);
         });
     }

@@ -810,7 +810,8 @@ namespace UnityEngine
         }
         static void Each(string method)
         {
-            foreach (var mb in Live<MonoBehaviour>())
+            // As Unity: a behaviour enabled during this pass is first called next pass.
+            foreach (var mb in Live<MonoBehaviour>().Where(m => m.started && m.enabled).ToList())
                 if (mb.started && mb.enabled && !mb.destroyed && mb.go.activeInHierarchy) Call(mb, method);
         }
         internal static void Frame(float dt)
@@ -915,6 +916,7 @@ namespace UnityEngine
             Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); Input.pressOnly.Clear();
             Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.fixedTime = 0; Time.timeScale = 1; Time.frameCount = 0;
             Log.Clear(); QuitRequested = false;
+            SceneManagement.SceneManager.Reset();
             Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
         }
     }
@@ -935,6 +937,8 @@ namespace UnityEngine.SceneManagement
         static Scene active;
         internal static readonly List<(Scene scene, AsyncOperation op, int frame)> pending = new List<(Scene, AsyncOperation, int)>();
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        /// <summary>Drops the last run's sceneLoaded handlers.</summary>
+        internal static void Reset() { sceneLoaded = null; }
 
         internal static void Register(string name, int index, Action build)
         {

@@ -1,0 +1,270 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Scene_NpcTest: enemies (job 21), citizens and booths (22), cars (23), police (24).</summary>
+public class CityTests : GameTest
+{
+    static Player P => Player.current;
+    static void Off(params string[] names) { foreach (var n in names) Find(n).SetActive(false); }
+    static void MovePlayer(Vector3 to) { P.transform.position = to; P.playerRB.velocity = Vector3.zero; }
+    static int Count(string sound) => EngineHost.Log.Count(l => l == "sound: " + sound);
+
+    // ---------- job 21: enemies ----------
+
+    [Fact]
+    public void EnemiesPatrolSpotChaseShootLungeAndWander()
+    {
+        Load("Scene_NpcTest");
+        var thug = Find("Thug");
+        var wanderer = Find("Wanderer");
+        Vector3 wanderFrom = wanderer.transform.position;
+        Quaternion wanderFacing = wanderer.GetComponent<Target>().TargetModel.transform.rotation;
+        float thugTop = 0f;
+        for (int i = 0; i < 110; i++) { Wait(0.1f); thugTop = Mathf.Max(thugTop, thug.transform.position.y); }
+
+        // The thug patrols to its second waypoint, spots the player (Sighted, hop) and chases.
+        Assert.True(Reported("sound", "Thug_sighted"));
+        Assert.Contains("Sighted", thug.GetComponent<Target>().targetAnim.Triggers);
+        Assert.True(thugTop > 2.5f);
+        Assert.True(Vector3.Distance(thug.transform.position, P.transform.position) < 10f);
+        // The shooter fires, the turret charges and fires, the gotchem lunges; the player is hurt.
+        Assert.True(Reported("sound", "shooter_shot"));
+        Assert.True(Reported("sound", "Turret_sighted") && Reported("sound", "turret_shot"));
+        Assert.True(Reported("sound", "gotchem_lunge"));
+        Assert.True(P.Health + P.Armor < 99 + 15);
+        // The wanderer walks and turns.
+        Assert.NotEqual(wanderFrom, wanderer.transform.position);
+        Assert.NotEqual(wanderFacing, wanderer.GetComponent<Target>().TargetModel.transform.rotation);
+        Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("error"));
+    }
+
+    [Fact]
+    public void ShooterProjectilesHurtOnContactAndGoBackToThePool()
+    {
+        Load("Scene_NpcTest");
+        Off("Thug", "Gotchem", "Turret");
+        Wait(3f);
+        Assert.True(Reported("sound", "shooter_shot"));
+        // Each projectile does 2 damage, armor soaking 1 of it.
+        Assert.Equal(99 + 15 - 2 * Count("playerHurt"), P.Health + P.Armor);
+        Assert.True(Count("playerHurt") >= 1);
+        var copies = ObjectPool.current.GetComponentsInChildren<EnemyProjectile>(true);
+        Assert.Contains(copies, c => !c.gameObject.activeSelf && c.transform.position == Vector3.zero);
+    }
+
+    [Fact]
+    public void CopsHuntOnlyFromTheirWantedLevel()
+    {
+        Load("Scene_NpcTest");
+        var cop = Find("Cop").GetComponent<TargetFollowerAI>();
+        NotorietyManager.instance.currentNotoreity = 0;
+        Wait(1f);
+        Assert.False(cop.isHuntingPlayer);
+        NotorietyManager.instance.currentNotoreity = 1;
+        Wait(0.5f);
+        Assert.True(cop.isHuntingPlayer);
+        Assert.True(Reported("sound", "Cop_sighted"));
+        float far = Vector3.Distance(cop.transform.position, P.transform.position);
+        Wait(1f);
+        Assert.True(Vector3.Distance(cop.transform.position, P.transform.position) < far - 20f);
+    }
+
+    [Fact]
+    public void TurretShutsDownFiveSecondsAfterThePlayerLeaves()
+    {
+        Load("Scene_NpcTest");
+        var turret = Find("Turret").GetComponent<TurretBehavior>();
+        Wait(2.5f);
+        Assert.True(turret.isLockedOn);
+        Assert.False(turret.isDisabled);
+        MovePlayer(new Vector3(0, 2, 200));
+        Wait(4.5f);
+        Assert.False(turret.isDisabled);
+        int shots = Count("turret_shot");
+        Wait(1f);
+        Assert.True(turret.isDisabled);
+        Assert.True(turret.turretAnim.GetBool("isDisabled"));
+        Assert.Equal(shots, Count("turret_shot"));
+        Assert.True(Reported("sound", "turret_search"));
+    }
+
+    // ---------- job 22: citizens and phone booths ----------
+
+    [Fact]
+    public void ArmedPlayerScaresCitizensWhoCallTheCopsFromTheBooth()
+    {
+        Load("Scene_NpcTest");
+        var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
+        var booth = Find("PhoneBooth").GetComponent<PhoneBooth>();
+        Wait(0.5f);
+        // Walking between waypoints with the running sprites.
+        Assert.Equal(1, smart.spriteAnim.targetAnimation);
+        Assert.StartsWith("smart_run", smart.spriteRend.sprite.name);
+        Assert.Equal(2, P.playerWep.weapons.Count);
+
+        Do("press Interact", "press Alpha1");
+        Wait(3f);
+        Assert.True(smart.isScared);
+        Assert.True(smart.isCallingCops);
+        Assert.Contains(smart.gameObject, booth.citizenUsers);
+        Assert.Equal(booth.maxIssue, booth.currentIssue);
+        Assert.True(Reported("sound", "booth_alert") && booth.aSrc.loop && booth.aSrc.isPlaying);
+        Assert.Equal(-1, NotorietyManager.instance.currentNotoreity);
+        Wait(5f);
+        Assert.Equal(0, NotorietyManager.instance.currentNotoreity);
+    }
+
+    [Fact]
+    public void StupidCitizensFearOnlyAnActiveWeapon()
+    {
+        Load("Scene_NpcTest");
+        var stupid = Find("Citizen_Stupid").GetComponent<CitizenBehavior>();
+        var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
+        Wait(0.5f);
+        // Away from the player while the switch keeps the new weapon active for 0.5 s.
+        stupid.transform.position = new Vector3(0, 2, -200);
+        Do("press Interact", "press Alpha1");
+        Wait(1f);
+        Assert.Equal(1, P.playerWep.currentWeapon);
+        Assert.True(smart.isScared);
+        stupid.transform.position = new Vector3(0, 2, -20);
+        Wait(0.5f);
+        Assert.False(stupid.isScared);
+        Do("hold Fire1", "wait 0.2", "release Fire1");
+        Assert.True(stupid.isScared);
+    }
+
+    [Fact]
+    public void HoverboardKnocksACitizenIntoTheAirAndItRecovers()
+    {
+        Load("Scene_NpcTest");
+        Off("Enemies");
+        var citizen = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
+        Do("press Interact", "wait 0.2", "press Hoverboard Toggle", "wait 0.5");
+        Assert.True(P.EnableHBoard);
+        citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+        citizen.transform.position = P.transform.position + new Vector3(5, 0, 0);
+        citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
+        float top = 0f;
+        for (int i = 0; i < 10; i++) { Wait(0.05f); top = Mathf.Max(top, citizen.transform.position.y); }
+        Assert.True(Reported("sound", "destructible_dmg"));
+        Assert.True(top > 4f);
+        Assert.Equal(1, Count("destructible_dmg"));
+        Assert.True(citizen.aiRefreshBuffer);
+        Wait(5f);
+        Assert.False(citizen.aiRefreshBuffer);
+        Assert.True(citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
+    }
+
+    // ---------- job 23: cars ----------
+
+    [Fact]
+    public void CarsSpawnUpToMaxCarsFollowTheirRoadsAndStopOrSpeedForThePlayer()
+    {
+        Load("Scene_NpcTest");
+        Off("Enemies", "Citizens");
+        var spawner = Object.FindObjectOfType<CarSpawner>();
+        Wait(8f);
+        Assert.Equal(spawner.MaxCars, spawner.Cars.Count);
+        Assert.Equal(spawner.MaxCars, Find("---Instantiated").GetComponentsInChildren<CarBehavior>().Length);
+        float[] speeds = { 65, 150, 50, 30, 0, 160 };
+        foreach (var car in spawner.Cars)
+        {
+            var p = car.transform.position;
+            Assert.True(Mathf.Abs(p.x) < 0.1f || Mathf.Abs(p.z + 120) < 0.1f);
+            Assert.Contains(car.GetComponent<PathFollower>().speed, speeds);
+        }
+        // On road A, the player stands 30 units ahead of a car: it stops (and honks) or speeds up, with a screech.
+        var onA = spawner.Cars.First(c => Mathf.Abs(c.transform.position.x) < 0.1f && c.transform.position.z < 100);
+        MovePlayer(onA.transform.position + new Vector3(0, 1, 30));
+        Wait(0.3f);
+        Assert.Contains(onA.GetComponent<PathFollower>().speed, new[] { 0f, 160f });
+        Assert.True(Reported("sound", "car_screech"));
+    }
+
+    [Fact]
+    public void NoMoreThanMaxCarsAndALostCarIsReplaced()
+    {
+        Load("Scene_NpcTest");
+        Off("Enemies", "Citizens");
+        var spawner = Object.FindObjectOfType<CarSpawner>();
+        Wait(10f);
+        Assert.Equal(3, spawner.Cars.Count);
+        Object.Destroy(spawner.Cars[0]);
+        Wait(0.1f);
+        Assert.Equal(2, spawner.Cars.Count);
+        Wait(3f);
+        Assert.Equal(3, spawner.Cars.Count);
+        Assert.Equal(3, Object.FindObjectsOfType<CarBehavior>().Length);
+    }
+
+    [Fact]
+    public void CarBelow300HealthBurnsAndDiesFiveSecondsLater()
+    {
+        Load("Scene_NpcTest");
+        Off("Enemies", "Citizens");
+        var spawner = Object.FindObjectOfType<CarSpawner>();
+        Wait(3f);
+        var car = spawner.Cars[0].GetComponent<Target>();
+        car.RecieveDamage(150, true);
+        Wait(0.1f);
+        var flame = Find("---Instantiated").GetComponentsInChildren<PositionSet>().Single(f => f.target == car.transform);
+        Wait(1f);
+        Assert.Equal(car.transform.position, flame.transform.position);
+        Assert.Equal(250, car.Health);
+        Wait(4f);
+        Assert.True(car == null);
+        Assert.True(flame == null);
+        Assert.True(Reported("sound", "Car_death"));
+    }
+
+    // ---------- job 24: police ----------
+
+    [Fact]
+    public void FullInfluenceRaisesTheWantedLevelStarsAndOpensTheFortress()
+    {
+        Load("Scene_NpcTest");
+        var n = NotorietyManager.instance;
+        var fortress = Object.FindObjectOfType<CopFortressBehavior>();
+        n.RecieveInfluence(n.maxInfluence);
+        Wait(0.5f);
+        Assert.Equal(0, n.currentNotoreity);
+        Assert.Equal(new[] { true, false, false, false, false }, n.stars.Select(s => s.sprite == n.filledStar));
+        Assert.Equal(1, Count("star01"));
+        Assert.Empty(fortress.spawner.spawnedNpcs);
+
+        n.RecieveInfluence(n.maxInfluence);
+        Wait(0.1f);
+        Assert.Equal(1, n.currentNotoreity);
+        Assert.Equal(new[] { true, true, false, false, false }, n.stars.Select(s => s.sprite == n.filledStar));
+        Assert.Equal(1, Count("star02"));
+        Assert.Contains("openHatch", fortress.fortAnim.Triggers);
+        Assert.Single(fortress.spawner.spawnedNpcs);
+        Wait(2f);
+        Assert.Equal(2, fortress.spawner.spawnedNpcs.Count);
+        Wait(6f);
+        Assert.Equal(fortress.maxSpawns, fortress.spawner.spawnedNpcs.Count);
+        Assert.Equal(1, Count("star01"));
+        Assert.All(fortress.spawner.spawnedNpcs, c => Assert.True(c.GetComponent<TargetFollowerAI>().isHuntingPlayer));
+    }
+
+    [Fact]
+    public void CopKillsRaiseTheWantedLevelAtTheirThresholds()
+    {
+        Load("Scene_NpcTest");
+        var prefab = Object.FindObjectOfType<CopFortressBehavior>().npcsToSpawn[0];
+        Off("Police");
+        var n = NotorietyManager.instance;
+        var cops = Enumerable.Range(0, 4).Select(i => Object.Instantiate(prefab, new Vector3(-200 + 20 * i, 2, 200), Quaternion.identity)).ToList();
+        Wait(0.1f);
+        int[] expected = { 0, 0, 0, 1 };
+        for (int i = 0; i < 4; i++)
+        {
+            cops[i].GetComponent<Target>().RecieveDamage(100, true);
+            Wait(0.1f);
+            Assert.Equal(expected[i], n.currentNotoreity);
+        }
+        Assert.Equal(4, ScoreManager.current.copsKilled);
+    }
+}
