@@ -10,12 +10,14 @@ public static partial class Common
     public static readonly string[] SoundNames =
     {
         "charSelect", "charSelectSwitch", "countdown", "destructible_dmg", "dialogbox_endSentence", "dialogbox_enter",
-        "exppickup", "focus_off", "focus_on", "gameOver", "hover_thud", "hoverboardRustle", "hovergrind_disconnect",
+        "climbInit", "exppickup", "focus_off", "focus_on", "gameOver", "hover_driftspin", "hover_groundGrind",
+        "hover_jumpdash", "hover_strafe", "hover_thud", "hoverboardRustle", "hovergrind_disconnect",
         "hovergrind_init", "hovergrind_loop", "hovertoggle_off", "hovertoggle_on", "inspect", "kickSFX", "menuConfirm",
         "menuSelect", "menu_byebye", "playerHurt", "playerspawn", "punchSFX", "speedboost", "summonSelect",
         "summonSelect02", "wepMenu", "wepSelect"
     };
-    public static readonly string[] LoopNames = { "hovergrind_loop", "hoverboardRustle" };
+    /// <summary>The sounds that play until stopped by name (rail grind, ground grind, drift spin).</summary>
+    public static readonly string[] LoopNames = { "hovergrind_loop", "hover_groundGrind", "hover_driftspin" };
 
     static List<CharacterInfo> characters;
     /// <summary>The character bank, made once per run so the kept GameManager and later scenes agree.</summary>

@@ -14,10 +14,10 @@ public static partial class Scenes
         Build.Add<HideOnDeath>(hint.gameObject);
         var gateText = Build.Text("GateText", Stage.Interface.transform, "The ice gate is open!").gameObject;
         gateText.SetActive(false);
-        var gate = Build.Box("IceGate", root, new Vector3(-15, 4, 22), new Vector3(10, 8, 1)).gameObject;
+        var gate = Build.Box("IceGate", root, new Vector3(15, 4, 42), new Vector3(10, 8, 1)).gameObject;
 
-        // West of the spawn, facing the same way as the session target.
-        var crate = CombatTarget("IceCrate", root, new Vector3(-15, 2, 12), new Vector3(4, 4, 4), 100f, Build.Asset<TargetInfo>("IceCrate", i =>
+        // North-east, past the glyph: ahead of the player who has walked along the row of pickups.
+        var crate = CombatTarget("IceCrate", root, new Vector3(15, 2, 36), new Vector3(4, 4, 4), 100f, Build.Asset<TargetInfo>("IceCrate", i =>
         {
             i.TargetName = "Ice Crate";
             i.targetType = Target.TargetType.Destructible;
@@ -43,7 +43,7 @@ public static partial class Scenes
         crate.eventOnDeath.AddListener(() => { gate.SetActive(false); gateText.SetActive(true); });
 
         // Behind the gate: it turns to face the player when hurt, bleeds and bursts on death.
-        var creep = CombatTarget("Creep", root, new Vector3(-15, 2, 32), new Vector3(3, 4, 3), 50f, Build.Asset<TargetInfo>("Creep", i =>
+        var creep = CombatTarget("Creep", root, new Vector3(15, 2, 48), new Vector3(3, 4, 3), 50f, Build.Asset<TargetInfo>("Creep", i =>
         {
             i.TargetName = "Snow Creep";
             i.targetType = Target.TargetType.Creep;

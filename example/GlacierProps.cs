@@ -25,7 +25,7 @@ public static partial class Scenes
     static void GrindRail(Transform root)
     {
         var rail = Build.Obj("GrindRail", root, new Vector3(370, 0, -60), "grindRail");
-        Build.Add<BoxCollider>(rail, b => { b.isTrigger = true; b.center = new Vector3(0, 4, 0); b.size = new Vector3(8, 8, 8); });
+        Build.Add<BoxCollider>(rail, b => { b.isTrigger = true; b.center = new Vector3(0, 4, 0); b.size = new Vector3(8, 8, 30); });
         var line = Build.Add<LineRenderer>(rail);
         var points = new[] { new Vector3(0, 4, 0), new Vector3(0, 5, -60), new Vector3(-20, 6, -120), new Vector3(-40, 5, -200) };
         var waypoints = new Transform[points.Length];
@@ -103,7 +103,8 @@ public static partial class Scenes
             e.triggerFieldAnim = fieldAnim;
         });
 
-        var button = Build.Box("Switch", root, new Vector3(280, 0.5f, 0), new Vector3(4, 1, 4));
+        // A pressure plate flush with the floor, so the player walks onto it.
+        var button = Build.Box("Switch", root, new Vector3(280, -0.25f, 0), new Vector3(4, 0.5f, 4));
         Build.Add<Animator>(button.gameObject);
         Build.Add<Switch>(button.gameObject);
 

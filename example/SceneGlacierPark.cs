@@ -31,10 +31,10 @@ public static partial class Scenes
             t.eventOnDeath = new UnityEvent();
         });
 
-        // A ladder on the face of a wall behind the spawn; climbing faces the wall (-z).
-        Build.Box("LadderWall", null, new Vector3(0, 10, -24), new Vector3(8, 20, 4));
-        Build.Add<ClimbObject>(Build.Box("Ladder", null, new Vector3(0, 8, -20.5f), new Vector3(4, 16, 3), trigger: true).gameObject,
-            c => c.playerRotation = new Vector3(0, 180, 0));
+        // A ladder on the face of a wall to the right of the spawn; climbing faces the wall (+x).
+        Build.Box("LadderWall", null, new Vector3(24, 10, 0), new Vector3(4, 20, 12));
+        Build.Add<ClimbObject>(Build.Box("Ladder", null, new Vector3(20.5f, 8, 0), new Vector3(3, 16, 8), trigger: true).gameObject,
+            c => c.playerRotation = new Vector3(0, 90, 0));
 
         // Walls at the west and south edges of the play area.
         Build.Box("WallWest", null, new Vector3(-60, 10, 0), new Vector3(4, 20, 200));

@@ -95,7 +95,7 @@ public static partial class Scenes
         var ai = CityFollower(shooter, new TargetMover { radius = 75f, aggroRadius = 85f, stoppingPointRadius = 15f });
         ai.disableRBFollow = true;
         var torso = Build.Obj("Torso", shooter.transform);
-        var gunEnd = Build.Obj("GunEnd", torso.transform, new Vector3(0, 0, 3));
+        var gunEnd = Build.Obj("GunEnd", torso.transform, new Vector3(0, 0, 4));
         Build.Add<ShooterBehavior>(shooter.gameObject, s =>
         {
             s.Torso = torso.transform;

@@ -97,9 +97,10 @@ public class CityTests : GameTest
         Load("Scene_NpcTest");
         var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
         var booth = Find("PhoneBooth").GetComponent<PhoneBooth>();
-        Wait(0.5f);
         // Walking between waypoints with the running sprites.
+        for (int i = 0; i < 30 && smart.spriteAnim.targetAnimation != 1; i++) Wait(0.1f);
         Assert.Equal(1, smart.spriteAnim.targetAnimation);
+        Wait(0.05f);
         Assert.StartsWith("smart_run", smart.spriteRend.sprite.name);
         Assert.Equal(2, P.playerWep.weapons.Count);
 
@@ -122,10 +123,10 @@ public class CityTests : GameTest
         var stupid = Find("Citizen_Stupid").GetComponent<CitizenBehavior>();
         var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
         Wait(0.5f);
-        // Away from the player while the switch keeps the new weapon active for 0.5 s.
+        // Out of reach while the key switch keeps the weapons active (0.5 s before and 0.5 s after the switch).
         stupid.transform.position = new Vector3(0, 2, -200);
         Do("press Interact", "press Alpha1");
-        Wait(1f);
+        Wait(1.5f);
         Assert.Equal(1, P.playerWep.currentWeapon);
         Assert.True(smart.isScared);
         stupid.transform.position = new Vector3(0, 2, -20);
@@ -141,7 +142,9 @@ public class CityTests : GameTest
         Load("Scene_NpcTest");
         Off("Enemies");
         var citizen = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
-        Do("press Interact", "wait 0.2", "press Hoverboard Toggle", "wait 0.5");
+        Do("press Interact", "wait 0.2");
+        EngineHost.Press("Hoverboard Toggle");
+        Wait(0.5f);
         Assert.True(P.EnableHBoard);
         citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
         citizen.transform.position = P.transform.position + new Vector3(5, 0, 0);
@@ -152,7 +155,9 @@ public class CityTests : GameTest
         Assert.True(top > 4f);
         Assert.Equal(1, Count("destructible_dmg"));
         Assert.True(citizen.aiRefreshBuffer);
-        Wait(5f);
+        // Off the board's reach it lands, and 2.5 s later walks again.
+        MovePlayer(new Vector3(0, 3, 60));
+        Wait(4.5f);
         Assert.False(citizen.aiRefreshBuffer);
         Assert.True(citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
     }

@@ -14,6 +14,9 @@ public class StageTests : GameTest
         Load("Scene_GlacierPark");
         Wait(0.2f);
         Do("press Interact", "wait 0.3");
+        // Interact through the dialog that may follow the summon, until the HUD is back.
+        for (int i = 0; i < 40 && !Stage.Interface.gameObject.activeSelf; i++) Do("press Interact", "wait 0.1");
+        Assert.True(Stage.Interface.gameObject.activeSelf);
     }
 
     /// <summary>The first attack of the fists, with the hit event its animation would send.</summary>
@@ -81,7 +84,7 @@ public class StageTests : GameTest
         Assert.Equal(avatar.avElements[P.currentCharacter].hurt[0], avatar.CharAv.sprite);
         Wait(0.05f);
         var face = Find("PlayerFace");
-        Assert.Equal("face_hurt", face.GetComponent<Renderer>().sharedMaterial?.name + " " + P.isInvincible + face.activeInHierarchy);
+        Assert.Same(face.GetComponent<Charexpression>().hurt, face.GetComponent<Renderer>().sharedMaterial);
         float eased = ui.healthMeter.fillAmount;
         Assert.InRange(eased, 69f / 99f + 0.01f, 0.999f);
         Wait(1f);
@@ -98,6 +101,7 @@ public class StageTests : GameTest
         Stage.Manager.StageInf.stageTime = 8f;
         Wait(0.2f);
         Do("press Interact", "wait 0.3");
+        for (int i = 0; i < 40 && !Stage.Interface.gameObject.activeSelf; i++) Do("press Interact", "wait 0.1");
         var timer = Timer.current;
         Assert.False(timer.enabled);
         Wait(2f);
@@ -115,6 +119,239 @@ public class StageTests : GameTest
         Wait(5f);
         Assert.Equal("0:0", timer.timerText.text);
         Assert.Equal(Color.red, timer.timerText.color);
+        NoErrors();
+    }
+
+    // ---------- job 9 ----------
+
+    [Fact]
+    public void OnFootThePlayerStandsWalksAlongTheCameraSprintsJumpsAndSwitchesCharacter()
+    {
+        Begin();
+        Assert.True(P.IsGrounded);
+        Assert.Equal(2f, P.transform.position.y, 1);
+
+        // The mouse turns the camera; walking forward then follows the camera's yaw.
+        Do("hold Mouse X", "wait 0.3", "release Mouse X");
+        float yaw = CameraFollowTELRILIN.current.rotY;
+        Assert.InRange(yaw, 40f, 55f);
+        var start = P.transform.position;
+        Do("hold Vertical", "wait 0.5");
+        var moved = P.transform.position - start;
+        Assert.True(moved.magnitude > 3f);
+        Assert.Equal(yaw, Mathf.Atan2(moved.x, moved.z) * Mathf.Rad2Deg, 0);
+
+        // Crouch does not sprint on foot; Fire3 does, and it is faster.
+        Do("hold Crouch", "wait 0.3");
+        Assert.False(P.playerMov.isSprinting);
+        float walk = P.playerRB.velocity.magnitude;
+        Do("release Crouch", "hold Fire3", "wait 0.3");
+        Assert.True(P.playerMov.isSprinting);
+        Assert.True(P.playerRB.velocity.magnitude > walk + 3f);
+        Do("release Fire3", "release Vertical", "wait 1");
+
+        // Jump sets the jump speed with a jump sound; held Jump lifts further than a press.
+        float Peak(string jump)
+        {
+            Do(jump + " Jump");
+            float floor = 2f, top = 0f;
+            for (int i = 0; i < 90; i++) { Wait(1 / 60f); top = Mathf.Max(top, P.transform.position.y - floor); }
+            Do("release Jump", "wait 0.5");
+            return top;
+        }
+        float pressed = Peak("press");
+        Assert.Contains(EngineHost.Log, l => l == "sound: Tel_jump01" || l == "sound: Tel_jump02");
+        float held = Peak("hold");
+        Assert.InRange(pressed, 3f, 20f);
+        Assert.True(held > pressed * 2f, held + " vs " + pressed);
+        Assert.True(P.IsGrounded);
+
+        // J and K step through the unlocked characters, without wrapping.
+        Assert.Equal("Tel", P.charInf.CharacterName);
+        Do("press K");
+        Assert.Equal("Rilin", P.charInf.CharacterName);
+        Do("press K", "press J", "press J");
+        Assert.Equal("Suki", P.charInf.CharacterName);
+        Do("press J");
+        Assert.Equal("Suki", P.charInf.CharacterName);
+        NoErrors();
+    }
+
+    [Fact]
+    public void DamageSplitsIntoArmorAndHealthGivesInvincibilityAndDeathFiresOnce()
+    {
+        Begin();
+        P.Armor = 4;
+        P.RecieveDamage(10, Player.KnockbackTypes.None, false);
+        Assert.Equal((0, 93), (P.Armor, P.Health));
+        Assert.True(Reported("sound", "playerHurt"));
+        P.RecieveDamage(10, Player.KnockbackTypes.None, false);
+        Assert.Equal((0, 93), (P.Armor, P.Health));
+        Wait(1.4f);
+        Assert.True(P.isInvincible);
+        Wait(0.2f);
+        Assert.False(P.isInvincible);
+
+        // Armor takes 66 % rounded when it has enough: 10 takes 7 armor and 3 health.
+        P.Armor = 20;
+        P.RecieveDamage(10, Player.KnockbackTypes.None, false);
+        Assert.Equal((13, 90), (P.Armor, P.Health));
+        Wait(1.6f);
+
+        P.RecieveDamage(500, Player.KnockbackTypes.None, true);
+        Wait(0.5f);
+        Assert.True(P.isDead);
+        Assert.Single(EngineHost.Log, l => l == "sound: gameOver");
+        Assert.True(CharacterUI.current.GameOverFade.activeSelf);
+        Assert.False(GameManager.instance.gameSessionStarted);
+        P.RecieveDamage(10, Player.KnockbackTypes.None, true);
+        Wait(0.5f);
+        Assert.Single(EngineHost.Log, l => l == "sound: gameOver");
+        NoErrors();
+    }
+
+    [Fact]
+    public void FallingBelowTheStagesFallResetReloadsTheStage()
+    {
+        Begin();
+        Assert.Equal(-30, GameManager.instance.FallResetDistance);
+        P.transform.position = new Vector3(500, 5, 500);
+        Wait(0.5f);
+        Assert.Single(EngineHost.Log, l => l == "scene: Scene_GlacierPark");
+        Wait(2f);
+        Assert.Equal(2, EngineHost.Log.Count(l => l == "scene: Scene_GlacierPark"));
+        Assert.Equal(new Vector3(0, 2, 0), P.transform.position);
+        NoErrors();
+    }
+
+    // ---------- job 10 ----------
+
+    static bool Climbing => P.playerMov.currentAction == PlayerMovement.OnFootAction.climbing;
+
+    /// <summary>Strafes right from the spawn until the ladder's trigger takes the player (or 3 s pass).</summary>
+    static void StrafeToLadder()
+    {
+        Do("hold Horizontal");
+        for (int i = 0; i < 180 && !Climbing && P.transform.position.x < 21f; i++) Wait(1 / 60f);
+        Do("release Horizontal");
+    }
+
+    [Fact]
+    public void OnFootTheLadderClimbsUpFasterDownSidewaysAndLetsGoOnJumpOrAtTheTop()
+    {
+        Begin();
+        StrafeToLadder();
+        Assert.True(Climbing);
+        Assert.Equal(90f, P.transform.eulerAngles.y, 1);
+
+        Vector3 Climb(string axis, float value, float seconds)
+        {
+            var from = P.transform.position;
+            Do("hold " + axis + " " + value.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "release " + axis);
+            return P.transform.position - from;
+        }
+        Assert.Equal(6f, Climb("Vertical", 1, 0.5f).y, 1);
+        Assert.True(P.playerRB.isKinematic);
+        Assert.Equal(-6f, Climb("Vertical", -1, 0.25f).y, 1);
+        var side = Climb("Horizontal", 1, 0.25f);
+        Assert.Equal(-2f, side.z, 1);
+        Assert.Equal(0f, side.y, 1);
+
+        Do("press Jump", "wait 0.1");
+        Assert.False(Climbing);
+        Assert.False(P.playerRB.isKinematic);
+        Assert.True(P.playerRB.velocity.x < 0f);
+
+        // Back on the ladder (the landing stopped the re-arming of climbInit, so gravity now pulls against the
+        // climb), climbing past its top lets go too.
+        Do("wait 1.5");
+        StrafeToLadder();
+        Assert.True(Climbing);
+        Do("hold Vertical");
+        for (int i = 0; i < 180 && Climbing; i++) Wait(1 / 60f);
+        Do("release Vertical");
+        Assert.False(Climbing);
+        Assert.True(P.transform.position.y > 16f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void OnTheHoverboardTheLadderDoesNothing()
+    {
+        Begin();
+        Do("press Hoverboard Toggle", "wait 1.5");
+        Assert.True(P.EnableHBoard);
+        Do("hold Horizontal");
+        bool reached = false;
+        for (int i = 0; i < 240 && !reached; i++) { Wait(1 / 60f); reached = P.transform.position.x > 18f; Assert.False(Climbing); }
+        Do("wait 0.2");
+        Assert.True(reached);
+        Assert.False(Climbing);
+        NoErrors();
+    }
+
+    // ---------- job 11 ----------
+
+    [Fact]
+    public void HoverboardMountsDashesAcceleratesDriftsRamsGrindsAndDismounts()
+    {
+        Begin();
+        Punch();
+        Assert.True(GameManager.instance.gameSessionStarted);
+        // Out to open ground, facing +z.
+        P.transform.position = new Vector3(-300, 2.5f, -300);
+        CameraFollowTELRILIN.current.rotY = 0f;
+        Do("wait 0.5");
+
+        Do("press Hoverboard Toggle", "wait 0.05");
+        Assert.True(P.EnableHBoard);
+        Assert.True(P.playerRB.velocity.y > 30f);
+        Assert.True(Reported("sound", "hovertoggle_on"));
+        Assert.Contains("hoverinit", P.playerVis.playerAnim.Triggers);
+
+        // In the air Jump dashes forward, up to MaxJumps (2) times.
+        Do("wait 0.2", "press Jump", "press Jump", "press Jump");
+        Assert.Equal(2, P.jumps);
+        Assert.Equal(2, EngineHost.Log.Count(l => l == "sound: hover_jumpdash"));
+        Do("wait 2");
+        Assert.True(P.IsGrounded);
+
+        // Accel climbs to MaxSpeed with input and falls without.
+        Do("hold Vertical", "wait 2");
+        Assert.Equal(P.charInf.MaxSpeed, P.playerHov.accel);
+        Do("release Vertical", "wait 0.1");
+        Assert.InRange(P.playerHov.accel, 300f, 349f);
+
+        // Steering with Jump held above speed 80 drifts, spins and fills the boost; no toggle meanwhile.
+        Assert.True(P.playerRB.velocity.magnitude > 80f);
+        Do("hold Horizontal", "hold Jump", "wait 2.5");
+        Assert.True(P.playerHov.isDrifting);
+        Assert.True(P.isSpinning);
+        Assert.True(P.playerHov.DriftBoost > 70f, P.playerHov.DriftBoost + " v " + P.playerRB.velocity.magnitude + " " + P.transform.position);
+        Do("press Hoverboard Toggle");
+        Assert.True(P.EnableHBoard);
+
+        // Releasing Jump spends the boost as a charge: Slingshot, a speed boost, and a ram of 10..24 on a target ahead.
+        var ahead = Object.Instantiate(SessionTarget.gameObject, P.transform.position + new Vector3(0, 0, 40), Quaternion.identity).GetComponent<Target>();
+        Do("wait 0.05");
+        int bank = ScoreManager.current.scoreBank + ScoreManager.current.currentScore;
+        Do("release Jump", "wait 0.3");
+        Assert.False(P.playerHov.isDrifting);
+        Assert.Equal(0f, P.playerHov.DriftBoost);
+        Assert.True(Reported("sound", "speedboost"));
+        Assert.InRange(ahead.Health, 50 - 24, 50 - 10);
+        Assert.Equal(bank + 15 + 5, ScoreManager.current.scoreBank + ScoreManager.current.currentScore);
+
+        // Crouch on the ground while moving grinds, with trick score.
+        Do("release Horizontal", "hold Horizontal -1", "wait 0.5", "hold Crouch", "wait 0.3");
+        Assert.True(P.playerHov.isGroundGrinding);
+        Assert.Equal(0.78f, P.GetComponent<CapsuleCollider>().radius);
+        Assert.StartsWith("Soulgrind", ScoreManager.current.comboNameText.text);
+
+        // Toggling again dismounts.
+        Do("release Horizontal", "release Crouch", "wait 0.05", "press Hoverboard Toggle", "wait 0.05");
+        Assert.False(P.EnableHBoard);
+        Assert.True(Reported("sound", "hovertoggle_off"));
         NoErrors();
     }
 }
