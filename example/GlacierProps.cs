@@ -20,7 +20,8 @@ public static partial class Scenes
 
     /// <summary>
     /// A grind rail (tagged grindRail, its path built from the waypoints) running toward -z from (370, 0, -60),
-    /// with chimes on two waypoints and the grindRail_end trigger at its last point; the end's launch lands on the floor.
+    /// with chimes on two waypoints and the grindRail_end trigger at its last point. Its start trigger is wide
+    /// across z so that a board ridden from the spawn at yaw 99 meets it.
     /// </summary>
     static void GrindRail(Transform root)
     {
@@ -69,7 +70,7 @@ public static partial class Scenes
 
         var speed = Build.Box("SpeedPad", root, new Vector3(120, 1, 0), new Vector3(6, 2, 6), true);
         var burst = Build.Prefab("SpeedBurst", g => Build.Add<ParticleSystem>(g));
-        Build.Add<SpeedPad>(speed.gameObject, s => { s.BurstTrigger = burst; s.TriggerClip = Build.Clip("speedpad_in"); s.TriggerExit = Build.Clip("speedpad_out"); });
+        Build.Add<SpeedPad>(speed.gameObject, s => s.BurstTrigger = burst);
 
         var field = Build.Box("DamageField", root, new Vector3(160, 2, 0), new Vector3(8, 4, 8), true);
         Build.Add<DamageField>(field.gameObject, d => d.damage = 10);

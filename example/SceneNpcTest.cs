@@ -63,8 +63,12 @@ public static partial class Scenes
         });
     }
 
-    static Target CityNpc(string name, Transform parent, Vector3 ground, TargetInfo info, string tag = null) =>
+    /// <summary>Enemies are tagged "target", as the weapons' casts look for.</summary>
+    static Target CityNpc(string name, Transform parent, Vector3 ground, TargetInfo info, string tag = "target") =>
         CityBody(Build.Obj(name, parent, ground + new Vector3(0, 2, 0), tag), info);
+
+    /// <summary>A trigger tagged "target" inside a body whose own tag other scripts read (citizens, cars), for the weapons' casts.</summary>
+    static void CityHitbox(Transform parent, Vector3 size) => Build.Box("Hitbox", parent, Vector3.zero, size, trigger: true, tag: "target");
 
     static TargetFollowerAI CityFollower(Target t, TargetMover mov, params Transform[] waypoints) =>
         Build.Add<TargetFollowerAI>(t.gameObject, a => { a.targetMov = mov; a.navSwitchRadius = 30f; a.waypoints = waypoints; });
@@ -124,7 +128,7 @@ public static partial class Scenes
         });
 
         // The turret: a spinning head (the target's spin) with a barrel and gun end.
-        var turret = Build.Obj("Turret", root, new Vector3(40, 2, -30));
+        var turret = Build.Obj("Turret", root, new Vector3(40, 2, -30), "target");
         var head = Build.Obj("TurretHead", turret.transform, new Vector3(0, 1, 0));
         var barrel = Build.Obj("TurretBarrel", head.transform);
         var turretEnd = Build.Obj("GunEnd", barrel.transform, new Vector3(-3, 0, 0));
@@ -155,7 +159,7 @@ public static partial class Scenes
         });
 
         // The wanderer walks along its model's back and turns now and then.
-        var wanderer = Build.Obj("Wanderer", root, new Vector3(-80, 2, -80));
+        var wanderer = Build.Obj("Wanderer", root, new Vector3(-80, 2, -80), "target");
         var wanderModel = Build.Obj("model", wanderer.transform);
         Build.Add<BoxCollider>(wanderer, b => b.size = new Vector3(2, 4, 2));
         Build.Add<Animator>(wanderer);
@@ -170,12 +174,12 @@ public static partial class Scenes
 
     // ---------- citizens and the phone booth (job 22) ----------
 
-    /// <summary>A smart and a stupid citizen walking between four waypoints, two safe points, and the phone booth (returned).</summary>
+    /// <summary>A smart and a stupid citizen walking between five waypoints (one by the spawn), two safe points, and the phone booth (returned).</summary>
     static Transform CityCitizens()
     {
         var root = Build.Obj("Citizens").transform;
         var info = CityInfo("Citizen", Target.TargetType.Citizen, 20, 0);
-        var ways = new[] { new Vector3(30, 0, -20), new Vector3(-30, 0, -20), new Vector3(-30, 0, -50), new Vector3(30, 0, -50) }
+        var ways = new[] { new Vector3(30, 0, -20), new Vector3(-30, 0, -20), new Vector3(0, 0, -6), new Vector3(-30, 0, -50), new Vector3(30, 0, -50) }
             .Select((p, i) => CityPoint("CitizenWayPoint" + i, root, p)).ToArray();
         var safe = new[] { CityPoint("SafePoint0", root, new Vector3(-80, 0, -120)), CityPoint("SafePoint1", root, new Vector3(80, 0, -120)) };
         CityCitizen("Citizen_Smart", root, new Vector3(30, 0, -20), info, CityLook("smart", CitizenBehavior.CitizenSmarts.smart), ways, safe);
@@ -219,6 +223,7 @@ public static partial class Scenes
     {
         var t = CityNpc(name, parent, ground, info, "citizen");
         var go = t.gameObject;
+        CityHitbox(go.transform, new Vector3(1.8f, 3.8f, 1.8f));
         var sprite = t.TargetModel;
         var rend = Build.Add<SpriteRenderer>(sprite);
         t.targetBill_B = Build.Add<Billboard>(sprite);
@@ -251,14 +256,17 @@ public static partial class Scenes
 
     // ---------- traffic (job 23) ----------
 
-    /// <summary>The car spawner with two car prefabs and two straight roads under "---Instantiated" (a car at the end starts over); road A runs through the spawn.</summary>
+    /// <summary>
+    /// The car spawner with two car prefabs and two straight roads under "---Instantiated" (a car at the end starts
+    /// over); road A comes at the spawn's face.
+    /// </summary>
     static void CityTraffic(Transform instantiated)
     {
-        var pathA = CityPath("Path_A", instantiated, new Vector3(0, 1, -150), new Vector3(0, 1, 150));
+        var pathA = CityPath("Path_A", instantiated, new Vector3(0, 1, 150), new Vector3(0, 1, -150));
         var pathB = CityPath("Path_B", instantiated, new Vector3(-150, 1, -120), new Vector3(150, 1, -120));
-        var info = CityInfo("Car", Target.TargetType.Destructible, 400, 0);
+        var info = CityInfo("Car", Target.TargetType.Destructible, 320, 0);
         var cars = new[] { CityCar("Car_Sedan", info), CityCar("Car_Van", info) };
-        Build.Add<CarSpawner>(Build.Obj("CarSpawner", null, new Vector3(0, 1, -150)), s =>
+        Build.Add<CarSpawner>(Build.Obj("CarSpawner", null, new Vector3(0, 1, 150)), s =>
         {
             s.InstantiateParent = instantiated;
             s.carsToSpawn = cars;
@@ -273,10 +281,14 @@ public static partial class Scenes
     static PathCreator CityPath(string name, Transform parent, params Vector3[] points) =>
         Build.Add<PathCreator>(Build.Obj(name, parent), p => p.bezierPath = new BezierPath(points, false, PathSpace.xyz));
 
-    /// <summary>A car: box collider, rigidbody, path follower turning its view model, four wheels, a sight facing ahead, a horn.</summary>
+    /// <summary>
+    /// A car: box collider (off while on its path), hitbox, rigidbody, path follower turning its view model, four
+    /// wheels, a sight facing ahead, a horn.
+    /// </summary>
     static GameObject CityCar(string name, TargetInfo info) => Build.Prefab(name, go =>
     {
         var col = Build.Add<BoxCollider>(go, b => b.size = new Vector3(4, 2, 4));
+        CityHitbox(go.transform, new Vector3(4, 1.8f, 4));
         var rb = Build.Add<Rigidbody>(go);
         var view = Build.Obj("ViewModel", go.transform);
         Build.Add<MeshRenderer>(view);
@@ -322,6 +334,7 @@ public static partial class Scenes
         });
         var copPrefab = Build.Prefab("FortressCop", go =>
         {
+            go.tag = "target";
             var t = CityBody(go, copInfo);
             t.targetRB.isKinematic = false;
             CityFollower(t, new TargetMover { radius = 45f, aggroRadius = 55f, notorietyToHunt = NotorietyManager.NotorietySet.low });

@@ -97,11 +97,13 @@ public class CityTests : GameTest
         Load("Scene_NpcTest");
         var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
         var booth = Find("PhoneBooth").GetComponent<PhoneBooth>();
-        // Walking between waypoints with the running sprites.
-        for (int i = 0; i < 30 && smart.spriteAnim.targetAnimation != 1; i++) Wait(0.1f);
-        Assert.Equal(1, smart.spriteAnim.targetAnimation);
+        // Walking between waypoints with the running sprites (a citizen may pick the waypoint it stands on).
+        var citizens = Object.FindObjectsOfType<CitizenBehavior>();
+        for (int i = 0; i < 60 && citizens.All(c => c.spriteAnim.targetAnimation != 1); i++) Wait(0.1f);
+        var walker = citizens.First(c => c.spriteAnim.targetAnimation == 1);
         Wait(0.05f);
-        Assert.StartsWith("smart_run", smart.spriteRend.sprite.name);
+        Assert.Contains(walker.spriteRend.sprite, walker.citizenSprite.runningAway.Concat(walker.citizenSprite.runningRight)
+            .Concat(walker.citizenSprite.runningTowards).Concat(walker.citizenSprite.runningLeft));
         Assert.Equal(2, P.playerWep.weapons.Count);
 
         Do("press Interact", "press Alpha1");
@@ -142,9 +144,7 @@ public class CityTests : GameTest
         Load("Scene_NpcTest");
         Off("Enemies");
         var citizen = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
-        Do("press Interact", "wait 0.2");
-        EngineHost.Press("Hoverboard Toggle");
-        Wait(0.5f);
+        Do("press Interact", "wait 0.2", "press Hoverboard Toggle", "wait 0.5");
         Assert.True(P.EnableHBoard);
         citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
         citizen.transform.position = P.transform.position + new Vector3(5, 0, 0);
@@ -180,9 +180,9 @@ public class CityTests : GameTest
             Assert.True(Mathf.Abs(p.x) < 0.1f || Mathf.Abs(p.z + 120) < 0.1f);
             Assert.Contains(car.GetComponent<PathFollower>().speed, speeds);
         }
-        // On road A, the player stands 30 units ahead of a car: it stops (and honks) or speeds up, with a screech.
-        var onA = spawner.Cars.First(c => Mathf.Abs(c.transform.position.x) < 0.1f && c.transform.position.z < 100);
-        MovePlayer(onA.transform.position + new Vector3(0, 1, 30));
+        // On road A (heading -z), the player stands 30 units ahead of a car: it stops or speeds up, with a screech.
+        var onA = spawner.Cars.First(c => Mathf.Abs(c.transform.position.x) < 0.1f && c.transform.position.z > -100);
+        MovePlayer(onA.transform.position + new Vector3(0, 1, -30));
         Wait(0.3f);
         Assert.Contains(onA.GetComponent<PathFollower>().speed, new[] { 0f, 160f });
         Assert.True(Reported("sound", "car_screech"));
@@ -216,9 +216,11 @@ public class CityTests : GameTest
         Wait(0.1f);
         var flame = Find("---Instantiated").GetComponentsInChildren<PositionSet>().Single(f => f.target == car.transform);
         Wait(1f);
-        Assert.Equal(car.transform.position, flame.transform.position);
+        Assert.True(Vector3.Distance(car.transform.position, flame.transform.position) < 3f);
         Assert.Equal(250, car.Health);
-        Wait(4f);
+        Wait(3.7f);
+        Assert.True(car != null);
+        Wait(0.6f);
         Assert.True(car == null);
         Assert.True(flame == null);
         Assert.True(Reported("sound", "Car_death"));

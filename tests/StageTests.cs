@@ -8,10 +8,14 @@ public class StageTests : GameTest
     static Player P => Player.current;
     static Target SessionTarget => Find("SessionTarget").GetComponent<Target>();
 
-    /// <summary>Loads stage 1 and closes the summon shop that opens at stage start, handing control back.</summary>
-    static void Begin()
+    /// <summary>
+    /// Loads stage 1 (setUp may change its scene values before the first frame's Start calls), then closes the
+    /// summon shop that opens at stage start, handing control back.
+    /// </summary>
+    static void Begin(System.Action setUp = null)
     {
-        Load("Scene_GlacierPark");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_GlacierPark");
+        setUp?.Invoke();
         Wait(0.2f);
         Do("press Interact", "wait 0.3");
         // Interact through the dialog that may follow the summon, until the HUD is back.
@@ -96,12 +100,7 @@ public class StageTests : GameTest
     [Fact]
     public void CountdownStageCountsWholeSecondsFromTheSessionStartFlashesUnderSixAndEndsRed()
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_GlacierPark");
-        Stage.Manager.StageInf.isCountDown = true;
-        Stage.Manager.StageInf.stageTime = 8f;
-        Wait(0.2f);
-        Do("press Interact", "wait 0.3");
-        for (int i = 0; i < 40 && !Stage.Interface.gameObject.activeSelf; i++) Do("press Interact", "wait 0.1");
+        Begin(() => { Stage.Manager.StageInf.isCountDown = true; Stage.Manager.StageInf.stageTime = 8f; });
         var timer = Timer.current;
         Assert.False(timer.enabled);
         Wait(2f);
@@ -165,6 +164,12 @@ public class StageTests : GameTest
         Assert.InRange(pressed, 3f, 20f);
         Assert.True(held > pressed * 2f, held + " vs " + pressed);
         Assert.True(P.IsGrounded);
+
+        // The run clip's footstep event: the character's footstep, the board rustle and the dust cloud.
+        P.SendMessage("PlayFootstep");
+        Assert.True(Reported("sound", "Tel_footstep"));
+        Assert.True(Reported("sound", "hoverboardRustle"));
+        Assert.True(P.playerFX.dustcloud.isPlaying);
 
         // J and K step through the unlocked characters, without wrapping.
         Assert.Equal("Tel", P.charInf.CharacterName);
@@ -327,7 +332,7 @@ public class StageTests : GameTest
         Do("hold Horizontal", "hold Jump", "wait 2.5");
         Assert.True(P.playerHov.isDrifting);
         Assert.True(P.isSpinning);
-        Assert.True(P.playerHov.DriftBoost > 70f, P.playerHov.DriftBoost + " v " + P.playerRB.velocity.magnitude + " " + P.transform.position);
+        Assert.True(P.playerHov.DriftBoost > 70f);
         Do("press Hoverboard Toggle");
         Assert.True(P.EnableHBoard);
 
@@ -352,6 +357,56 @@ public class StageTests : GameTest
         Do("release Horizontal", "release Crouch", "wait 0.05", "press Hoverboard Toggle", "wait 0.05");
         Assert.False(P.EnableHBoard);
         Assert.True(Reported("sound", "hovertoggle_off"));
+        NoErrors();
+    }
+
+    // ---------- job 14 ----------
+
+    [Fact]
+    public void ScoreChainsKillsBanksTricksAndMovesTheBankIntoTheScoreWithItsLabel()
+    {
+        Begin();
+        var score = ScoreManager.current;
+        score.FormTrick("RailLock", 10, 0f);
+        score.FormChain();
+        Wait(0.1f);
+        Assert.Equal((0, 0, 0), (score.scoreBank, score.currentScore, score.currentChain));
+
+        // Kills chain; a faster chain rate than the scene's 0.1 s lets the meter empty within the test.
+        score.chainRate = 0.01f;
+        var second = Object.Instantiate(SessionTarget.gameObject, new Vector3(10, 2, 12), Quaternion.identity).GetComponent<Target>();
+        Punch();
+        SessionTarget.RecieveDamage(100, true);
+        Wait(0.05f);
+        Assert.Equal("1 Hit! (+5)", score.comboNameText.text);
+        second.RecieveDamage(100, true);
+        Wait(0.05f);
+        Assert.Equal("2 Chain!! (+20)", score.comboNameText.text);
+        Assert.Equal(2, score.currentChain);
+
+        // Tricks bank their points; a trick of another rate does not lose its points to the running one.
+        score.FormTrick("Slingshot", 15, 0f);
+        score.FormTrick("Cyclone", 1, 0.05f);
+        score.FormTrick("Soulgrind", 1, 0.08f);
+        Assert.Equal(42, score.scoreBank);
+        Wait(1f);
+        Assert.Equal(0, score.currentScore);
+        Assert.True(score.comboDisplayAnim.GetBool("isOn"));
+
+        // After displayLength the bank moves into the score with its label; the chain has run out meanwhile.
+        Wait(2f);
+        Assert.Equal((0, 42), (score.scoreBank, score.currentScore));
+        Assert.Equal("Ok!", score.comboNameText.text);
+        Assert.Equal("42", score.scoreText.text);
+        Assert.Equal(42, GameManager.instance.currentStageScore);
+        Assert.Equal((0, 0f), (score.currentChain, score.chainMeter.fillAmount));
+        Assert.False(score.comboDisplayAnim.GetBool("isOn"));
+
+        // A bank of exactly 100 is "Good!".
+        for (int i = 0; i < 10; i++) score.FormTrick("RailLock", 10, 0f);
+        Wait(3.5f);
+        Assert.Equal(142, score.currentScore);
+        Assert.Equal("Good!", score.comboNameText.text);
         NoErrors();
     }
 }
