@@ -32,7 +32,7 @@ public static partial class Common
         c.AvatarFlag = flag;
         c.startLocked = locked;
         c.MenuPotrait = Build.Sprite(name + "_portrait");
-        c.PlayerModel = PlayerModel(name);
+        c.PlayerModel = PlayerModel(c);
         c.GroundOffset = 1f;
         c.HoverOffset = 0.6f;
         c.footstep = Build.Clip(name + "_footstep", 0.2f);
@@ -44,11 +44,23 @@ public static partial class Common
         c.HoverInit = Build.Clip(name + "_hoverInit");
         c.HoverDisable = Build.Clip(name + "_hoverDisable");
         c.HoverSprint = Build.Clip(name + "_hoverSprint");
+        // Movement stats that the asset defaults leave too small to board, drift or air dash, or (a jump of 10
+        // stays within the ground check's reach for the first steps) to hold a jump higher.
+        c.ftJumpStrength = 60;
+        c.MaxSpeed = 350f;
+        c.AccelerationRate = 5;
+        c.DriftBoostRate = 2f;
+        c.DriftTurnDrag = 50;
+        c.HoverTurnDrag = 10f;
+        c.DriftBoostMax = 100f;
+        c.MaxJumps = 2;
     });
 
-    /// <summary>A character's model: an Animator, its PlayerVisual, a renderer and the hoverboard trail.</summary>
-    static GameObject PlayerModel(string name) => Build.Prefab("model_" + name, go =>
+    /// <summary>A character's model: an Animator, its PlayerVisual, a renderer, the hoverboard trail and the
+    /// CharacterSound that its clips' footstep events call.</summary>
+    static GameObject PlayerModel(CharacterInfo character) => Build.Prefab("model_" + character.CharacterName, go =>
     {
+        Build.Add<CharacterSound>(go, s => { s.character = character; s.climbStep = Build.Clip("climbStep", 0.2f); });
         var anim = Build.Add<Animator>(go);
         Build.Add<MeshRenderer>(go);
         var trail = Build.Obj("hoverTrail", go.transform);

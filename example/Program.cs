@@ -25,7 +25,7 @@ public static class Program
     }
 }
 
-/// <summary>The commands the host reads: wait, press, hold, release, click, show.</summary>
+/// <summary>The commands the host reads: wait, press, hold, release, click, show, event.</summary>
 public static class Commands
 {
     public const float Frame = 1f / 60f;
@@ -46,6 +46,7 @@ public static class Commands
             case "release": EngineHost.Release(arg); break;
             case "click": Click(arg, hasValue ? value : (float?)null); break;
             case "show": Show(output); break;
+            case "event": AnimationEvent(arg); break;
             default: output.WriteLine("unknown command: " + parts[0]); break;
         }
     }
@@ -53,6 +54,15 @@ public static class Commands
     public static void Wait(float seconds)
     {
         for (int i = 0; i < Mathf.RoundToInt(seconds / Frame) && !EngineHost.QuitRequested; i++) EngineHost.Step(Frame);
+    }
+
+    /// <summary>Calls what the player's animation clips would at an event (Attack, PlayFootstep, ...):
+    /// the method of that name on the model, where the Animator is, and on the player.</summary>
+    public static void AnimationEvent(string method)
+    {
+        var p = Player.current;
+        if (p.playerModel) p.playerModel.SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+        p.gameObject.SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>Clicks the named button, or sets the named slider, of the current scene.</summary>
@@ -78,6 +88,7 @@ public static class Commands
         var p = Player.current;
         if (p)
             output.WriteLine("  player " + p.charInf?.CharacterName + " at " + p.transform.position + " health " + p.Health + " armor " + p.Armor
-                + " karma " + p.currentKarma + " hoverboard " + p.EnableHBoard + " grounded " + p.IsGrounded);
+                + " karma " + p.currentKarma + " hoverboard " + p.EnableHBoard + " grounded " + p.IsGrounded
+                + " weapon " + p.playerWep.weapons[p.playerWep.currentWeapon]?.weaponInf?.WeaponName + " level " + p.playerWep.currentWeaponLvl);
     }
 }

@@ -107,8 +107,6 @@ public static class Stage
         var fistCombat = Build.Add<FistCombat>(go);
         Build.Add<Mover>(go); // a node Rail hands the player to it
         Build.Add<WickWeapon>(Build.Obj("WickWeapon", t), Common.Curses);
-        // Footsteps are animation events; the host calls them. See the report: character is not handed on by SetCharacter.
-        Build.Add<CharacterSound>(go, s => { s.character = Common.Characters[1]; s.climbStep = Build.Clip("climbStep", 0.2f); });
         Build.Obj("CameraFollow", t, new Vector3(0, 3, 0));
 
         var drift = Build.Obj("DriftMeter", t, new Vector3(0, -1.5f, -2));
@@ -436,18 +434,5 @@ public static partial class Common
     static partial void MoreResources()
     {
         EngineHost.AddResource("resource_player/Player", Stage.PlayerPrefab);
-        // Movement stats of the character bank that the asset defaults leave too small to board, drift or air dash,
-        // or (a jump of 10 stays within the ground check's reach for the first steps) to hold a jump higher.
-        foreach (var c in Characters)
-        {
-            c.ftJumpStrength = 60;
-            c.MaxSpeed = 350f;
-            c.AccelerationRate = 5;
-            c.DriftBoostRate = 2f;
-            c.DriftTurnDrag = 50;
-            c.HoverTurnDrag = 10f;
-            c.DriftBoostMax = 100f;
-            c.MaxJumps = 2;
-        }
     }
 }

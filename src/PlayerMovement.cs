@@ -92,8 +92,6 @@ public class PlayerMovement : MonoBehaviour {
             //Movement
             horiz = gm.horiz;
             vert = gm.vert;
-            // Sprint reads the crouch axis, so the same button crouches on the board and sprints
-            // on foot.
             sprint = gm.sprint;
             jump = gm.jump;
             focus = gm.focus;

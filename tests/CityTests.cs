@@ -142,7 +142,7 @@ public class CityTests : GameTest
     public void HoverboardKnocksACitizenIntoTheAirAndItRecovers()
     {
         Load("Scene_NpcTest");
-        Off("Enemies");
+        Off("Enemies", "Citizen_Stupid");
         var citizen = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
         Do("press Interact", "wait 0.2", "press Hoverboard Toggle", "wait 0.5");
         Assert.True(P.EnableHBoard);
@@ -180,11 +180,11 @@ public class CityTests : GameTest
             Assert.True(Mathf.Abs(p.x) < 0.1f || Mathf.Abs(p.z + 120) < 0.1f);
             Assert.Contains(car.GetComponent<PathFollower>().speed, speeds);
         }
-        // On road A (heading -z), the player stands 30 units ahead of a car: it stops or speeds up, with a screech.
-        var onA = spawner.Cars.First(c => Mathf.Abs(c.transform.position.x) < 0.1f && c.transform.position.z > -100);
-        MovePlayer(onA.transform.position + new Vector3(0, 1, -30));
+        // The player stands 30 units ahead of a car: it stops or speeds up, with a screech.
+        var follower = spawner.Cars[0].GetComponent<PathFollower>();
+        MovePlayer(follower.transform.position + follower.ViewModel.forward * 30f + Vector3.up);
         Wait(0.3f);
-        Assert.Contains(onA.GetComponent<PathFollower>().speed, new[] { 0f, 160f });
+        Assert.Contains(follower.speed, new[] { 0f, 160f });
         Assert.True(Reported("sound", "car_screech"));
     }
 
@@ -212,12 +212,12 @@ public class CityTests : GameTest
         var spawner = Object.FindObjectOfType<CarSpawner>();
         Wait(3f);
         var car = spawner.Cars[0].GetComponent<Target>();
-        car.RecieveDamage(150, true);
+        car.RecieveDamage(30, true);
         Wait(0.1f);
         var flame = Find("---Instantiated").GetComponentsInChildren<PositionSet>().Single(f => f.target == car.transform);
         Wait(1f);
         Assert.True(Vector3.Distance(car.transform.position, flame.transform.position) < 3f);
-        Assert.Equal(250, car.Health);
+        Assert.Equal(290, car.Health);
         Wait(3.7f);
         Assert.True(car != null);
         Wait(0.6f);

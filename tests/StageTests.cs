@@ -162,11 +162,11 @@ public class StageTests : GameTest
         Assert.Contains(EngineHost.Log, l => l == "sound: Tel_jump01" || l == "sound: Tel_jump02");
         float held = Peak("hold");
         Assert.InRange(pressed, 3f, 20f);
-        Assert.True(held > pressed * 2f, held + " vs " + pressed);
+        Assert.True(held > pressed * 2f);
         Assert.True(P.IsGrounded);
 
         // The run clip's footstep event: the character's footstep, the board rustle and the dust cloud.
-        P.SendMessage("PlayFootstep");
+        P.playerModel.SendMessage("PlayFootstep");
         Assert.True(Reported("sound", "Tel_footstep"));
         Assert.True(Reported("sound", "hoverboardRustle"));
         Assert.True(P.playerFX.dustcloud.isPlaying);
@@ -249,16 +249,16 @@ public class StageTests : GameTest
         Assert.True(Climbing);
         Assert.Equal(90f, P.transform.eulerAngles.y, 1);
 
-        Vector3 Climb(string axis, float value, float seconds)
+        Vector3 Climb(string hold, string seconds)
         {
             var from = P.transform.position;
-            Do("hold " + axis + " " + value.ToString(System.Globalization.CultureInfo.InvariantCulture), "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "release " + axis);
+            Do("hold " + hold, "wait " + seconds, "release " + hold.Split(' ')[0]);
             return P.transform.position - from;
         }
-        Assert.Equal(6f, Climb("Vertical", 1, 0.5f).y, 1);
+        Assert.Equal(6f, Climb("Vertical", "0.5").y, 1);
         Assert.True(P.playerRB.isKinematic);
-        Assert.Equal(-6f, Climb("Vertical", -1, 0.25f).y, 1);
-        var side = Climb("Horizontal", 1, 0.25f);
+        Assert.Equal(-6f, Climb("Vertical -1", "0.25").y, 1);
+        var side = Climb("Horizontal", "0.25");
         Assert.Equal(-2f, side.z, 1);
         Assert.Equal(0f, side.y, 1);
 
