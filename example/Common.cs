@@ -96,7 +96,7 @@ public static partial class Common
             Build.Add<ObjectPool>(go, p => p.objects = PoolObjects())));
         EngineHost.AddResource("resource_audio/AudioObj", () => Build.Prefab("AudioObj", go => Build.Source(go)));
         EngineHost.AddResource("resource_textMesh/3DtextDisp", () => Build.Prefab("3DtextDisp", go => { Build.Add<TextMesh>(go); Build.Add<DmgNum>(go); }));
-        EngineHost.AddResource("resource_effects/particles/particle_flame", () => Build.Prefab("particle_flame", go => Build.Add<ParticleSystem>(go)));
+        EngineHost.AddResource("resource_effects/particles/particle_flame", () => Build.Prefab("particle_flame", go => { Build.Add<ParticleSystem>(go); Build.Add<PositionSet>(go); }));
         MoreResources();
     }
 

@@ -1,6 +1,6 @@
 // Scene_NpcTest (stage 2, the city): the stage base, then the enemies, the citizens with their phone booth,
 // the traffic (car spawner, car prefabs, two paths under "---Instantiated") and the police fortress.
-using System;
+using System.Collections.Generic;
 using System.Linq;
 using PathCreation;
 using UnityEngine;
@@ -70,6 +70,7 @@ public static partial class Scenes
     /// <summary>A trigger tagged "target" inside a body whose own tag other scripts read (citizens, cars), for the weapons' casts.</summary>
     static void CityHitbox(Transform parent, Vector3 size) => Build.Box("Hitbox", parent, Vector3.zero, size, trigger: true, tag: "target");
 
+    /// <summary>A follower that hands its body to physics only within 30 units, so patrols and nav chases run until then.</summary>
     static TargetFollowerAI CityFollower(Target t, TargetMover mov, params Transform[] waypoints) =>
         Build.Add<TargetFollowerAI>(t.gameObject, a => { a.targetMov = mov; a.navSwitchRadius = 30f; a.waypoints = waypoints; });
 
@@ -192,7 +193,7 @@ public static partial class Scenes
         {
             b.maxIssue = 100f;
             b.issueRate = 2f;
-            b.citizenUsers = new System.Collections.Generic.List<GameObject>();
+            b.citizenUsers = new List<GameObject>();
             b.aSrc = Build.Add<AudioSource>(booth, a => { a.playOnAwake = false; a.clip = alert; });
             b.boothPhases = new[] { Build.Clip("booth_ring"), Build.Clip("booth_medium"), Build.Clip("booth_max") };
             b.boothAlertLoop = alert;
@@ -352,7 +353,7 @@ public static partial class Scenes
 
 public static partial class Common
 {
-    static partial void MorePoolObjects(System.Collections.Generic.List<GameObject> objects) => objects.Add(EnemyProjectile);
+    static partial void MorePoolObjects(List<GameObject> objects) => objects.Add(EnemyProjectile);
 
     static GameObject enemyProjectile;
 

@@ -100,7 +100,9 @@ public static class Stage
         var fol = Build.Add<PlayerFollower>(go, f => f.GrindEffectObj = Build.Prefab("GrindEffect", g => Build.Add<ParticleSystem>(g, p => { var m = p.main; m.playOnAwake = false; })));
         var wep = Build.Add<Weapon>(go, w =>
         {
+            // Slot 0 holds the fists; the wheel's four other slots start empty.
             w.weapons = new List<WeaponSpecs> { new WeaponSpecs { weaponInf = Fists, WeaponLvl = 1 } };
+            w.weapons.AddRange(Enumerable.Range(0, 4).Select(i => new WeaponSpecs()));
             w.WeaponSounds = Build.Source(go);
         });
         var melee = Build.Add<MeleeWeapon>(go, m => m.enabled = false);

@@ -104,7 +104,7 @@ public class CityTests : GameTest
         Wait(0.05f);
         Assert.Contains(walker.spriteRend.sprite, walker.citizenSprite.runningAway.Concat(walker.citizenSprite.runningRight)
             .Concat(walker.citizenSprite.runningTowards).Concat(walker.citizenSprite.runningLeft));
-        Assert.Equal(2, P.playerWep.weapons.Count);
+        Assert.Equal("Blaster", P.playerWep.weapons[1].weaponInf.WeaponName);
 
         Do("press Interact", "press Alpha1");
         Wait(3f);
@@ -238,21 +238,21 @@ public class CityTests : GameTest
         Wait(0.5f);
         Assert.Equal(0, n.currentNotoreity);
         Assert.Equal(new[] { true, false, false, false, false }, n.stars.Select(s => s.sprite == n.filledStar));
-        Assert.Equal(1, Count("star01"));
+        Assert.Equal(1, Count(n.starSFX[0].name));
         Assert.Empty(fortress.spawner.spawnedNpcs);
 
         n.RecieveInfluence(n.maxInfluence);
         Wait(0.1f);
         Assert.Equal(1, n.currentNotoreity);
         Assert.Equal(new[] { true, true, false, false, false }, n.stars.Select(s => s.sprite == n.filledStar));
-        Assert.Equal(1, Count("star02"));
+        Assert.Equal(1, Count(n.starSFX[1].name));
         Assert.Contains("openHatch", fortress.fortAnim.Triggers);
         Assert.Single(fortress.spawner.spawnedNpcs);
         Wait(2f);
         Assert.Equal(2, fortress.spawner.spawnedNpcs.Count);
         Wait(6f);
         Assert.Equal(fortress.maxSpawns, fortress.spawner.spawnedNpcs.Count);
-        Assert.Equal(1, Count("star01"));
+        Assert.Equal(1, Count(n.starSFX[0].name));
         Assert.All(fortress.spawner.spawnedNpcs, c => Assert.True(c.GetComponent<TargetFollowerAI>().isHuntingPlayer));
     }
 

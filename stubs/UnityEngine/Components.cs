@@ -53,7 +53,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
+        float m_volume = 1f;
+        public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
         public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
