@@ -32,7 +32,6 @@ namespace PathCreation
 
         public bool IsClosed => isClosed;
         public PathSpace Space => space;
-        public int NumAnchorPoints => anchors.Count;
 
         /// <summary>Roll of the path normals about the tangent, in degrees.</summary>
         public float GlobalNormalsAngle

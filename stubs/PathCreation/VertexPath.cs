@@ -71,18 +71,10 @@ namespace PathCreation
         /// <summary>Total length along the curve (including the closing stretch of a closed path).</summary>
         public float length => isClosed ? cumulative[points.Length] : cumulative[points.Length - 1];
 
-        public int NumPoints => points.Length;
-
         public Vector3 GetPointAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
         {
             Locate(dst, endOfPathInstruction, out int a, out int b, out float f);
             return ToWorldPoint(points[a] + (points[b] - points[a]) * f);
-        }
-
-        public Vector3 GetDirectionAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
-        {
-            Locate(dst, endOfPathInstruction, out int a, out int b, out float f);
-            return ToWorldDir(Vector3.Lerp(tangents[a], tangents[b], f)).normalized;
         }
 
         public Quaternion GetRotationAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)

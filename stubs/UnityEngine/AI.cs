@@ -16,7 +16,6 @@ namespace UnityEngine.AI
         private bool m_hasPath;
 
         public bool isOnNavMesh { get { return true; } }
-        public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
 
         public bool SetDestination(Vector3 target)
         {

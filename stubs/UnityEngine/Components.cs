@@ -21,7 +21,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
     }
 
     // ---------- Audio ----------
@@ -34,9 +33,6 @@ namespace UnityEngine
         private int m_frequency = 44100;
 
         public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
-        public int samples { get { return m_samples; } }
-        public int channels { get { return m_channels; } }
-        public int frequency { get { return m_frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -262,7 +258,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetInt(string name, int value) { ints[name] = value; }
-        public int GetInt(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
     }
 
     public class Texture : Object { }
@@ -329,7 +324,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class TrailRenderer : Renderer
@@ -340,7 +334,6 @@ namespace UnityEngine
         public float endWidth = 1f;
         public int numCapVertices;
 
-        public int positionCount { get { return positions.Count; } }
         public void AddPosition(Vector3 position) { positions.Add(position); }
     }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
         public string name { get; set; } = "";
 
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -28,9 +27,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, null, null, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, null, null, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null, true);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent, true);
 
@@ -39,7 +35,6 @@ namespace UnityEngine
         {
             if (obj) Engine.destroyQueue.Add((obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -60,12 +55,9 @@ namespace UnityEngine
         internal bool engineAwoken;
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
         public new string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
         public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
@@ -128,21 +120,13 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.stack.Count > 0 && c.stack.Last() == routine).ToList()) c.Stop();
-        }
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToList()) c.Stop();
         }
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1f));
         public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.name == methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -168,7 +152,6 @@ namespace UnityEngine
         public int layer;
         public bool isStatic;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -219,7 +202,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
         public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
-        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             tf.Hierarchy().Where(t => includeInactive || t.go.activeInHierarchy || !live)
@@ -242,9 +224,6 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Engine.Scene().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.Scene().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Scene().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public enum Space { World, Self }
@@ -273,8 +252,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -301,11 +278,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t._parent) if (t == p) return true;
-            return false;
-        }
 
         public Vector3 position
         {
@@ -318,7 +290,6 @@ namespace UnityEngine
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
@@ -336,11 +307,8 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
 
         public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * t : t;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(euler);
@@ -348,36 +316,17 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? rotation * axis : axis);
-            rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             var d = worldPosition - position;
             if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToList()) c.SetParent(null, true);
-        }
     }
 
     // ---------- coroutines and yields ----------
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public class CustomYieldInstruction : IEnumerator
     {
         public virtual bool keepWaiting => false;
@@ -404,8 +353,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
     }
     public sealed class Coroutine : YieldInstruction
     {
@@ -472,7 +419,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount;
-        public static float smoothDeltaTime => deltaTime;
     }
 
     public enum KeyCode
@@ -489,9 +435,6 @@ namespace UnityEngine
     {
         internal static Dictionary<string, float> held = new Dictionary<string, float>();
         internal static HashSet<string> down = new HashSet<string>(), up = new HashSet<string>(), pressOnly = new HashSet<string>();
-        public static Vector3 mousePosition;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool anyKey => held.Count > 0;
         public static float GetAxis(string axisName) => held.TryGetValue(axisName, out var v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetButton(string buttonName) => held.ContainsKey(buttonName);
@@ -499,9 +442,6 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
         public static bool GetKey(KeyCode key) => GetButton(key.ToString());
         public static bool GetKeyDown(KeyCode key) => GetButtonDown(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => GetButtonUp(key.ToString());
-        public static bool GetKey(string name) => GetButton(name);
-        public static bool GetKeyDown(string name) => GetButtonDown(name);
         public static string[] GetJoystickNames() => new string[0];
     }
 
@@ -510,14 +450,9 @@ namespace UnityEngine
         internal static Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
-        public static void SetString(string key, string value) => prefs[key] = value;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => prefs.Remove(key);
-        public static void DeleteAll() => prefs.Clear();
-        public static void Save() { }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
@@ -526,7 +461,6 @@ namespace UnityEngine
         public static CursorLockMode lockState;
         public static bool visible = true;
     }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
     public static class Screen
     {
         public static int width = 1920, height = 1080;
@@ -540,7 +474,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static bool isPlaying => true;
         public static void OpenURL(string url) => EngineHost.Report("url", url);
         public static void Quit() { EngineHost.QuitRequested = true; EngineHost.Report("quit", "Application.Quit"); }
     }
@@ -550,8 +483,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => EngineHost.Report("warning", message?.ToString());
         public static void LogError(object message) => EngineHost.Report("error", message?.ToString());
         public static void LogException(Exception e) => EngineHost.Report("error", e.ToString());
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
     }
 
     public static class Resources
@@ -578,7 +509,7 @@ namespace UnityEngine
     public class PropertyAttribute : Attribute { }
     public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } }
     public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
@@ -896,10 +827,6 @@ namespace UnityEngine
             finally { Engine.building = was; }
         }
         public static void Step(float dt = 1f / 60f) => Engine.Frame(dt);
-        public static void Run(float seconds, float dt = 1f / 60f)
-        {
-            for (float t = 0; t < seconds - 1e-5f; t += dt) Step(dt);
-        }
         public static void Press(string name) { Input.down.Add(name); Input.held[name] = 1f; Input.pressOnly.Add(name); }
         public static void Hold(string name, float value = 1f) { if (!Input.held.ContainsKey(name)) Input.down.Add(name); Input.held[name] = value; Input.pressOnly.Remove(name); }
         public static void Release(string name) { if (Input.held.Remove(name)) Input.up.Add(name); Input.pressOnly.Remove(name); }
@@ -929,7 +856,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => name != null;
     }
     public static class SceneManager
     {
@@ -958,10 +884,8 @@ namespace UnityEngine.SceneManagement
             return new Scene { name = s.name, buildIndex = s.index };
         }
         public static Scene GetActiveScene() => active;
-        public static int sceneCountInBuildSettings => scenes.Count;
         public static void LoadScene(string sceneName) => Queue(Get(sceneName), null, 0);
         public static void LoadScene(int sceneBuildIndex) => Queue(Get(sceneBuildIndex), null, 0);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(Get(sceneName), new AsyncOperation(), 1);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(Get(sceneBuildIndex), new AsyncOperation(), 1);
         static AsyncOperation Queue(Scene s, AsyncOperation op, int frames)
         {

@@ -38,18 +38,6 @@ namespace UnityEngine
         internal override Bounds Box() => LocalBox(center, size);
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Bounds Box()
-        {
-            Vector3 s = transform.lossyScale;
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * r);
-        }
-    }
-
     public class CapsuleCollider : Collider
     {
         public Vector3 center;
@@ -123,8 +111,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : collider != null ? collider.transform : null; } }
     }
 
     public struct ContactPoint
@@ -140,10 +126,7 @@ namespace UnityEngine
         public Rigidbody rigidbody;
         public Vector3 relativeVelocity, impulse;
         public ContactPoint[] contacts = new ContactPoint[0];
-        public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int i) => contacts[i];
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public static class Physics
@@ -225,19 +208,13 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => First(Cast(origin, 0f, direction, maxDistance, layerMask, q, false), out hitInfo);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Raycast(origin, direction, out _, maxDistance, layerMask, q);
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, q);
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Linecast(start, end, out _, layerMask, q);
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => First(Cast(origin, radius, direction, maxDistance, layerMask, q, false), out hitInfo);
         // As in Unity, colliders the sphere overlaps at the start come back with distance 0.
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Cast(origin, radius, direction, maxDistance, layerMask, q, true).ToArray();
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, 0f, direction, maxDistance, layerMask, q, false).ToArray();
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
