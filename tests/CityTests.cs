@@ -5,9 +5,7 @@ using Xunit;
 /// <summary>Scene_NpcTest: enemies (job 21), citizens and booths (22), cars (23), police (24).</summary>
 public class CityTests : GameTest
 {
-    static Player P => Player.current;
     static void Off(params string[] names) { foreach (var n in names) Find(n).SetActive(false); }
-    static void MovePlayer(Vector3 to) { P.transform.position = to; P.playerRB.velocity = Vector3.zero; }
     static int Count(string sound) => EngineHost.Log.Count(l => l == "sound: " + sound);
 
     // ---------- job 21: enemies ----------
@@ -78,7 +76,7 @@ public class CityTests : GameTest
         Wait(2.5f);
         Assert.True(turret.isLockedOn);
         Assert.False(turret.isDisabled);
-        MovePlayer(new Vector3(0, 2, 200));
+        Put(new Vector3(0, 2, 200));
         Wait(4.5f);
         Assert.False(turret.isDisabled);
         int shots = Count("turret_shot");
@@ -156,7 +154,7 @@ public class CityTests : GameTest
         Assert.Equal(1, Count("destructible_dmg"));
         Assert.True(citizen.aiRefreshBuffer);
         // Off the board's reach it lands, and 2.5 s later walks again.
-        MovePlayer(new Vector3(0, 3, 60));
+        Put(new Vector3(0, 3, 60));
         Wait(4.5f);
         Assert.False(citizen.aiRefreshBuffer);
         Assert.True(citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
@@ -182,7 +180,7 @@ public class CityTests : GameTest
         }
         // The player stands 30 units ahead of a car: it stops or speeds up, with a screech.
         var follower = spawner.Cars[0].GetComponent<PathFollower>();
-        MovePlayer(follower.transform.position + follower.ViewModel.forward * 30f + Vector3.up);
+        Put(follower.transform.position + follower.ViewModel.forward * 30f + Vector3.up);
         Wait(0.3f);
         Assert.Contains(follower.speed, new[] { 0f, 160f });
         Assert.True(Reported("sound", "car_screech"));

@@ -6,12 +6,10 @@ using Xunit;
 
 public class CombatTests : GameTest
 {
-    static Player P => Player.current;
     static Weapon Wep => P.playerWep;
     static Target T(string name) => Find(name).GetComponent<Target>();
     static WeaponType Bank(string name) => Common.Weapons.First(w => w.WeaponName == name);
     static bool Pooled(string prefab) => ObjectPool.current.objectLists.SelectMany(l => l).Any(o => o.activeSelf && o.name.StartsWith(prefab));
-    static void NoErrors() => Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("error"));
 
     /// <summary>Loads stage 1, sends the shop's commands, confirms it and skips the dialog that follows.</summary>
     static void Begin(params string[] shop)
@@ -27,12 +25,6 @@ public class CombatTests : GameTest
         "release Vertical", "hold Horizontal", "wait 1.2", "release Horizontal", "wait 0.3");
 
     static void Take(int slot) => Do("press Alpha" + slot, "wait 0.6");
-
-    static void Put(Vector3 at)
-    {
-        P.transform.position = at;
-        P.playerRB.velocity = Vector3.zero;
-    }
 
     /// <summary>A fists attack: Fire1, then the hit event its animation sends; returns the damage dealt to target.</summary>
     static int Punch(Target target)

@@ -32,4 +32,13 @@ public abstract class GameTest
     protected static bool Reported(string kind, string text) => EngineHost.Log.Contains(kind + ": " + text);
     protected static GameObject Find(string name) => EngineHost.SceneObjects.FirstOrDefault(g => g.name == name);
     protected static string Scene => SceneManager.GetActiveScene().name;
+    protected static Player P => Player.current;
+    protected static void NoErrors() => Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("error"));
+
+    /// <summary>Places the player, at rest, as a test's shortcut to walking there.</summary>
+    protected static void Put(Vector3 at)
+    {
+        P.transform.position = at;
+        P.playerRB.velocity = Vector3.zero;
+    }
 }

@@ -6,7 +6,6 @@ using Xunit;
 
 public class PropsTests : GameTest
 {
-    static Player P => Player.current;
     static CameraFollowTELRILIN Cam => CameraFollowTELRILIN.current;
     static Vector3 At(string name) => Find(name).transform.position;
     static string Combo => Find("ComboName").GetComponent<Text>().text;
@@ -17,12 +16,6 @@ public class PropsTests : GameTest
         Load("Scene_GlacierPark");
         Do("wait 0.2", "press Interact", "wait 0.2");
         if (!P.playerMov.enabled) Do("press Cancel", "wait 0.2");
-    }
-
-    static void Put(Vector3 position)
-    {
-        P.transform.position = position;
-        P.playerRB.velocity = Vector3.zero;
     }
 
     static void WalkPast(float x)

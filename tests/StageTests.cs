@@ -5,7 +5,6 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-    static Player P => Player.current;
     static Target SessionTarget => Find("SessionTarget").GetComponent<Target>();
 
     /// <summary>
@@ -30,7 +29,6 @@ public class StageTests : GameTest
         P.playerFists.Attack();
     }
 
-    static void NoErrors() => Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("error"));
 
     // ---------- job 8 ----------
 
