@@ -27,8 +27,8 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent, true);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
@@ -624,16 +624,9 @@ namespace UnityEngine
         }
 
         // ----- cloning -----
-        internal static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent, bool worldStays)
+        internal static Object Clone(Object original, Vector3 pos, Quaternion rot, Transform parent)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)RuntimeHelpers.GetUninitializedObject(so.GetType());
-                foreach (var f in Fields(so.GetType(), false)) f.SetValue(copy, f.GetValue(so));
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             var srcGo = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             bool was = building;
@@ -649,14 +642,9 @@ namespace UnityEngine
             finally { building = was; }
             root.name = srcGo.name + "(Clone)";
             var rt = root.transform;
-            if (parent != null)
-            {
-                rt._parent = parent; parent.children.Add(rt);
-                if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
-                else if (worldStays) { rt.position = srcGo.transform.position; rt.rotation = srcGo.transform.rotation; }
-            }
-            else if (pos.HasValue) { rt.localPosition = pos.Value; rt.localRotation = rot.Value; }
-            else { rt.localPosition = srcGo.transform.position; rt.localRotation = srcGo.transform.rotation; }
+            if (parent != null) { rt._parent = parent; parent.children.Add(rt); }
+            rt.position = pos;
+            rt.rotation = rot;
             if (!building) foreach (var t in rt.Hierarchy().ToList()) Wake(t.go);
             return (Object)map[original];
         }
@@ -678,18 +666,18 @@ namespace UnityEngine
             return g;
         }
         static bool IsEngineType(Type t) => t.Assembly == typeof(Engine).Assembly;
-        static IEnumerable<FieldInfo> Fields(Type t, bool serializedOnly)
+        static IEnumerable<FieldInfo> SerializedFields(Type t)
         {
             for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(Behaviour) && b != typeof(Component) && b != typeof(Object) && b != typeof(object); b = b.BaseType)
                 foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (serializedOnly && !IsEngineType(b) && (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))) continue;
+                    if (!IsEngineType(b) && (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))) continue;
                     yield return f;
                 }
         }
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
-            foreach (var f in Fields(src.GetType(), true))
+            foreach (var f in SerializedFields(src.GetType()))
                 f.SetValue(dst, CopyValue(f.GetValue(src), map));
         }
         static object CopyValue(object v, Dictionary<object, object> map)
