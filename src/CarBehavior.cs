@@ -220,8 +220,9 @@ public class CarBehavior : MonoBehaviour
             behaviorFlag = 0;
         }
         currentSpeed = speed;
-        // Cancels a pending honk, but HonkBuffer stays true, so this car will not honk again.
+        // Cancels a pending honk and lets the car honk again.
         StopCoroutine("HonkAtEm");
+        HonkBuffer = false;
         ScreechIt = true;
         isAggro = false;
         yield return null;

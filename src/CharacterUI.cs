@@ -295,8 +295,10 @@ public class CharacterUI : MonoBehaviour
 
     public void HeatBarUpdate(float chargeValue) {
 
-        // Fill is charge over the current weapon's maxEnergy, for example 30 of 60 gives 0.5.
-        overHeatBars[1].fillAmount = chargeValue / playerWep.weapons[playerWep.currentWeapon].weaponInf.maxEnergy;
+        // Fill is charge over the current weapon's maxEnergy, for example 30 of 60 gives 0.5; a weapon
+        // without heat shows an empty bar.
+        float maxEnergy = playerWep.weapons[playerWep.currentWeapon].weaponInf.maxEnergy;
+        overHeatBars[1].fillAmount = maxEnergy > 0 ? chargeValue / maxEnergy : 0;
 
         if (chargeValue > 0) {
             if (alphaEmission < 1) {

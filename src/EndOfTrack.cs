@@ -8,10 +8,10 @@ public class EndOfTrack : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            // The player needs a PlayerHoverBoard. Finnish is sent to every script on it, and the
-            // stage resets 3 s later.
+            // The player needs a PlayerHoverBoard. The stage's timer finishes, and the stage resets
+            // 3 s later.
             other.GetComponent<PlayerHoverBoard>().enabled = false;
-            other.SendMessage("Finnish");
+            Timer.current.Finnish();
             FindObjectOfType<GameManager>();
             Invoke("DelayToWin", 3);
 

@@ -23,7 +23,6 @@ public class EventTrigger : MonoBehaviour
         if (hasInit is false && other.CompareTag("Player"))
         {
             initialEvent.Invoke();
-            // Nothing here sets isDisabled back to false.
             triggerFieldAnim.SetBool("isDisabled", true);
             StartCoroutine("InitEvent");
             hasInit = true;
@@ -36,6 +35,7 @@ public class EventTrigger : MonoBehaviour
         if (refreshTrigger)
         {
             yield return new WaitForSeconds(refreshTimer);
+            triggerFieldAnim.SetBool("isDisabled", false);
             hasInit = false;
         }
     }

@@ -224,6 +224,7 @@ public class Player : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.J) && currentCharacter > 0) { currentCharacter--; SetCharacter(); }
         if (Input.GetKeyDown(KeyCode.K) && currentCharacter < charInfSet.Length - 1) { currentCharacter++; SetCharacter(); }
         isDrifting = playerHov.isDrifting;
+        camInf.isDrifting = isDrifting;
         HoverOffset = charInf.HoverOffset;
         GroundOffset = charInf.GroundOffset;
         var effectSpace = HoverboardTrail.GetComponent<ParticleSystem>().main;

@@ -195,9 +195,8 @@ public class Weapon : MonoBehaviour
             if (wep.WeaponHeat <= 0) { wep.isOverheating = false; }
         }
 
-        // The bar divides by maxEnergy, so weapons without heat leave it alone.
-        WeaponSpecs current = weapons[currentWeapon];
-        if (current.weaponInf.maxEnergy > 0 && charUI != null) { charUI.HeatBarUpdate(current.WeaponHeat); }
+        // A weapon without heat shows the bar as a cooled gun does.
+        if (charUI != null) { charUI.HeatBarUpdate(weapons[currentWeapon].WeaponHeat); }
     }
     #endregion
 

@@ -187,6 +187,28 @@ public class CityTests : GameTest
     }
 
     [Fact]
+    public void AStoppedCarHonksAgainAfterItsHonkWasCancelled()
+    {
+        Load("Scene_NpcTest");
+        Off("Enemies", "Citizens");
+        var spawner = Object.FindObjectOfType<CarSpawner>();
+        Wait(3f);
+        var car = spawner.Cars[0].GetComponent<CarBehavior>();
+        var block = new GameObject("Block") { tag = "bullet" };
+        block.AddComponent<BoxCollider>();
+        block.transform.position = car.transform.position + car.CarSight.right * 10f;
+        // A short stop: the cooldown after it cancels the pending honk.
+        Wait(0.1f);
+        block.SetActive(false);
+        Wait(3f);
+        EngineHost.Log.Clear();
+        block.transform.position = car.transform.position + car.CarSight.right * 10f;
+        block.SetActive(true);
+        Wait(7f);
+        Assert.True(Reported("sound", "car_honk"));
+    }
+
+    [Fact]
     public void NoMoreThanMaxCarsAndALostCarIsReplaced()
     {
         Load("Scene_NpcTest");

@@ -84,6 +84,9 @@ public class CombatTests : GameTest
         Assert.InRange(CharacterUI.current.overHeatBars[1].fillAmount, 0.2f, 0.4f);
         Assert.True(CharacterUI.current.expFillMeter.fillAmount > 0f);
 
+        Take(3);
+        Wait(0.1f);
+        Assert.Equal(0f, CharacterUI.current.overHeatBars[1].fillAmount);
         Take(2);
         Assert.Equal("Launcher", Wep.weapons[Wep.currentWeapon].weaponInf.WeaponName);
         NoErrors();

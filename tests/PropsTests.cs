@@ -194,7 +194,10 @@ public class PropsTests : GameTest
         Do("release Vertical");
         Assert.True(Find("WinGFX").activeSelf);
         Assert.False(P.playerHov.enabled);
+        string time = Timer.current.timerText.text;
         Wait(2.8f);
+        Assert.Equal(Color.red, Timer.current.timerText.color);
+        Assert.Equal(time, Timer.current.timerText.text);
         Assert.Single(EngineHost.Log, "scene: Scene_GlacierPark");
         Wait(0.3f);
         Assert.Equal(2, EngineHost.Log.Count(l => l == "scene: Scene_GlacierPark"));
@@ -226,6 +229,7 @@ public class PropsTests : GameTest
         Assert.True(Find("EventGate").activeSelf);
         Put(At("EventTrigger") + new Vector3(0, 0, -20));
         Wait(5f);
+        Assert.False(Find("TriggerField").GetComponent<Animator>().GetBool("isDisabled"));
         Put(At("EventTrigger"));
         Wait(0.2f);
         Assert.False(Find("EventGate").activeSelf);

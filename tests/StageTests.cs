@@ -331,6 +331,7 @@ public class StageTests : GameTest
         Assert.True(P.playerHov.isDrifting);
         Assert.True(P.isSpinning);
         Assert.True(P.playerHov.DriftBoost > 70f);
+        Assert.True(CameraFollowTELRILIN.current.camCounter > 15f);
         Do("press Hoverboard Toggle");
         Assert.True(P.EnableHBoard);
 
