@@ -35,12 +35,8 @@ public static partial class Scenes
             d.setTrigger = DialogEvent.DialogTriggers.emitByTrigger;
             d.cameraAdjust = 180f;
             var look = DialogLine("Guide", rilin, rilinFace, "Hey! Over here!");
-            look.DialogEvent.AddListener(() =>
-            {
-                var cam = CameraFollowTELRILIN.current;
-                cam.isDialog = true;
-                cam.CameraFollowObj.transform.SetParent(guide.transform);
-            });
+            // One public call, as an editor-wired listener makes; the follow object is the spawned player's, found when it runs.
+            look.DialogEvent.AddListener(() => CameraFollowTELRILIN.current.CameraFollowObj.transform.SetParent(guide.transform));
             d.dialog = new[]
             {
                 look,

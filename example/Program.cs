@@ -13,6 +13,7 @@ public static class Program
     {
         EngineHost.Reported += (kind, text) => { if (kind != "log") Console.WriteLine("[" + kind + "] " + text); };
         Scenes.Register();
+        EngineHost.KeepPrefsInFile();
         SceneManager.LoadScene("Scene_MainMenu");
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
@@ -21,11 +22,12 @@ public static class Program
             try { Commands.Run(line, Console.Out); }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
         }
+        PlayerPrefs.Save(); // as Unity saves them on quit
         return 0;
     }
 }
 
-/// <summary>The commands the host reads: wait, press, hold, release, click, show, event.</summary>
+/// <summary>The commands the host reads: wait, press, hold, release, click, hover, show, event.</summary>
 public static class Commands
 {
     public const float Frame = 1f / 60f;
@@ -45,6 +47,7 @@ public static class Commands
             case "hold": EngineHost.Hold(arg, value); break;
             case "release": EngineHost.Release(arg); break;
             case "click": Click(arg, hasValue ? value : (float?)null); break;
+            case "hover": Hover(arg); break;
             case "show": Show(output); break;
             case "event": AnimationEvent(arg); break;
             default: output.WriteLine("unknown command: " + parts[0]); break;
@@ -73,6 +76,14 @@ public static class Commands
         var slider = go.GetComponent<Slider>();
         if (slider) slider.value = value ?? slider.maxValue;
         else go.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>The pointer enters the named button of the current scene: its EventTrigger's pointer-enter listeners run.</summary>
+    public static void Hover(string name)
+    {
+        var go = EngineHost.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Button>());
+        if (go == null) throw new ArgumentException("no active button named " + name);
+        go.GetComponent<UnityEngine.EventSystems.EventTrigger>()?.pointerEnter.Invoke();
     }
 
     public static void Show(TextWriter output)

@@ -38,6 +38,9 @@ public static partial class Scenes
         Build.Button("FullScreen", settings, fx.ClickSound, menu.SelectFullScreen);
         Build.Button("Windowed", settings, fx.ClickSound, menu.SelectWindowed);
         Build.Button("SettingsBack", settings, fx.ClickSound, () => { menu.SettingsCanvas.SetActive(false); menu.MainMenuCanvas.SetActive(true); });
+        // Each button's EventTrigger plays the hover sound on pointer enter, as its click plays the click sound.
+        foreach (var b in root.GetComponentsInChildren<UnityEngine.UI.Button>())
+            Build.Add<UnityEngine.EventSystems.EventTrigger>(b.gameObject, t => t.pointerEnter.AddListener(fx.HoverSound));
         Build.Add<PlayerSettings>(Build.Obj("PlayerSettings"), p =>
         {
             Set(p, "masterMixer", Mixer);

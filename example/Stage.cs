@@ -157,6 +157,8 @@ public static class Stage
             c.UI_TargetReticle = reticle;
             c.unfocusedDistance = new Vector3(0, 3, 0);
             c.focusedDistance = new Vector3(3, 2, 0);
+            // The stage opens in the summon phase; leaving it (SummonStoreManager, DialogEvent.UnTrig) clears this.
+            c.isDialog = true;
         });
     }
 

@@ -33,6 +33,7 @@ public class DialogAudioTests : GameTest
         Assert.InRange(Shown.Length, 5, 15);
         Assert.StartsWith(Shown, first);
         Assert.Contains(EngineHost.Log, l => l.StartsWith("sound: vox_rilin"));
+        Assert.True(CameraFollowTELRILIN.current.isDialog);
         Assert.Equal(("Rilin", "face_rilin"), (Dm.ActorName.text, Dm.Facepic.sprite.name));
         Assert.False(Dm.dialogPrompt.activeSelf);
 
@@ -55,6 +56,7 @@ public class DialogAudioTests : GameTest
         Assert.Contains("close", Dm.dialogBox.GetComponent<Animator>().Triggers);
         Assert.Equal(2, Count("sound: dialogbox_enter"));
         Assert.False(CameraFollowTELRILIN.current.loopAroundPlayer);
+        Assert.False(CameraFollowTELRILIN.current.isDialog);
         Assert.True(Reported("sound", "music_intro"));
         Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("error"));
     }
@@ -71,14 +73,12 @@ public class DialogAudioTests : GameTest
         Assert.Equal("Guide", Dm.ActorName.text);
         Assert.True(Find("DialogTrigger").GetComponent<Animator>().GetBool("isDisabled"));
         // The first line's event turns the camera to the guide.
-        Assert.True(cam.isDialog);
         Assert.Same(Find("Guide").transform, cam.CameraFollowObj.transform.parent);
 
         Do("press Cancel", "wait 0.1");
         Assert.True(Reported("sound", "inspect"));
         Assert.Equal("", Shown);
         Assert.True(Find("ObjectiveText").activeSelf);
-        Assert.False(cam.isDialog);
         Assert.Same(player.transform, cam.CameraFollowObj.transform.parent);
         Assert.Equal(180f, cam.rotY);
         Assert.True(player.playerMov.enabled);

@@ -36,8 +36,7 @@ public class MenuTests : GameTest
     public void SupportLinksReportTheirUrlsAndButtonsSound()
     {
         Load("Scene_MainMenu");
-        Object.FindObjectOfType<ButtonFX>().HoverSound();
-        Do("click Support", "click Patreon", "click Twitter", "click Discord");
+        Do("hover Support", "click Support", "click Patreon", "click Twitter", "click Discord");
         Assert.True(Reported("sound", "menu_hover"));
         Assert.Equal(4, EngineHost.Log.Count(l => l == "sound: menu_click"));
         Assert.Equal(new[] { "https://www.patreon.com/examplestudio", "https://twitter.com/examplestudio", "https://discord.gg/exampleinvite" },

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -445,14 +446,33 @@ namespace UnityEngine
         public static string[] GetJoystickNames() => new string[0];
     }
 
+    /// <summary>Keys in memory; once the host names a file (EngineHost.KeepPrefsInFile) they are loaded from it and
+    /// Save writes them back, one "key=int:VALUE" or "key=float:VALUE" line each.</summary>
     public static class PlayerPrefs
     {
         internal static Dictionary<string, object> prefs = new Dictionary<string, object>();
+        internal static string file;
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
+        public static void Save()
+        {
+            if (file == null) return;
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(file)));
+            System.IO.File.WriteAllLines(file, prefs.Select(p => p.Key + "=" + (p.Value is int ? "int:" : "float:") + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+        }
+        internal static void Load()
+        {
+            if (!System.IO.File.Exists(file)) return;
+            foreach (var line in System.IO.File.ReadAllLines(file))
+            {
+                int eq = line.LastIndexOf('=');
+                var typed = line.Substring(eq + 1).Split(':');
+                prefs[line.Substring(0, eq)] = typed[0] == "int" ? int.Parse(typed[1], CultureInfo.InvariantCulture) : (object)float.Parse(typed[1], CultureInfo.InvariantCulture);
+            }
+        }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
@@ -819,6 +839,15 @@ namespace UnityEngine
         public static void Hold(string name, float value = 1f) { if (!Input.held.ContainsKey(name)) Input.down.Add(name); Input.held[name] = value; Input.pressOnly.Remove(name); }
         public static void Release(string name) { if (Input.held.Remove(name)) Input.up.Add(name); Input.pressOnly.Remove(name); }
         public static IEnumerable<GameObject> SceneObjects => Engine.Scene();
+        /// <summary>Keeps PlayerPrefs in a plain file, as a built game keeps them on disk: the file GAME_PREFS_FILE names,
+        /// else prefs.txt under the user's local application-data folder. Loads what it holds now.</summary>
+        public static void KeepPrefsInFile()
+        {
+            PlayerPrefs.file = Environment.GetEnvironmentVariable("GAME_PREFS_FILE")
+                ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                    Environment.SpecialFolderOption.DoNotVerify), "Game", "prefs.txt");
+            PlayerPrefs.Load();
+        }
         /// <summary>Clears every object, time, input, prefs and reports, for a fresh run.</summary>
         public static void Reset()
         {
