@@ -15,7 +15,6 @@ namespace PathCreation
     {
         List<Vector3> anchors;
         bool isClosed;
-        PathSpace space;
         float globalNormalsAngle;
         float autoControlLength = 0.3f;
         // Bumped on every change so a PathCreator knows to rebuild its VertexPath.
@@ -24,14 +23,12 @@ namespace PathCreation
         public BezierPath(IEnumerable<Vector3> points, bool isClosed = false, PathSpace space = PathSpace.xyz)
         {
             anchors = new List<Vector3>();
-            foreach (Vector3 p in points) anchors.Add(Flatten(p, space));
+            anchors.AddRange(points);
             if (anchors.Count == 0) throw new ArgumentException("BezierPath needs at least one point");
             this.isClosed = isClosed;
-            this.space = space;
         }
 
         public bool IsClosed => isClosed;
-        public PathSpace Space => space;
 
         /// <summary>Roll of the path normals about the tangent, in degrees.</summary>
         public float GlobalNormalsAngle
@@ -45,13 +42,6 @@ namespace PathCreation
         {
             get => autoControlLength;
             set { autoControlLength = Mathf.Max(value, 0.01f); version++; }
-        }
-
-        static Vector3 Flatten(Vector3 p, PathSpace s)
-        {
-            if (s == PathSpace.xy) p.z = 0;
-            else if (s == PathSpace.xz) p.y = 0;
-            return p;
         }
 
         internal int NumSegments => anchors.Count < 2 ? 0 : (isClosed ? anchors.Count : anchors.Count - 1);

@@ -51,7 +51,6 @@ namespace PathCreation
 
             tangents = new Vector3[count];
             normals = new Vector3[count];
-            Vector3 baseUp = bezierPath.Space == PathSpace.xy ? Vector3.back : Vector3.up;
             Vector3 lastTangent = Vector3.forward;
             for (int i = 0; i < count; i++)
             {
@@ -62,7 +61,7 @@ namespace PathCreation
                 lastTangent = t;
                 tangents[i] = t;
                 // Normal: the up axis made perpendicular to the tangent, then rolled by the global angle.
-                Vector3 up = baseUp - t * Vector3.Dot(baseUp, t);
+                Vector3 up = Vector3.up - t * Vector3.Dot(Vector3.up, t);
                 if (up.sqrMagnitude < 1e-8f) up = Vector3.forward - t * Vector3.Dot(Vector3.forward, t);
                 normals[i] = Quaternion.AngleAxis(bezierPath.GlobalNormalsAngle, t) * up.normalized;
             }

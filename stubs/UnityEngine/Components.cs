@@ -109,8 +109,8 @@ namespace UnityEngine
 
     // ---------- Particles ----------
 
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-    public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5 }
+    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
+    public enum ParticleSystemShapeType { Sphere = 0, Cone = 4 }
 
     /// <summary>Keeps its module values and whether it is playing (a non-looping system stops after its duration).</summary>
     [RequireComponent(typeof(ParticleSystemRenderer))]

@@ -149,7 +149,6 @@ namespace UnityEngine
         internal bool live, isPrefab, persistent;
         bool _active = true;
         public string tag = "Untagged";
-        public int layer;
         public bool isStatic;
 
         public GameObject(string name, params Type[] types)
@@ -226,7 +225,7 @@ namespace UnityEngine
         public static GameObject Find(string name) => Engine.Scene().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -292,8 +291,8 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -308,14 +307,9 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * t : t;
-        public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += rotation * t;
+        public void Rotate(Vector3 euler, Space relativeTo = Space.Self) => localRotation = localRotation * Quaternion.Euler(euler);
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z));
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -423,12 +417,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
-        UpArrow, DownArrow, LeftArrow, RightArrow,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0, Mouse1, Mouse2
+        Alpha1, Alpha2, Alpha3, Alpha4, B, C, F1, F2, J, K, U
     }
 
     public static class Input
@@ -455,7 +444,7 @@ namespace UnityEngine
         public static bool HasKey(string key) => prefs.ContainsKey(key);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
     public static class Cursor
     {
         public static CursorLockMode lockState;
@@ -650,7 +639,7 @@ namespace UnityEngine
         }
         static GameObject CloneObject(GameObject src, Dictionary<object, object> map)
         {
-            var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            var g = new GameObject(src.name) { tag = src.tag, isStatic = src.isStatic };
             if (!src.activeSelf) g.SetActive(false);
             map[src] = g;
             foreach (var c in src.components)
@@ -839,7 +828,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
     public struct Scene
     {
         public string name { get; internal set; }

@@ -6,8 +6,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum CollisionDetectionMode { }
 
     public class Collider : Component
     {
@@ -67,7 +66,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public CollisionDetectionMode collisionDetectionMode;
-        internal Vector3 accel, lastVelocity, lastMove; // accumulated Force/Acceleration; velocity before this step's stops; this step's move
+        internal Vector3 accel, lastMove; // accumulated Force/Acceleration; this step's move
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -108,24 +107,14 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
         public float distance;
         public Collider collider;
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
-        public float separation;
     }
 
     public class Collision
     {
         public Collider collider;
         public Rigidbody rigidbody;
-        public Vector3 relativeVelocity, impulse;
-        public ContactPoint[] contacts = new ContactPoint[0];
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
     }
 
@@ -162,19 +151,18 @@ namespace UnityEngine
         }
 
         // ---- Queries: ray against each collider's box (inflated by the sphere's radius). ----
-        static List<RaycastHit> Cast(Vector3 origin, float radius, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q, bool keepStartInside)
+        static List<RaycastHit> Cast(Vector3 origin, float radius, Vector3 direction, float maxDistance, bool keepStartInside)
         {
             var hits = new List<RaycastHit>();
             if (direction.sqrMagnitude == 0f) return hits;
             Vector3 d = direction.normalized;
             foreach (Collider c in Colliders())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (q == QueryTriggerInteraction.Ignore && c.isTrigger)) continue;
                 Bounds b = c.bounds; b.Expand(radius * 2f);
                 Vector3 min = b.min, max = b.max;
                 if (Inside(origin, min, max))
                 {
-                    if (keepStartInside) hits.Add(new RaycastHit { collider = c, distance = 0f, point = Vector3.zero, normal = -d });
+                    if (keepStartInside) hits.Add(new RaycastHit { collider = c, distance = 0f });
                     continue;
                 }
                 float tmin = 0f, tmax = maxDistance; int axis = -1;
@@ -190,8 +178,7 @@ namespace UnityEngine
                     if (tmin > tmax) miss = true;
                 }
                 if (miss || axis < 0) continue;
-                Vector3 n = With(Vector3.zero, axis, Get(d, axis) > 0f ? -1f : 1f);
-                hits.Add(new RaycastHit { collider = c, distance = tmin, normal = n, point = origin + d * tmin - n * radius });
+                hits.Add(new RaycastHit { collider = c, distance = tmin });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
@@ -206,22 +193,21 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => First(Cast(origin, 0f, direction, maxDistance, layerMask, q, false), out hitInfo);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, q);
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => First(Cast(origin, radius, direction, maxDistance, layerMask, q, false), out hitInfo);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+            => First(Cast(origin, 0f, direction, maxDistance, false), out hitInfo);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude);
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+            => First(Cast(origin, radius, direction, maxDistance, false), out hitInfo);
         // As in Unity, colliders the sphere overlaps at the start come back with distance 0.
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, radius, direction, maxDistance, layerMask, q, true).ToArray();
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity)
+            => Cast(origin, radius, direction, maxDistance, true).ToArray();
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             var list = new List<Collider>();
             foreach (Collider c in Colliders())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (q == QueryTriggerInteraction.Ignore && c.isTrigger)) continue;
                 Bounds b = c.bounds;
                 if ((Vector3.Max(b.min, Vector3.Min(position, b.max)) - position).sqrMagnitude <= radius * radius) list.Add(c);
             }
@@ -240,11 +226,10 @@ namespace UnityEngine
             {
                 if (rb == null || !rb.gameObject.activeInHierarchy) continue;
                 rb.lastMove = Vector3.zero;
-                if (rb.isKinematic) { rb.accel = Vector3.zero; rb.lastVelocity = rb.velocity; continue; }
+                if (rb.isKinematic) { rb.accel = Vector3.zero; continue; }
                 Vector3 v = rb.velocity + (rb.accel + (rb.useGravity ? gravity : Vector3.zero)) * dt;
                 rb.accel = Vector3.zero;
                 v *= 1f / (1f + rb.drag * dt);
-                rb.lastVelocity = v;
                 Vector3 w = rb.angularVelocity * (1f / (1f + rb.angularDrag * dt));
                 if (w.magnitude > MaxAngular) w = w.normalized * MaxAngular;
                 rb.angularVelocity = w;
@@ -362,28 +347,7 @@ namespace UnityEngine
         {
             if (self == null || !self.gameObject.activeInHierarchy || ReferenceEquals(other, null)) return; // a destroyed other still gets its Exit
             Rigidbody rs = self.attachedRigidbody;
-            object arg = other;
-            if (!trig)
-            {
-                Rigidbody ro = other.attachedRigidbody;
-                Vector3 rel = (rs != null ? rs.lastVelocity : Vector3.zero) - (ro != null ? ro.lastVelocity : Vector3.zero);
-                Bounds a = self.bounds, b = other.bounds;
-                int axis = 0; float best = float.MaxValue;
-                Vector3 point = Vector3.zero;
-                for (int i = 0; i < 3; i++)
-                {
-                    float lo = Mathf.Max(Get(a.min, i), Get(b.min, i)), hi = Mathf.Min(Get(a.max, i), Get(b.max, i));
-                    point = With(point, i, (lo + hi) * 0.5f);
-                    if (hi - lo < best) { best = hi - lo; axis = i; }
-                }
-                Vector3 n = With(Vector3.zero, axis, Get(a.center, axis) >= Get(b.center, axis) ? 1f : -1f);
-                float m = rs != null && !rs.isKinematic ? rs.mass : ro != null ? ro.mass : 1f;
-                arg = new Collision
-                {
-                    collider = other, rigidbody = ro, relativeVelocity = rel, impulse = n * Mathf.Abs(Vector3.Dot(rel, n)) * m,
-                    contacts = new[] { new ContactPoint { point = point, normal = n, thisCollider = self, otherCollider = other, separation = -best } }
-                };
-            }
+            object arg = trig ? other : new Collision { collider = other, rigidbody = other.attachedRigidbody };
             string method = (trig ? "OnTrigger" : "OnCollision") + phase;
             Engine.Message(self.gameObject, method, arg);
             if (rs != null && rs.gameObject != self.gameObject && rs.gameObject.activeInHierarchy) Engine.Message(rs.gameObject, method, arg);
@@ -391,7 +355,7 @@ namespace UnityEngine
     }
 
     // 2D physics is not simulated; the scripts only reset these values.
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
+    public enum CollisionDetectionMode2D { }
 
     public class Rigidbody2D : Component
     {
