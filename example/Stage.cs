@@ -4,18 +4,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Stage
 {
     /// <summary>The parts built by the last Base call, for the scene files that add to them.</summary>
     public static StageManager Manager;
-    public static CharacterUI Ui;
     public static Canvas Interface;
-    public static SummonStoreManager Store;
-    public static SummonGlyph Glyph;
-    public static DialogManager Dialogs;
     public static MusicManager Music;
     public static PauseMenu Pause;
     public static GameObject SessionText, KarmaFullText;
@@ -59,9 +54,8 @@ public static class Stage
         return ps;
     }
 
-    static WeaponType fists;
-    /// <summary>Slot 0 of the player's weapons: the bank's fists, or these when the bank has none.</summary>
-    public static WeaponType Fists => Common.Weapons.FirstOrDefault(w => w.HoldType == Weapon.WeaponHandle.Fists) ?? (fists ??= MakeFists());
+    /// <summary>Slot 0 of the player's weapons: the bank's fists.</summary>
+    public static WeaponType Fists => Common.Weapons.First(w => w.HoldType == Weapon.WeaponHandle.Fists);
 
     /// <summary>The fists: three attacks (Punch01, Punch02, Kick), no heat, locked so the summon shop never offers them.</summary>
     public static WeaponType MakeFists() => Build.Asset<WeaponType>("Fists", w =>
@@ -224,8 +218,7 @@ public static class Stage
         var wind = Build.Image("SpeedBoostWind", hud);
         Build.Add<Animator>(wind.gameObject);
 
-        Build.Add<EventSystem>(ev);
-        Ui = Build.Add<CharacterUI>(ev, u =>
+        Build.Add<CharacterUI>(ev, u =>
         {
             u.StageLogo = Build.Image("StageLogo", hud);
             u.GeneralFade = fade;
@@ -340,7 +333,7 @@ public static class Stage
         var shop = Build.Add<Canvas>(Build.Obj("SummonShopCanvas"));
         var display = Build.Add<Canvas>(Build.Obj("WeaponDisplayCanvas"));
         var preview = Build.Obj("WeaponPreview", display.transform);
-        Store = Build.Add<SummonStoreManager>(Build.Obj("SummonStoreManager"), s =>
+        Build.Add<SummonStoreManager>(Build.Obj("SummonStoreManager"), s =>
         {
             s.summonShopCanvas = shop;
             s.wepDisplayCanvas = display;
@@ -369,7 +362,7 @@ public static class Stage
             Build.Add<BoxCollider>(go, b => b.size = new Vector3(2, 2, 2));
             Build.Add<WeaponPickup>(go, p => p.pickupRB = rb);
         });
-        Glyph = Build.Add<SummonGlyph>(glyph, g =>
+        Build.Add<SummonGlyph>(glyph, g =>
         {
             g.summonSpots = Enumerable.Range(0, 4).Select(i => Build.Obj("SummonSpot" + i, glyph.transform, new Vector3(-9 + 6 * i, 0, 0)).transform).ToArray();
             g.weaponPickupEntity = pickup;
@@ -384,7 +377,7 @@ public static class Stage
         var box = Build.Anim("DialogBox", canvas.transform);
         var prompt = Build.Obj("DialogPrompt", box.transform);
         prompt.SetActive(false);
-        Dialogs = Build.Add<DialogManager>(Build.Obj("DialogManager"), d =>
+        Build.Add<DialogManager>(Build.Obj("DialogManager"), d =>
         {
             d.gameInterface = Interface.gameObject;
             d.dialogCanvas = canvas;
