@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -48,22 +47,15 @@ public class MeleeWeapon : MonoBehaviour
     }
 
     /// <summary>
-    /// A sphere cast of RayCastWidth over RayCastRange along the player's facing; each target it
-    /// meets is hit once, force only when sendsForce, as FistCombat.Attack does.
+    /// Each target in the weapon's line (Weapon.TargetsInLine) is hit once, force only when
+    /// sendsForce, as FistCombat.Attack does.
     /// </summary>
     void Swing(int lvl)
     {
         if (weaponInf.ShootSounds[lvl]) { playerWep.WeaponSounds.PlayOneShot(weaponInf.ShootSounds[lvl]); }
 
-        RaycastHit[] hits = Physics.SphereCastAll(playerInf.transform.position, weaponInf.RayCastWidth[lvl], playerInf.transform.forward, weaponInf.RayCastRange[lvl]);
-        List<Target> struck = new List<Target>();
-        foreach (RaycastHit hit in hits)
+        foreach (Target takeD in playerWep.TargetsInLine(weaponInf, lvl))
         {
-            if (!hit.collider.CompareTag("target")) { continue; }
-            Target takeD = hit.collider.GetComponentInParent<Target>();
-            if (takeD == null || struck.Contains(takeD)) { continue; }
-            struck.Add(takeD);
-
             takeD.RecieveDamage(Random.Range(weaponInf.RayCastMinDamage[lvl], weaponInf.RayCastMaxDamage[lvl] + 1), true);
             if (weaponInf.sendsForce) { takeD.RecieveForce(weaponInf.RayCastForce[lvl]); }
             takeD.RecieveUpwardsForce(weaponInf.RayCastUpwardsForce[lvl]);

@@ -164,7 +164,7 @@ public class Weapon : MonoBehaviour
     /// Targets hit by a sphere cast of RayCastWidth over RayCastRange along the player's facing,
     /// nearest first, each once.
     /// </summary>
-    List<Target> TargetsInLine(WeaponType wepInf, int lvl)
+    internal List<Target> TargetsInLine(WeaponType wepInf, int lvl)
     {
         RaycastHit[] hits = Physics.SphereCastAll(transform.position, wepInf.RayCastWidth[lvl], transform.forward, wepInf.RayCastRange[lvl]);
         System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
