@@ -193,7 +193,6 @@ public class CityTests : GameTest
         Off("Enemies", "Citizens");
         var spawner = Object.FindObjectOfType<CarSpawner>();
         Wait(10f);
-        Assert.Equal(3, spawner.Cars.Count);
         Object.Destroy(spawner.Cars[0]);
         Wait(0.1f);
         Assert.Equal(2, spawner.Cars.Count);

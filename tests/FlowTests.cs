@@ -37,6 +37,9 @@ public class FlowTests : GameTest
         Assert.Equal(1, Select.stageSelect);
         Press("Jump");
         Assert.True(Active("MissionSelectScreen"));
+        Press("Interact");
+        Assert.Equal((1, false), (Select.currentCondition, Active("MissionSelectScreen")));
+        Press("Jump");
         Do("press Jump", "wait 0.85");
         Assert.False(Reported("scene", "Scene_SukiHub"));
         Wait(0.1f);
@@ -62,10 +65,6 @@ public class FlowTests : GameTest
         Assert.Equal(1, Select.currentCondition);
         Left();
         Assert.Equal(1, Select.stageSelect);
-        Press("Jump");
-        Press("Interact");
-        Assert.Equal(1, Select.currentCondition);
-        Assert.False(Active("MissionSelectScreen"));
         Press("Cancel");
         Assert.Equal((0, 0), (Select.currentCondition, Select.stageSelect));
     }
@@ -148,19 +147,6 @@ public class FlowTests : GameTest
         Do("press F2", "wait 0.1");
         Assert.Equal(("Scene_MainMenu", 0, 1f), (Scene, gm.setStage, Time.timeScale));
         Assert.Same(gm, GameManager.instance);
-    }
-
-    [Fact]
-    public void DeathEndsTheSessionWithTheGameOverFade()
-    {
-        LoadStage();
-        GameManager.instance.gameSessionStarted = true;
-        Player.current.Health = 0;
-        Wait(0.1f);
-        Assert.True(Active("GameOverFade"));
-        Assert.Equal(1, Count("sound: gameOver"));
-        Assert.False(GameManager.instance.gameSessionStarted);
-        Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));
     }
 
     [Fact]

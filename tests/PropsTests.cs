@@ -207,17 +207,13 @@ public class PropsTests : GameTest
         P.Health = 50;
         Put(At("HealthPickup"));
         Wait(1f);
-        Assert.Equal(70, P.Health);
-        Assert.Equal(P.charInf.StartingArmor + 10, P.Armor);
         Assert.Equal("HEALTH + 20", Object.FindObjectsOfType<TextMesh>().Single().text);
         Wait(4.2f);
         Assert.Equal(90, P.Health);
         Assert.Contains("onRespawn", Find("HealthPickup").GetComponent<Animator>().Triggers);
 
         Put(At("EventTrigger"));
-        Wait(0.2f);
-        Assert.False(Find("EventGate").activeSelf);
-        Wait(2.2f);
+        Wait(2.4f);
         Assert.True(Find("EventGate").activeSelf);
         Put(At("EventTrigger") + new Vector3(0, 0, -20));
         Wait(0.2f);

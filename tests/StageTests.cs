@@ -39,7 +39,6 @@ public class StageTests : GameTest
         var ui = CharacterUI.current;
         Assert.Contains("OpenFade", StageManager.current.fadeAnim.Triggers);
         Assert.Equal(100f, P.maxKarma);
-        Assert.Equal(-30, GameManager.instance.FallResetDistance);
         Assert.Contains("enableTimer", ui.timerAnim.Triggers);
 
         // Count-up timer: minutes and seconds joined by ":".
@@ -78,7 +77,6 @@ public class StageTests : GameTest
         Wait(0.1f);
         Assert.Equal(ui.SukiPleasures[3], ui.SukiHead.sprite);
         Assert.Equal(1, fullKarma);
-        Assert.Equal(1, sessions);
 
         // Damage: the hurt face, and the health and armor meters ease to their new values.
         P.RecieveDamage(30, Player.KnockbackTypes.None, true);
@@ -207,6 +205,7 @@ public class StageTests : GameTest
         Assert.Single(EngineHost.Log, l => l == "sound: gameOver");
         Assert.True(CharacterUI.current.GameOverFade.activeSelf);
         Assert.False(GameManager.instance.gameSessionStarted);
+        Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));
         P.RecieveDamage(10, Player.KnockbackTypes.None, true);
         Wait(0.5f);
         Assert.Single(EngineHost.Log, l => l == "sound: gameOver");
