@@ -1,5 +1,6 @@
 // Helpers that build the scenes' objects and blank placeholder assets in code, as the editor would hold them.
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -38,6 +39,10 @@ public static class Build
         var a = ScriptableObject.CreateInstance<T>();
         a.name = name;
         init?.Invoke(a);
+        // As the editor saves an asset, its arrays and lists are never null: those left unset are empty.
+        foreach (var f in typeof(T).GetFields())
+            if (f.GetValue(a) == null && (f.FieldType.IsArray || typeof(IList).IsAssignableFrom(f.FieldType)))
+                f.SetValue(a, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
         return a;
     }
 

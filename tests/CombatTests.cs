@@ -347,6 +347,8 @@ public class CombatTests : GameTest
         Put(new Vector3(-20, 2, -25));
         Wait(0.2f);
         Assert.Equal(health - 10, P.Health + P.Armor);
+        Put(new Vector3(-20, 2, -38));
+        Assert.True(Punch(T("IceSpikes")) > 0);
 
         P.Health = 0;
         Wait(0.2f);
