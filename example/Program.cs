@@ -81,7 +81,7 @@ public static class Commands
         foreach (var g in EngineHost.SceneObjects.Where(g => g.activeInHierarchy))
         {
             var text = g.GetComponent<Text>();
-            if (text && text.enabled && text.text != "") output.WriteLine("  text " + g.name + ": " + text.text);
+            if (text && text.enabled && text.text != "") output.WriteLine("  text " + g.name + ": " + text.text + (text.color.Equals(Color.white) ? "" : " " + text.color));
             var image = g.GetComponent<Image>();
             if (image && image.enabled && image.fillAmount < 1f) output.WriteLine("  fill " + g.name + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         }

@@ -17,6 +17,9 @@ public static partial class Scenes
             s.StageLogo = Build.Sprite("logo_city");
             s.KarmaNeeded = 150f;
             s.FallReset = -30;
+            // A countdown stage: whole seconds from 65 once the first hit starts the session.
+            s.isCountDown = true;
+            s.stageTime = 65f;
         }));
         // A gun lying at the spawn, so the player is armed as soon as slot 1 is picked (key 1).
         var gun = Common.Weapons.First(w => w.HoldType != Weapon.WeaponHandle.Fists);

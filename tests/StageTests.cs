@@ -1,4 +1,5 @@
-// Jobs 8 (stage session and HUD), 9 (on foot), 10 (climbing), 11 (hoverboard) and 14 (score) in Scene_GlacierPark.
+// Jobs 8 (stage session and HUD), 9 (on foot), 10 (climbing), 11 (hoverboard) and 14 (score) in Scene_GlacierPark;
+// the countdown stage is Scene_NpcTest.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,13 +9,11 @@ public class StageTests : GameTest
     static Target SessionTarget => Find("SessionTarget").GetComponent<Target>();
 
     /// <summary>
-    /// Loads stage 1 (setUp may change its scene values before the first frame's Start calls), then closes the
-    /// summon shop that opens at stage start, handing control back.
+    /// Loads stage 1, then closes the summon shop that opens at stage start, handing control back.
     /// </summary>
-    static void Begin(System.Action setUp = null)
+    static void Begin()
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_GlacierPark");
-        setUp?.Invoke();
         Wait(0.2f);
         Do("press Interact", "wait 0.3");
         // Interact through the dialog that may follow the summon, until the HUD is back.
@@ -98,19 +97,22 @@ public class StageTests : GameTest
     [Fact]
     public void CountdownStageCountsWholeSecondsFromTheSessionStartFlashesUnderSixAndEndsRed()
     {
-        Begin(() => { Stage.Manager.StageInf.isCountDown = true; Stage.Manager.StageInf.stageTime = 8f; });
+        Load("Scene_NpcTest");
+        Do("press Interact", "wait 2");
         var timer = Timer.current;
         Assert.False(timer.enabled);
-        Wait(2f);
         Assert.Equal("", timer.timerText.text);
 
+        // The first hit, on the turret.
+        Put(new Vector3(40, 2, -40));
         Punch();
         Assert.True(timer.enabled);
         Wait(0.5f);
-        Assert.Equal("0:8", timer.timerText.text);
+        Assert.Equal("1:5", timer.timerText.text);
         Wait(1f);
-        Assert.Equal("0:7", timer.timerText.text);
-        Wait(2f);
+        Assert.Equal("1:4", timer.timerText.text);
+        // Each whole second ends on the frame after it, so sixty of them take 61 s.
+        Wait(60f);
         Assert.Equal("0:5", timer.timerText.text);
         Assert.True(Reported("sound", "countdown"));
         Wait(5f);
