@@ -115,7 +115,7 @@ public static partial class Scenes
         Build.Add<EndOfTrack>(end.gameObject, e => e.WinGFX = win);
     }
 
-    /// <summary>The z = -140 row: the moving platform, the kill trigger and the crate with a loose ball.</summary>
+    /// <summary>The z = -140 row: the moving platform, the kill trigger with a block to push in, and the crate with a loose ball.</summary>
     static void Platforms(Transform root)
     {
         // The platform rides a path from x = 100 to 140 and back; its trigger above the top carries the player.
@@ -131,6 +131,13 @@ public static partial class Scenes
         var kill = Build.Box("KillTrigger", root, new Vector3(200, 3, -140), new Vector3(10, 6, 10), true);
         Build.Add<Rigidbody>(kill.gameObject, r => { r.isKinematic = true; r.useGravity = false; });
         Build.Add<KillTrigger>(kill.gameObject);
+        // A loose block just south of it: a hit from the south pushes it in, and the trigger removes it.
+        CombatTarget("SnowBlock", root, new Vector3(200, 2, -150), new Vector3(4, 4, 4), 20f, Build.Asset<TargetInfo>("SnowBlock", i =>
+        {
+            i.TargetName = "Snow Block";
+            i.targetType = Target.TargetType.Destructible;
+            i.HurtSound = new[] { Build.Clip("snow_hit") };
+        }));
 
         // The ball inside the crate falls to the floor instead of being pushed out of the crate.
         var crate = Build.Box("Crate", root, new Vector3(240, 2, -140), new Vector3(4, 4, 4));

@@ -248,10 +248,11 @@ public class PropsTests : GameTest
         Wait(0.2f);
         Assert.Null(P.transform.parent);
 
-        var target = Object.FindObjectsOfType<Target>().First();
-        target.transform.position = At("KillTrigger");
-        Wait(0.1f);
-        Assert.True(target == null);
+        // A punch from the south pushes the block beside the kill trigger into it.
+        var block = Find("SnowBlock");
+        Put(At("SnowBlock") - new Vector3(0, 0, 10));
+        Do("press Fire1", "event Attack", "wait 1");
+        Assert.True(block == null);
     }
 
     [Fact]
