@@ -136,7 +136,8 @@ public static partial class Common
         w.CurseSfx = Enumerable.Range(1, 3).Select(i => Build.Clip("curse" + i)).ToArray();
         w.HitSfx = Enumerable.Range(1, 3).Select(i => Build.Clip("curseHit" + i)).ToArray();
         w.curseTime = new[] { 4f, 5f, 6f };
-        w.maxCurses = new[] { 2, 3, 4 };
+        // One curse at level 1, so a second target hit within curseTime (the ice block, after the crate) shows the cap.
+        w.maxCurses = new[] { 1, 2, 3 };
     }
 
     // ---------- pooled prefabs ----------

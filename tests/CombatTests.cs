@@ -230,15 +230,19 @@ public class CombatTests : GameTest
         Begin();
         CollectPickups();
         Take(4);
-        // Three targets in one swing's reach.
-        Put(new Vector3(0, 2, 3));
-        Find("IceCrate").transform.position = new Vector3(3.5f, 2, 7.5f);
-        Find("Creep").transform.position = new Vector3(-3, 2, 7.5f);
-        Do("wait 0.1", "press Fire1", "wait 0.1");
+        // The crate, then within curseTime the ice block: the block's hit burns the crate's curse, but level 1 curses no more.
+        var crate = T("IceCrate");
+        var block = T("SessionTarget");
+        Put(crate.transform.position - new Vector3(0, 0, 7));
+        Do("press Fire1", "wait 0.5");
+        Put(block.transform.position - new Vector3(0, 0, 7));
+        int health = crate.Health;
+        Do("press Fire1", "wait 0.1");
         var wick = P.GetComponentInChildren<WickWeapon>();
-        Assert.Equal(wick.maxCurses[0], wick.curses.Count);
-        Assert.Equal(2, wick.targets.Count);
-        Assert.All(new[] { "SessionTarget", "IceCrate", "Creep" }, n => Assert.True(T(n).Health < T(n).targetInf.Health));
+        Assert.Equal(health - 5, crate.Health);
+        Assert.True(block.Health < block.targetInf.Health);
+        Assert.Equal(new[] { crate }, wick.targets);
+        Assert.Single(wick.curses);
         NoErrors();
     }
 
