@@ -293,7 +293,8 @@ public static partial class Scenes
     {
         var col = Build.Add<BoxCollider>(go, b => b.size = new Vector3(4, 2, 4));
         CityHitbox(go.transform, new Vector3(4, 1.8f, 4));
-        var rb = Build.Add<Rigidbody>(go);
+        // A car's weight and drag: a hit dents it and nudges it off its path, but does not throw it off the map.
+        var rb = Build.Add<Rigidbody>(go, r => { r.mass = 1000f; r.drag = 1f; });
         var view = Build.Obj("ViewModel", go.transform);
         Build.Add<MeshRenderer>(view);
         // CarBehavior looks along the sight's right axis: turned -90 degrees, that is the view model's forward.

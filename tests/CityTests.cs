@@ -210,12 +210,16 @@ public class CityTests : GameTest
         var spawner = Object.FindObjectOfType<CarSpawner>();
         Wait(3f);
         var car = spawner.Cars[0].GetComponent<Target>();
-        car.RecieveDamage(30, true);
-        Wait(0.1f);
+        // A fists combo from behind dents it below 300; the hits nudge it off its road but leave it on the map.
+        Do("press Interact");
+        Put(car.transform.position - new Vector3(0, 0, 8));
+        for (int i = 0; i < 3; i++) Do("press Fire1", "event Attack", "wait 0.1");
+        var hitAt = car.transform.position;
+        Assert.InRange(car.Health, 320 - 32, 299);
         var flame = Find("---Instantiated").GetComponentsInChildren<PositionSet>().Single(f => f.target == car.transform);
         Wait(1f);
         Assert.True(Vector3.Distance(car.transform.position, flame.transform.position) < 3f);
-        Assert.Equal(290, car.Health);
+        Assert.True(Vector3.Distance(car.transform.position, hitAt) < 3f);
         Wait(3.7f);
         Assert.True(car != null);
         Wait(0.6f);
