@@ -178,16 +178,17 @@ public static partial class Scenes
 
     // ---------- citizens and the phone booth (job 22) ----------
 
-    /// <summary>A smart and a stupid citizen walking between five waypoints (one by the spawn), two safe points, and the phone booth (returned).</summary>
+    /// <summary>
+    /// A smart citizen south-east and a stupid one south-west of the spawn, 60 apart, each walking between its own three
+    /// waypoints out of the other's and the spawn's reach; two safe points, and the phone booth (returned).
+    /// </summary>
     static Transform CityCitizens()
     {
         var root = Build.Obj("Citizens").transform;
         var info = CityInfo("Citizen", Target.TargetType.Citizen, 20, 0);
-        var ways = new[] { new Vector3(30, 0, -20), new Vector3(-30, 0, -20), new Vector3(0, 0, -6), new Vector3(-30, 0, -50), new Vector3(30, 0, -50) }
-            .Select((p, i) => CityPoint("CitizenWayPoint" + i, root, p)).ToArray();
         var safe = new[] { CityPoint("SafePoint0", root, new Vector3(-80, 0, -120)), CityPoint("SafePoint1", root, new Vector3(80, 0, -120)) };
-        CityCitizen("Citizen_Smart", root, new Vector3(30, 0, -20), info, CityLook("smart", CitizenBehavior.CitizenSmarts.smart), ways, safe);
-        CityCitizen("Citizen_Stupid", root, new Vector3(-30, 0, -20), info, CityLook("stupid", CitizenBehavior.CitizenSmarts.stupid), ways, safe);
+        CityCitizen("Citizen_Smart", root, new Vector3(30, 0, -20), info, CityLook("smart", CitizenBehavior.CitizenSmarts.smart), safe);
+        CityCitizen("Citizen_Stupid", root, new Vector3(-30, 0, -20), info, CityLook("stupid", CitizenBehavior.CitizenSmarts.stupid), safe);
 
         var booth = Build.Obj("PhoneBooth", root, new Vector3(40, 0, -40));
         var effect = Build.Particles("BoothEffect", booth.transform);
@@ -222,9 +223,12 @@ public static partial class Scenes
     /// <summary>
     /// A citizen: the NPC body tagged "citizen", its sprite (billboard and spin) turned by a SpriteAlignmentAnimator
     /// on the body, a shadow and a call icon. The animator's three slots (idle, running, hurt) hold the look's sprites.
+    /// It walks between three waypoints within 6 of its ground and fears the player's weapon within 25.
     /// </summary>
-    static void CityCitizen(string name, Transform parent, Vector3 ground, TargetInfo info, CitizenVisual look, Transform[] ways, Transform[] safe)
+    static void CityCitizen(string name, Transform parent, Vector3 ground, TargetInfo info, CitizenVisual look, Transform[] safe)
     {
+        var ways = new[] { new Vector3(-6, 0, 4), new Vector3(6, 0, 4), new Vector3(0, 0, -6) }
+            .Select((p, i) => CityPoint(name + "_WayPoint" + i, parent, ground + p)).ToArray();
         var t = CityNpc(name, parent, ground, info, "citizen");
         var go = t.gameObject;
         CityHitbox(go.transform, new Vector3(1.8f, 3.8f, 1.8f));
@@ -255,6 +259,7 @@ public static partial class Scenes
             c.callIcon = callIcon;
             c.WayPoints = ways;
             c.SafePoints = safe;
+            c.radius = 25f;
         });
     }
 

@@ -104,6 +104,7 @@ public class CityTests : GameTest
             .Concat(walker.citizenSprite.runningTowards).Concat(walker.citizenSprite.runningLeft));
         Assert.Equal("Blaster", P.playerWep.weapons[1].weaponInf.WeaponName);
 
+        Put(smart.transform.position + new Vector3(0, 0, 12));
         Do("press Interact", "press Alpha1");
         Wait(3f);
         Assert.True(smart.isScared);
@@ -122,18 +123,18 @@ public class CityTests : GameTest
         Load("Scene_NpcTest");
         var stupid = Find("Citizen_Stupid").GetComponent<CitizenBehavior>();
         var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
-        Wait(0.5f);
-        // Out of reach while the key switch keeps the weapons active (0.5 s before and 0.5 s after the switch).
-        stupid.transform.position = new Vector3(0, 2, -200);
-        Do("press Interact", "press Alpha1");
-        Wait(1.5f);
-        Assert.Equal(1, P.playerWep.currentWeapon);
-        Assert.True(smart.isScared);
-        stupid.transform.position = new Vector3(0, 2, -20);
+        // The gun is taken at the spawn, out of both citizens' reach, and is no longer active (0.5 s after the switch)
+        // when the player stands by the stupid one; firing scares it, and the gun alone scares the smart one.
+        Do("press Interact", "press Alpha1", "wait 1.5");
+        Put(new Vector3(-30, 2, -5));
         Wait(0.5f);
         Assert.False(stupid.isScared);
         Do("hold Fire1", "wait 0.2", "release Fire1");
         Assert.True(stupid.isScared);
+        Assert.False(smart.isScared);
+        Put(new Vector3(30, 2, -5));
+        Wait(0.5f);
+        Assert.True(smart.isScared);
     }
 
     [Fact]
