@@ -100,6 +100,7 @@ public static class Commands
         if (p)
             output.WriteLine("  player " + p.charInf?.CharacterName + " at " + p.transform.position + " health " + p.Health + " armor " + p.Armor
                 + " karma " + p.currentKarma + " hoverboard " + p.EnableHBoard + " grounded " + p.IsGrounded
-                + " weapon " + p.playerWep.weapons[p.playerWep.currentWeapon]?.weaponInf?.WeaponName + " level " + p.playerWep.currentWeaponLvl);
+                + " weapon " + p.playerWep.weapons[p.playerWep.currentWeapon]?.weaponInf?.WeaponName + " level " + p.playerWep.currentWeaponLvl
+                + " camera lean " + CameraFollowTELRILIN.current.camCounter.ToString("0.0", CultureInfo.InvariantCulture));
     }
 }

@@ -187,14 +187,19 @@ public class CityTests : GameTest
         Assert.True(Reported("sound", "car_screech"));
     }
 
-    [Fact]
-    public void AStoppedCarHonksAgainAfterItsHonkWasCancelled()
+    /// <summary>The city with cars only, 3 s in: the first car spawned.</summary>
+    static GameObject FirstCar()
     {
         Load("Scene_NpcTest");
         Off("Enemies", "Citizens");
-        var spawner = Object.FindObjectOfType<CarSpawner>();
         Wait(3f);
-        var car = spawner.Cars[0].GetComponent<CarBehavior>();
+        return Object.FindObjectOfType<CarSpawner>().Cars[0];
+    }
+
+    [Fact]
+    public void AStoppedCarHonksAgainAfterItsHonkWasCancelled()
+    {
+        var car = FirstCar().GetComponent<CarBehavior>();
         var block = new GameObject("Block") { tag = "bullet" };
         block.AddComponent<BoxCollider>();
         block.transform.position = car.transform.position + car.CarSight.right * 10f;
@@ -227,11 +232,7 @@ public class CityTests : GameTest
     [Fact]
     public void CarBelow300HealthBurnsAndDiesFiveSecondsLater()
     {
-        Load("Scene_NpcTest");
-        Off("Enemies", "Citizens");
-        var spawner = Object.FindObjectOfType<CarSpawner>();
-        Wait(3f);
-        var car = spawner.Cars[0].GetComponent<Target>();
+        var car = FirstCar().GetComponent<Target>();
         // A fists combo from behind dents it below 300; the hits nudge it off its road but leave it on the map.
         Do("press Interact");
         Put(car.transform.position - new Vector3(0, 0, 8));
