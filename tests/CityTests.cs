@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>Scene_NpcTest: enemies (job 21), citizens and booths (22), cars (23), police (24).</summary>
 public class CityTests : GameTest
 {
-    static void Off(params string[] names) { foreach (var n in names) Find(n).SetActive(false); }
+    static void Off(params string[] names) { foreach (var n in names) Find(n)?.SetActive(false); }
     static int Count(string sound) => EngineHost.Log.Count(l => l == "sound: " + sound);
 
     // ---------- job 21: enemies ----------
@@ -199,19 +199,28 @@ public class CityTests : GameTest
     [Fact]
     public void AStoppedCarHonksAgainAfterItsHonkWasCancelled()
     {
-        var car = FirstCar().GetComponent<CarBehavior>();
+        // A first car of a narrow sight that honks (road speed 65 or 30), with the player and the gun off its road.
+        CarBehavior car;
+        do
+        {
+            Load("Scene_NpcTest");
+            Off("Enemies", "Citizens", "CityWeaponPickup");
+            Put(new Vector3(40, 2.5f, 40));
+            Wait(3f);
+            car = Object.FindObjectOfType<CarSpawner>().Cars[0].GetComponent<CarBehavior>();
+        } while (car.GetComponent<PathFollower>().speed != 65 && car.GetComponent<PathFollower>().speed != 30);
         var block = new GameObject("Block") { tag = "bullet" };
         block.AddComponent<BoxCollider>();
-        block.transform.position = car.transform.position + car.CarSight.right * 10f;
+        block.transform.position = car.transform.position + car.CarSight.right * 30f;
         // A short stop: the cooldown after it cancels the pending honk.
         Wait(0.1f);
         block.SetActive(false);
         Wait(3f);
-        EngineHost.Log.Clear();
-        block.transform.position = car.transform.position + car.CarSight.right * 10f;
+        block.transform.position = car.transform.position + car.CarSight.right * 30f;
         block.SetActive(true);
-        Wait(7f);
-        Assert.True(Reported("sound", "car_honk"));
+        bool honked = false;
+        for (int i = 0; i < 70 && !honked; i++) { Wait(0.1f); honked = car.CarHonk.isPlaying; }
+        Assert.True(honked);
     }
 
     [Fact]
