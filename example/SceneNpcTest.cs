@@ -280,9 +280,9 @@ public static partial class Scenes
             s.InstantiateParent = instantiated;
             s.carsToSpawn = cars;
             s.paths = new[] { pathA, pathB };
-            // Scaled by deltaTime: 60..120 frames' worth, 1 to 2 s at 60 fps.
-            s.MinSpawnRate = 60f;
-            s.MaxSpawnRate = 120f;
+            // A car every 1 to 2 s.
+            s.MinSpawnRate = 1f;
+            s.MaxSpawnRate = 2f;
             s.MaxCars = 3;
         });
     }

@@ -31,9 +31,8 @@ public class BezierPathGenerator : MonoBehaviour
 
     void LineRendInit()
     {
-        // Sized from waypoints while filled from setPoints; these match only when setPoints starts
-        // empty.
-        lineRend.positionCount = waypoints.Length;
+        // Sized and filled from setPoints, which the path is built from.
+        lineRend.positionCount = setPoints.Count;
 
         for(int i = 0; i < setPoints.Count; i++)
         {
@@ -45,16 +44,16 @@ public class BezierPathGenerator : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // With no points, bezier stays null and the next two assignments throw.
+        // With no points there is no path to build or set up.
         if(setPoints.Count != 0)
         {
 
             bezier = new BezierPath(setPoints, isClosedLoop, PathSpace.xyz);
             setPath.bezierPath = bezier;
-        }
 
-        // Settings applied after the path is assigned to the creator.
-        bezier.GlobalNormalsAngle = 90;
-        bezier.AutoControlLength = controlSpacing;
+            // Settings applied after the path is assigned to the creator.
+            bezier.GlobalNormalsAngle = 90;
+            bezier.AutoControlLength = controlSpacing;
+        }
     }
 }

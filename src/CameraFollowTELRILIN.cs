@@ -206,7 +206,7 @@ public class CameraFollowTELRILIN : MonoBehaviour
 
     private void CameraLoop()
     {
-        UI_TargetReticle.SetActive(false);
+        if (UI_TargetReticle) { UI_TargetReticle.SetActive(false); }
         isFreecam = false;
         isFocused = false;
         transform.localRotation = localRotation;
@@ -294,7 +294,7 @@ public class CameraFollowTELRILIN : MonoBehaviour
             if (Input.GetButton("Fire2"))
             {
                 isFocused = true;
-                UI_TargetReticle.SetActive(true);
+                if (UI_TargetReticle) { UI_TargetReticle.SetActive(true); }
             }
         }
 
@@ -306,19 +306,19 @@ public class CameraFollowTELRILIN : MonoBehaviour
 
         if (isFocused)
         {
-            if (reticleEnabled)
+            if (reticleEnabled && ReticleRend)
             {
                 ReticleRend.enabled = true;
             }
-            ReticleAnim.SetBool("enabled", true);
+            if (ReticleAnim) { ReticleAnim.SetBool("enabled", true); }
         }
         else
         {
-            if (reticleEnabled)
+            if (reticleEnabled && ReticleRend)
             {
                 ReticleRend.enabled = false;
             }
-            ReticleAnim.SetBool("enabled", false);
+            if (ReticleAnim) { ReticleAnim.SetBool("enabled", false); }
         }
 
 

@@ -42,9 +42,8 @@ public class CarSpawner : MonoBehaviour
     IEnumerator SpawnCar()
     {
         canSpawn = false;
-        // The delay is scaled by Time.deltaTime. At 60 fps, a range of 10 to 20 gives roughly 0.17
-        // to 0.33 s.
-        yield return new WaitForSeconds(Random.Range(MinSpawnRate, MaxSpawnRate) * Time.deltaTime);
+        // The delay is MinSpawnRate to MaxSpawnRate seconds.
+        yield return new WaitForSeconds(Random.Range(MinSpawnRate, MaxSpawnRate));
         if (Cars.Count < MaxCars)
         {
             GameObject Instant = Instantiate(carsToSpawn[Random.Range(0, carsToSpawn.Length)], transform.position, Quaternion.identity, InstantiateParent);

@@ -214,7 +214,8 @@ public class CharacterSelection : MonoBehaviour
         charLogo.sprite = charLogos[CurrentSelection];
         SetChar();
 
-        charSelectActive = true;
+        // A pick made meanwhile keeps the selection closed.
+        charSelectActive = !m_lock;
     }
 
 

@@ -330,10 +330,11 @@ public class CharacterUI : MonoBehaviour
     /// seconds.
     /// </summary>
     public void UIShake(float velocity, GameObject UIElement) {
+        // The origin is read only when no shake is displacing this element.
+        if (m_UIShake <= 0 || Interface != UIElement) {
+            m_UIOrigin = UIElement.GetComponent<RectTransform>().anchoredPosition;
+        }
         Interface = UIElement;
-        // The origin is read from the element's current position, so a call during a shake stores
-        // the shaken offset.
-        m_UIOrigin = Interface.GetComponent<RectTransform>().anchoredPosition;
 
         if (m_UIShake <= 0) {
             m_UIShake = velocity;

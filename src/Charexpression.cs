@@ -56,9 +56,9 @@ public class Charexpression : MonoBehaviour
                 isIdle = false;
                 return;
             }
-            // The idle material is restored only on the frame a fire button is released, not every
-            // frame.
-            if(Input.GetButtonUp("Fire2") || Input.GetButtonUp("Fire1")) rend.material = idle;
+            // The idle material is restored on the first frame after hurt or angry ends, not every
+            // frame, so a blink keeps showing.
+            if(!isIdle || Input.GetButtonUp("Fire2") || Input.GetButtonUp("Fire1")) rend.material = idle;
             isIdle = true;
         }
 

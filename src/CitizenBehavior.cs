@@ -129,6 +129,11 @@ public class CitizenBehavior : MonoBehaviour
             StopAllCoroutines();
             targetAgent.enabled = false;
             targetRB.isKinematic = false;
+            if (target.deathInit)
+            {
+                targetRB.AddForce(0, 32000, 0, ForceMode.Acceleration);
+                targetSpin.rotZ = Random.Range(-60, 60);
+            }
             return;
         }
         // Any health below the starting value keeps the citizen scared.
@@ -145,11 +150,6 @@ public class CitizenBehavior : MonoBehaviour
             target.isHurt = false;
         }
         if (aiRefreshBuffer is true) { spriteAnim.targetAnimation = 2; }
-        if (target.Health <= 0 && target.deathInit)
-        {
-            targetRB.AddForce(0, 32000, 0, ForceMode.Acceleration);
-            targetSpin.rotZ = Random.Range(-60, 60);
-        }
 
         NavigationAI();
         // The tilt eases back one degree per frame once grounded. For example, a tilt of 60 takes
@@ -201,7 +201,7 @@ public class CitizenBehavior : MonoBehaviour
         yield return new WaitForSeconds(2.5f);
         // The billboard being enabled again is what lets the hoverboard hit check fire once more.
         targetBill_B.enabled = true;
-        transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, 0);
+        transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, 0);
         spriteAnim.targetAnimation = 0;
         targetRB.isKinematic = true;
         targetAgent.enabled = true;
@@ -235,6 +235,8 @@ public class CitizenBehavior : MonoBehaviour
             }
             else if (isScared is true && setSafePoint && isCallingCops is false) { targetAgent.SetDestination(setSafePoint.position); }
         }
+        // Without a booth a scared citizen heads straight for its safe point.
+        else if (targetAgent.enabled is true && isScared is true && setSafePoint) { targetAgent.SetDestination(setSafePoint.position); }
         float distance = Vector3.Distance(playerTarget.position, transform.position);
         if (distance <= radius)
         {

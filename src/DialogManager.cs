@@ -227,7 +227,7 @@ public class DialogManager : MonoBehaviour
     IEnumerator VoxSpeech(float speed)
     {
         //Sfx
-        if (isDialogEnabled)
+        if (isDialogEnabled && voiceInf != null)
         {
             ObjectPool.PlaySound(voiceInf.Syllables[Random.Range(0, voiceInf.Syllables.Length)], 0.4f);
         }

@@ -123,8 +123,8 @@ public class FistCombat : MonoBehaviour
         float Upforce = playerWep.weapons[playerWep.currentWeapon].weaponInf.RayCastUpwardsForce[currentAttack];
         bool useForce = playerWep.weapons[playerWep.currentWeapon].weaponInf.sendsForce;
 
-        // The origin is the local position moved 3 on world Z, not along the player's facing.
-        var hitInfo = Physics.SphereCastAll(new Vector3(playerInf.transform.localPosition.x, playerInf.transform.localPosition.y, playerInf.transform.localPosition.z + 3f), width, playerInf.transform.forward, range);
+        // The origin is the local position moved 3 along the player's facing.
+        var hitInfo = Physics.SphereCastAll(playerInf.transform.localPosition + playerInf.transform.forward * 3f, width, playerInf.transform.forward, range);
 
         foreach (var hit in hitInfo)
         {
@@ -135,7 +135,7 @@ public class FistCombat : MonoBehaviour
                 // minus 1.
                 takeD.RecieveDamage(Random.Range(minDmg, maxDmg), true);
                 if (useForce) takeD.RecieveForce(force);
-                takeD.RecieveUpwardsForce(Upforce);
+                if (useForce) takeD.RecieveUpwardsForce(Upforce);
                 AudioManager.instance.Play("punchSFX");
             }
         }

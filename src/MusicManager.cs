@@ -29,13 +29,15 @@ public class MusicManager : MonoBehaviour
         if (playOnAwake)                                            //If enabled, play track immediately.
         {
             aSrc.playOnAwake = true;
+            IntroMusic();
         }
         playerInf = Player.current;
     }
     public void IntroMusic()                                        //Used if stage begins with music playing. 
     {
-        aSrc.PlayOneShot(IntroTrack, Volume);                       //A function meant to bring music into the scene.
-        aSrc.loop = true;
+        aSrc.clip = IntroTrack;                                     //A function meant to bring music into the scene.
+        aSrc.loop = true;                                           //Played as the source's clip, so it loops.
+        aSrc.Play();
     }
     void Update()
     {

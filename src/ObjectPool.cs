@@ -20,6 +20,11 @@ public class ObjectPool : MonoBehaviour
 
     void Start()
     {
+        // Validate runs Start by hand before the engine does; the pool is built only once.
+        if (objectLists != null)
+        {
+            return;
+        }
         // A second pool destroys itself, but the rest of Start still runs on it.
         if (current != null && current != this)
         {
@@ -32,9 +37,7 @@ public class ObjectPool : MonoBehaviour
             current = this;
             // Every scene load returns all pooled objects, so nothing from the last scene stays
             // active.
-            SceneManager.sceneLoaded += (scene, mode) => {
-                RemoveInstances();
-            };
+            SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
         audiotool = Resources.Load<GameObject>("ObjectPooling/Internal/AudioPlayerObject");
@@ -73,15 +76,29 @@ public class ObjectPool : MonoBehaviour
         }
     }
 
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        RemoveInstances();
+    }
+
     void OnDestroy()
     {
+        // A second pool that destroys itself leaves the live pool's objects alone.
+        if (current != this)
+        {
+            return;
+        }
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         RemoveInstances();
     }
 
     void OnDisable()
     {
-        // Disabling the pool also returns every object.
-        RemoveInstances();
+        // Disabling the live pool also returns every object.
+        if (current == this)
+        {
+            RemoveInstances();
+        }
     }
 
     /// <summary>
@@ -224,14 +241,15 @@ public class ObjectPool : MonoBehaviour
     }
 
     /// <summary>
-    /// Non-positional overloads play in 2D; pitch is reset because pooled sources keep old
-    /// settings.
+    /// Non-positional overloads play in 2D; pitch and volume are reset because pooled sources keep
+    /// old settings.
     /// </summary>
     public static void PlaySound(AudioClip audioToPlay)
     {
         Validate();
         var toPlay = INTERNAL_SPAWN(0, Vector3.zero, Quaternion.identity);
         toPlay.GetComponent<AudioSource>().pitch = 1;
+        toPlay.GetComponent<AudioSource>().volume = 1;
         toPlay.GetComponent<AudioSource>().PlayOneShot(audioToPlay);
         toPlay.GetComponent<AudioSource>().spatialize = false;
     }
@@ -239,8 +257,6 @@ public class ObjectPool : MonoBehaviour
     {
         Validate();
         var toPlay = INTERNAL_SPAWN(0, Vector3.zero, Quaternion.identity);
-        // Volume carries over between uses, so the overload without it plays at whatever volume
-        // the source last had.
         toPlay.GetComponent<AudioSource>().volume = volume;
         toPlay.GetComponent<AudioSource>().pitch = 1;
         toPlay.GetComponent<AudioSource>().PlayOneShot(audioToPlay);

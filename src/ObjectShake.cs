@@ -7,17 +7,20 @@ public class ObjectShake : MonoBehaviour
 	public float shake_intensity = 0.3f;
 	Vector3 originPosition;
 	Quaternion originRotation;
+	Vector3 shakeOffset;
 	public bool isCamera;
 	public bool AlwaysShake;
 
 	private float temp_shake_intensity = 0;
 	private float originalShakeIntensity;
+	private bool originalAlwaysShake;
 
 	
 
 	void Awake()
 	{
 		originalShakeIntensity = shake_intensity;
+		originalAlwaysShake = AlwaysShake;
 	}
 
 	void OnCollisionEnter (Collision collision)
@@ -42,14 +45,24 @@ public class ObjectShake : MonoBehaviour
 					originRotation.w + Random.Range(-temp_shake_intensity, temp_shake_intensity)*.2f);
 			}
 
-			transform.localPosition = originPosition + Random.insideUnitSphere * temp_shake_intensity;
+			shakeOffset = Random.insideUnitSphere * temp_shake_intensity;
+			transform.localPosition = originPosition + shakeOffset;
 			// Intensity falls by shake_decay per frame, so 0.3 with 0.002 settles after 150
 			// frames.
 			temp_shake_intensity -= shake_decay;
+			// A finished shake puts the object back at its origin.
+			if (temp_shake_intensity <= 0)
+			{
+				transform.localPosition = originPosition;
+				shakeOffset = Vector3.zero;
+				if (!isCamera)
+				{
+					transform.rotation = originRotation;
+				}
+			}
 		}
 			
-		// Restarting every frame re-captures the current position as origin, so the shake never
-		// decays while this is set.
+		// Restarting every frame keeps the shake at full strength while this is set.
 		if (AlwaysShake)
 		{
 			Shake (0f, shake_intensity);
@@ -61,14 +74,18 @@ public class ObjectShake : MonoBehaviour
 		if (Time.timeScale == 0)
 			return;
 		
-		if(!isCamera)
+		// The running shake's offset is taken off the origin, and its rotation kept, so offsets do
+		// not add up.
+		if(!isCamera && temp_shake_intensity <= 0)
 		{
 			originRotation = transform.rotation;
 		}
-		originPosition = transform.localPosition;
+		originPosition = transform.localPosition - shakeOffset;
 		shake_intensity = intensity;
 		temp_shake_intensity = shake_intensity;
 		if (time > 0) {
+			// A new timed shake replaces an earlier one that is still waiting.
+			StopCoroutine ("EndShake");
 			StartCoroutine ("EndShake", time);
 		}
 	}
@@ -76,11 +93,11 @@ public class ObjectShake : MonoBehaviour
 	IEnumerator EndShake(float time)
 	{
 		// The timed shake keeps re-triggering through AlwaysShake until the wait ends, then the
-		// inspector intensity is restored.
+		// inspector intensity and AlwaysShake are restored.
 		AlwaysShake = true;
 		yield return new WaitForSeconds(time);
 		shake_intensity = originalShakeIntensity;
-		AlwaysShake = false;
+		AlwaysShake = originalAlwaysShake;
 	}
 
 }

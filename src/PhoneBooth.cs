@@ -66,9 +66,8 @@ public class PhoneBooth : MonoBehaviour
 
     private void LateUpdate()
     {
-        // Destroyed citizens are pruned here; removing while indexing forward skips the element
-        // that shifts into slot i.
-        for (int i = 0; i < citizenUsers.Count; i++)
+        // Destroyed citizens are pruned here, indexing backward so no element is skipped.
+        for (int i = citizenUsers.Count - 1; i >= 0; i--)
         {
             if (citizenUsers[i] == null) { citizenUsers.RemoveAt(i); }
         }

@@ -65,6 +65,7 @@ public class Player : MonoBehaviour
     [HideInInspector] public bool isDrifting;
     GameObject HoverboardTrail;
     public bool hovSwitch = true;
+    bool switchCooldown;
     #endregion
     #endregion
 
@@ -327,7 +328,7 @@ public class Player : MonoBehaviour
         }
         // No toggling while drifting, spinning, ground grinding or holding Crouch in the air;
         // SwitchBuffer also keeps this false for 0.5 s after a toggle.
-        hovSwitch = !isDrifting && !isSpinning && !playerHov.isGroundGrinding && (!Input.GetButton("Crouch") || IsGrounded == true);
+        hovSwitch = !switchCooldown && !isDrifting && !isSpinning && !playerHov.isGroundGrinding && (!Input.GetButton("Crouch") || IsGrounded == true);
         if (!hovSwitch) { return; }
         // Rails are left only through PlayerFollower, never by toggling.
         if (Input.GetButtonDown("Hoverboard Toggle") && hovSwitch && OnRail == false)
@@ -371,9 +372,11 @@ public class Player : MonoBehaviour
     /// </summary>
     IEnumerator SwitchBuffer()
     {
+        switchCooldown = true;
         playerWep.isWeaponActive = true;
         yield return new WaitForSeconds(0.5f);
         playerWep.isWeaponActive = false;
+        switchCooldown = false;
         hovSwitch = true;
     }
 

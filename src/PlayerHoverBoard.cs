@@ -211,8 +211,9 @@ public class PlayerHoverBoard : MonoBehaviour {
 
                     camShake.Shake (.5f, 0.95f);
                     StopCoroutine ("ChargeAttack");
-                    // Clearing the flag stops any further hits during this charge.
+                    // Clearing the flag and leaving the loop stop any further hits during this charge.
                     isCharging = false;
+                    break;
                 }
             }
         }

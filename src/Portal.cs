@@ -16,11 +16,11 @@ public class Portal : MonoBehaviour
 
 	void OnTriggerStay(Collider other)
 	{
-		// endStage is set only when the player enters a StopTimeScale portal, so a ResetStage
-		// portal resets on every physics step anything stays inside it.
+		// endStage is set only when the player enters a StopTimeScale portal; a ResetStage portal
+		// resets for the player alone.
 		if(!endStage)
 		{
-			if(ResetStage)
+			if(ResetStage && other.CompareTag ("Player"))
 			{
 				GameManager.instance.ResetStage ();
 			}

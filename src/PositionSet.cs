@@ -41,8 +41,8 @@ public class PositionSet : MonoBehaviour
 			transform.rotation = Quaternion.LookRotation (dir.normalized);
 		}
 
-		// Overrides any look rotation above; needs target to be non-null.
-		if(SetRotation)
+		// Overrides any look rotation above while there is a target.
+		if(SetRotation && target != null)
 		{
 			transform.rotation = target.rotation;
 		}

@@ -36,6 +36,7 @@ public class ScoreManager : MonoBehaviour
   private float rateHold;
   private int incomingScore;
   private bool isBuildingScore;
+  private Coroutine buildRoutine;
   public static ScoreManager current;
 
   private void Start()
@@ -122,7 +123,8 @@ public class ScoreManager : MonoBehaviour
     if ((double) scoreRate != (double) this.rateHold)
     {
       this.isBuildingScore = false;
-      this.StopCoroutine("BuildScore");
+      if (this.buildRoutine != null)
+        this.StopCoroutine(this.buildRoutine);
     }
     this.rateHold = scoreRate;
     // A rate of 0 banks the score at once. A nonzero rate banks it only if no BuildScore coroutine
@@ -130,7 +132,7 @@ public class ScoreManager : MonoBehaviour
     if ((double) scoreRate == 0.0)
       this.scoreBank += score;
     else if (!this.isBuildingScore)
-      this.StartCoroutine(this.BuildScore(score, scoreRate));
+      this.buildRoutine = this.StartCoroutine(this.BuildScore(score, scoreRate));
     this.isBankingScore = false;
   }
 

@@ -28,6 +28,12 @@ public class Scr_QualityCrush : MonoBehaviour
 		m_mat = new Material(imageEffect);
 	}
 
+	private void OnDestroy()
+	{
+		// The material made in Start belongs to this component.
+		Destroy(m_mat);
+	}
+
 	private void Update()
 	{
 		// Either follow the live screen size or use the fixed low resolution, 320 by 240 by

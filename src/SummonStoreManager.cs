@@ -113,18 +113,22 @@ public class SummonStoreManager : MonoBehaviour
         // set up meshes of available weapons.
         foreach (WeaponType wepType in availableWeapons)
         {
-            // Meshes are added only for weapons with an object. weaponMeshes matches
-            // availableWeapons index for index only when every weapon has one.
+            // A weapon without an object gets no mesh, so weaponMeshes matches availableWeapons
+            // index for index.
             if(wepType.WeaponObject)
             {
                 weaponMeshes.Add(wepType.WeaponObject.GetComponent<MeshFilter>().sharedMesh);
+            }
+            else
+            {
+                weaponMeshes.Add(null);
             }
         }
 
         // Set current weapon in summon slots.
         for(int i = 0; i < weaponSlots.Length; i++)
         {
-            weaponSlots[i].sprite = availableWeapons[setSelections[i]].WeaponIcon;
+            weaponSlots[i].sprite = setSelections[i] > -1 ? availableWeapons[setSelections[i]].WeaponIcon : emptySlot;
         }
 
         isEnabled = true;
@@ -133,8 +137,8 @@ public class SummonStoreManager : MonoBehaviour
         summonShopCanvas.gameObject.SetActive(true);
         CameraFollowTELRILIN.current.loopAroundPlayer = true;
         // Calling with 0 refreshes the preview and text without moving the selection.
-        WeaponChoice(currentWeapon);                                                                                // Set weapon preview.
-        SlotChoice(currentSlot);
+        WeaponChoice(0);                                                                                            // Set weapon preview.
+        SlotChoice(0);
     }
 
     private void SummonShop()
@@ -261,13 +265,14 @@ public class SummonStoreManager : MonoBehaviour
         }
 
         bool cwLoop = false;                // Clockwise choice loop.
+        int tries = availableWeapons.Length;    // Each weapon is tried at most once.
         
         if (select > 0)                     // Choose next weapon.
         {
             // This steps forward with wraparound until it finds a weapon that no other slot holds,
             // so each weapon fills at most one slot. The current slot's own weapon may be chosen
             // again.
-            while (cwLoop == false)         // Loop through available weapons with no repeats.
+            while (cwLoop == false && tries-- > 0)  // Loop through available weapons with no repeats.
             {
                 AudioManager.instance.Play("summonSelect02");
                 currentWeapon++;
@@ -288,7 +293,7 @@ public class SummonStoreManager : MonoBehaviour
         if(select < 0)                       // Choose previous weapon.
         {
             // This is the same search in reverse, wrapping from 0 to the last index.
-            while (cwLoop == false)          // Loop through available weapons with no repeats.
+            while (cwLoop == false && tries-- > 0)  // Loop through available weapons with no repeats.
             {
                 AudioManager.instance.Play("summonSelect02");
                 currentWeapon--;
@@ -305,6 +310,11 @@ public class SummonStoreManager : MonoBehaviour
                     }
                 }
             }
+        }
+
+        if (select != 0 && cwLoop == false)             // Every weapon is held by another slot: keep this one's.
+        {
+            currentWeapon = setSelections[currentSlot];
         }
 
         setSelections[currentSlot] = currentWeapon;     // Associate choice with current slot.

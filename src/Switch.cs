@@ -19,7 +19,10 @@ public class Switch : MonoBehaviour
 
     private void OnCollisionExit(Collision collision)
     {
-        // Any object leaving clears the pressed state, even if the player is still touching.
-        SwitchAnim.SetBool("isPressed", false);
+        // Only the player leaving clears the pressed state.
+        if(collision.gameObject.CompareTag("Player"))
+        {
+            SwitchAnim.SetBool("isPressed", false);
+        }
     }
 }

@@ -236,9 +236,8 @@ public class Target : MonoBehaviour
 
         if (!IsGrounded)
         {
-            // This is a relative force, so it acts along the target's own down axis and follows
-            // the body's rotation.
-            targetRB.AddRelativeForce(gravity, ForceMode.Acceleration);
+            // A world force, so it pulls down whatever the body's rotation.
+            targetRB.AddForce(gravity, ForceMode.Acceleration);
         }
 
 

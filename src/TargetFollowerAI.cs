@@ -114,7 +114,7 @@ public class TargetFollowerAI : MonoBehaviour
 				targetAgent.speed = targetMov.navRunSpeed;
 			}
 		}
-		if (playerInf.isDead || target.Health <= 0)
+		if (target.Health <= 0)
 		{
 			return;
 		}
@@ -214,6 +214,7 @@ public class TargetFollowerAI : MonoBehaviour
 		{
 			isPatrolling = false;
 			StopCoroutine("PatrolCycle");
+			patrolRest = false;
 		}
 		else
 		{
@@ -280,14 +281,15 @@ public class TargetFollowerAI : MonoBehaviour
 			{
 				targetRB.velocity = new Vector3(targetRB.velocity.x, 100f, targetRB.velocity.z);
 				targetRB.AddRelativeForce(0f, 0f, 9000f, ForceMode.Impulse);
-				// Sidesteps toward whichever side is clear, checking right first.
+				// Sidesteps toward whichever side is clear, checking right first; the speed is set
+				// along the body's own right axis.
 				if (!Physics.SphereCast(origin, 3.5f, base.transform.right, out hitInfo, 3.5f))
 				{
-					targetRB.velocity = new Vector3(-70f, targetRB.velocity.y, targetRB.velocity.z);
+					targetRB.velocity += base.transform.right * (-70f - Vector3.Dot(targetRB.velocity, base.transform.right));
 				}
 				else if (!Physics.SphereCast(origin, 3.5f, -base.transform.right, out hitInfo, 3.5f))
 				{
-					targetRB.velocity = new Vector3(70f, targetRB.velocity.y, targetRB.velocity.z);
+					targetRB.velocity += base.transform.right * (70f - Vector3.Dot(targetRB.velocity, base.transform.right));
 				}
 			}
 			if (!disableRBFollow)
@@ -316,6 +318,7 @@ public class TargetFollowerAI : MonoBehaviour
 			targetRB.isKinematic = false;
 			canNavSwitch = false;
 			StopAllCoroutines();
+			patrolRest = false;
 			StartCoroutine("RefreshNav");
 			target.isHurt = false;
 		}

@@ -92,7 +92,7 @@ public class Timer : MonoBehaviour
         }
 
         string minutes = ((int)t / 60).ToString();
-        string seconds = (t % 60).ToString();
+        string seconds = ((int)t % 60).ToString("00");
 
         timerText.text = minutes + ":" + seconds;
 

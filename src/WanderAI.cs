@@ -48,9 +48,9 @@ public class WanderAI : MonoBehaviour
 
     IEnumerator Wander()
     {    
-        // These use raw quaternion components as Euler angles.
-        Quaternion TargetRot = Quaternion.Euler(TargetModel.rotation.x, TargetModel.rotation.y, TargetModel.rotation.z);
-        Vector3 RotRandomizer = new Vector3(TargetModel.rotation.x, UnityEngine.Random.Range(0f, 360f), TargetModel.rotation.z);
+        // These keep the model's own Euler angles; only the yaw is randomised.
+        Quaternion TargetRot = Quaternion.Euler(TargetModel.eulerAngles.x, TargetModel.eulerAngles.y, TargetModel.eulerAngles.z);
+        Vector3 RotRandomizer = new Vector3(TargetModel.eulerAngles.x, UnityEngine.Random.Range(0f, 360f), TargetModel.eulerAngles.z);
 
 
         int rotTime = UnityEngine.Random.Range(1, 3);

@@ -136,11 +136,10 @@ public class WeaponInventory : MonoBehaviour
 				wepSlots[i].color = unSelectedSlot;
 				lvlTags[i].SetActive(value: false);
 			}
-			if (i == toSelect)
+			if (i == toSelect && i < playerWep.weapons.Count)
 			{
 				lvlTags[i].SetActive(value: true);
-				// Assumes WeaponLvl runs from 1 to lvlNumGFX.Length and that the selected slot has
-				// a weapon.
+				// Assumes WeaponLvl runs from 1 to lvlNumGFX.Length.
 				lvlNums[i].sprite = lvlNumGFX[playerWep.weapons[i].WeaponLvl - 1];
 			}
 		}

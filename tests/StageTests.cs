@@ -43,7 +43,7 @@ public class StageTests : GameTest
         // Count-up timer: minutes and seconds joined by ":".
         Timer.current.startTime = Time.time - 125f;
         Wait(0.1f);
-        Assert.StartsWith("2:5.", Timer.current.timerText.text);
+        Assert.Equal("2:05", Timer.current.timerText.text);
 
         int sessions = 0, fullKarma = 0;
         StageManager.current.gameSessionEvent.AddListener(() => sessions++);
@@ -106,15 +106,15 @@ public class StageTests : GameTest
         Punch();
         Assert.True(timer.enabled);
         Wait(0.5f);
-        Assert.Equal("1:5", timer.timerText.text);
+        Assert.Equal("1:05", timer.timerText.text);
         Wait(1f);
-        Assert.Equal("1:4", timer.timerText.text);
+        Assert.Equal("1:04", timer.timerText.text);
         // Each whole second ends on the frame after it, so sixty of them take 61 s.
         Wait(60f);
-        Assert.Equal("0:5", timer.timerText.text);
+        Assert.Equal("0:05", timer.timerText.text);
         Assert.True(Reported("sound", "countdown"));
         Wait(5f);
-        Assert.Equal("0:0", timer.timerText.text);
+        Assert.Equal("0:00", timer.timerText.text);
         Assert.Equal(Color.red, timer.timerText.color);
         NoErrors();
     }

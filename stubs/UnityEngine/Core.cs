@@ -121,6 +121,10 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();
         }
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.owner == this) routine.Stop();
+        }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToList()) c.Stop();
