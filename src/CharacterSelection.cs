@@ -93,8 +93,8 @@ public class CharacterSelection : MonoBehaviour
         //Reenable the selection
         charSelectCanvas.SetActive(true);
 
-        //Enable character selection
-        charSelectActive = true;
+        //Enable character selection, unless a pick was made after a skip
+        charSelectActive = !m_lock;
     }
 
     void LateUpdate() {

@@ -123,8 +123,8 @@ public class FistCombat : MonoBehaviour
         float Upforce = playerWep.weapons[playerWep.currentWeapon].weaponInf.RayCastUpwardsForce[currentAttack];
         bool useForce = playerWep.weapons[playerWep.currentWeapon].weaponInf.sendsForce;
 
-        // The origin is the local position moved 3 along the player's facing.
-        var hitInfo = Physics.SphereCastAll(playerInf.transform.localPosition + playerInf.transform.forward * 3f, width, playerInf.transform.forward, range);
+        // The origin is the player's position moved 3 along its facing, also on a moving platform.
+        var hitInfo = Physics.SphereCastAll(playerInf.transform.position + playerInf.transform.forward * 3f, width, playerInf.transform.forward, range);
 
         foreach (var hit in hitInfo)
         {

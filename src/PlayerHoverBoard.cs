@@ -197,9 +197,9 @@ public class PlayerHoverBoard : MonoBehaviour {
         }
 
         if (isCharging) {
-            // The sphere is five units wide and is cast 55 units forward from the local position,
-            // so it lines up with world space only when this object has no parent.
-            RaycastHit[] hits = Physics.SphereCastAll (new Vector3 (transform.localPosition.x, transform.localPosition.y, transform.localPosition.z), 5f, transform.forward, 55f);
+            // The sphere is five units wide and is cast 55 units forward from the world position,
+            // also while a moving platform carries the player.
+            RaycastHit[] hits = Physics.SphereCastAll (new Vector3 (transform.position.x, transform.position.y, transform.position.z), 5f, transform.forward, 55f);
 
             foreach (RaycastHit hit in hits) {
                 if (hit.collider.CompareTag ("target")) {

@@ -1,7 +1,9 @@
 // Jobs 16 (fists), 17 (guns and inventory), 18 (melee and curses), 19 (summon store and pickups) and 20 (targets)
 // in Scene_GlacierPark.
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CombatTests : GameTest
@@ -59,6 +61,19 @@ public class CombatTests : GameTest
         Wait(0.6f);
         Do("press Fire1");
         Assert.Equal("Punch01", anim.Triggers.Last());
+        NoErrors();
+    }
+
+    // The punch's cast starts 3 ahead along the player's facing, so facing -Z it reaches a crate 12 ahead.
+    [Fact]
+    public void FistsHitATargetAheadWhicheverWayThePlayerFaces()
+    {
+        Begin();
+        var crate = T("IceCrate");
+        crate.transform.position = new Vector3(15, 2, 14);
+        Put(new Vector3(15, 2, 26));
+        P.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Assert.True(Punch(crate) > 0);
         NoErrors();
     }
 
@@ -191,6 +206,20 @@ public class CombatTests : GameTest
         NoErrors();
     }
 
+    // A number key for a slot past the end of a short weapons list selects nothing and breaks no frame.
+    [Fact]
+    public void NumberKeyForASlotBeyondAShortWeaponsListIsHarmless()
+    {
+        Begin();
+        Wep.weapons.RemoveRange(1, Wep.weapons.Count - 1);
+        Do("press Alpha3", "wait 0.8");
+        Assert.Equal(0, Wep.currentWeapon);
+        NoErrors();
+        CollectPickups();
+        Take(1);
+        Assert.Equal(1, Wep.currentWeapon);
+    }
+
     // ---------- job 18 ----------
 
     [Fact]
@@ -281,6 +310,40 @@ public class CombatTests : GameTest
         NoErrors();
     }
 
+    // Three weapons unlocked, the Snowball Gun without a model, the last slot empty: the shop opens, each slot previews
+    // its own weapon's mesh, and Horizontal on the empty slot, with every weapon held elsewhere, leaves it empty.
+    [Fact]
+    public void SummonShopWithFewerWeaponsThanSlotsKeepsTheEmptySlotAndMatchesMeshes()
+    {
+        var snowball = Bank("Snowball Gun");
+        var model = snowball.WeaponObject;
+        try
+        {
+            snowball.WeaponObject = null;
+            SceneManager.LoadScene("Scene_GlacierPark");
+            GameManager.instance.weaponPrefs.WeaponsBank.RemoveAll(w => w.WeaponName == "Ice Blade" || w.WeaponName == "Wick");
+            var shop = SummonStoreManager.current;
+            shop.setSelections = new[] { 0, 1, 2, -1 };
+            shop.selectedWeapons = new[] { Bank("Blaster"), snowball, Bank("Launcher"), null };
+            Wait(0.5f);
+            Assert.True(shop.isEnabled);
+            Assert.Same(shop.emptySlot, shop.weaponSlots[3].sprite);
+
+            string[] down = { "hold Vertical -1", "wait 0.1", "release Vertical", "wait 0.3" };
+            Do(down);
+            Assert.Null(shop.weaponMeshFilter.mesh);
+            Do(down);
+            Assert.Same(Bank("Launcher").WeaponObject.GetComponent<MeshFilter>().sharedMesh, shop.weaponMeshFilter.mesh);
+            Do(down);
+            Assert.Equal(3, shop.currentSlot);
+            Assert.True(Task.Run(() => Do("hold Horizontal", "wait 0.1", "release Horizontal", "wait 0.3")).Wait(5000));
+            Assert.Equal(-1, shop.setSelections[3]);
+            Assert.Same(shop.emptySlot, shop.weaponSlots[3].sprite);
+            NoErrors();
+        }
+        finally { snowball.WeaponObject = model; }
+    }
+
     // ---------- job 20 ----------
 
     [Fact]
@@ -362,6 +425,21 @@ public class CombatTests : GameTest
         Assert.True(P.isDead);
         Assert.Null(Find("Creep"));
         Assert.False(Find("CombatHint").activeSelf);
+        NoErrors();
+    }
+
+    // An airborne target turned on its side still falls straight down.
+    [Fact]
+    public void TippedAirborneTargetFallsStraightDown()
+    {
+        Begin();
+        var crate = T("IceCrate");
+        crate.transform.position = new Vector3(15, 20, 36);
+        crate.transform.rotation = Quaternion.Euler(0, 0, 90);
+        Wait(0.3f);
+        Assert.True(crate.transform.position.y < 18f);
+        Assert.InRange(crate.transform.position.x, 14.5f, 15.5f);
+        Assert.InRange(crate.transform.position.z, 35.5f, 36.5f);
         NoErrors();
     }
 }

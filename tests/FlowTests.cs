@@ -107,6 +107,25 @@ public class FlowTests : GameTest
         Assert.Same(Common.Characters[2], Player.current.charInf);
     }
 
+    // A step and a pick on one frame: the direction held through the load delay no longer changes the pick.
+    [Fact]
+    public void CharacterSelectKeepsThePickedCharacterWhileADirectionIsHeldDuringTheLoad()
+    {
+        Load("Scene_SukiHub");
+        GameManager.instance.setStage = 1;
+        // The first Jump only skips the intro; the pick comes before the canvas would open by itself.
+        Do("press Jump", "wait 0.1");
+        var picked = Chars.charAnim[2];
+        Do("hold Horizontal", "press Jump", "hold Horizontal -1", "wait 3.6", "release Horizontal");
+        Assert.True(Reported("sound", "Rilin_selected"));
+        Assert.Contains("charSelected", picked.Triggers);
+        Assert.Equal(1, Count("sound: charSelectSwitch"));
+        Assert.Equal("Scene_GlacierPark", Scene);
+        Assert.Equal(2, GameManager.instance.selectedCharacter);
+        Wait(0.2f);
+        Assert.Same(Common.Characters[2], Player.current.charInf);
+    }
+
     [Fact]
     public void CharacterSelectOpensByItselfAndStopsAtTheLeftEnd()
     {
@@ -197,5 +216,22 @@ public class FlowTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Wait(0.05f);
         Assert.Contains("poleDance", Object.FindObjectOfType<ResultScreenManager>().sukiAnim.Triggers);
+    }
+
+    // A reset portal resets the stage for the player only, not for a body that stays inside it.
+    [Fact]
+    public void ResetPortalReloadsTheStageOnlyForThePlayer()
+    {
+        LoadStage();
+        var crate = Find("IceCrate");
+        var portal = Build.Box("ResetPortal", null, crate.transform.position, new Vector3(12, 8, 12), trigger: true).gameObject;
+        Build.Add<Portal>(portal, p => p.ResetStage = true);
+        Wait(0.2f);
+        Assert.Equal(1, Count("scene: Scene_GlacierPark"));
+        Assert.True(crate != null && portal != null);
+        Put(crate.transform.position + new Vector3(0, 0, -5));
+        Wait(0.2f);
+        Assert.Equal(2, Count("scene: Scene_GlacierPark"));
+        Assert.True(portal == null);
     }
 }

@@ -360,6 +360,19 @@ public class StageTests : GameTest
         NoErrors();
     }
 
+    // A second toggle within SwitchBuffer's half second is ignored; after it the toggle dismounts.
+    [Fact]
+    public void HoverboardToggleWaitsHalfASecondBeforeTogglingAgain()
+    {
+        Begin();
+        Do("press Hoverboard Toggle", "wait 0.15", "press Hoverboard Toggle", "wait 0.05");
+        Assert.True(P.EnableHBoard);
+        Assert.False(Reported("sound", "hovertoggle_off"));
+        Do("wait 0.4", "press Hoverboard Toggle", "wait 0.05");
+        Assert.False(P.EnableHBoard);
+        NoErrors();
+    }
+
     // ---------- job 14 ----------
 
     [Fact]
@@ -407,6 +420,25 @@ public class StageTests : GameTest
         Wait(3.5f);
         Assert.Equal(142, score.currentScore);
         Assert.Equal("Good!", score.comboNameText.text);
+        NoErrors();
+    }
+
+    // A trick of a new rate stops the running build, so that build's end does not let the new rate's trick bank twice.
+    [Fact]
+    public void ATrickAtTheRateOfTheRunningBuildIsDroppedAfterTheOlderBuildsTimeRunsOut()
+    {
+        Begin();
+        Punch();
+        Assert.True(GameManager.instance.gameSessionStarted);
+        var score = ScoreManager.current;
+        int Total() => score.scoreBank + score.currentScore;
+        int before = Total();
+        score.FormTrick("Cyclone", 10, 0.2f);
+        Wait(0.1f);
+        score.FormTrick("Soulgrind", 10, 0.5f);
+        Wait(0.2f);
+        score.FormTrick("Soulgrind", 10, 0.5f);
+        Assert.Equal(before + 20, Total());
         NoErrors();
     }
 }
