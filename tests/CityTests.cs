@@ -87,6 +87,42 @@ public class CityTests : GameTest
         Assert.True(Reported("sound", "turret_search"));
     }
 
+    // Resting at a waypoint, a thug hurt from afar (22) or spotting and losing the player (18) goes on with its patrol.
+    [Fact]
+    public void APatrolGoesOnAfterTheEnemyIsHurtOrLosesThePlayerWhileResting()
+    {
+        Load("Scene_NpcTest");
+        Off("Shooter", "Gotchem", "Turret");
+        var far = new Vector3(-150, 2.5f, -50);
+        Put(far);
+        var thug = Find("Thug");
+        Vector3 point0 = Find("ThugPoint0").transform.position, point1 = Find("ThugPoint1").transform.position;
+        // Hurt by a shot during its first rest at ThugPoint0: it gets up 3.5 s later, rests, and walks to ThugPoint1.
+        Wait(0.5f);
+        thug.GetComponent<Target>().RecieveDamage(1, true);
+        Wait(7f);
+        Assert.True(Vector3.Distance(thug.transform.position, point1) < 20.5f);
+        // Resting there, it spots the player (35 away), who then runs off beyond its aggro radius.
+        Put(point1 + new Vector3(0, 0.5f, -35));
+        Wait(0.5f);
+        Assert.True(thug.GetComponent<TargetFollowerAI>().detectedPlayer);
+        Put(far);
+        Wait(3.5f);
+        Assert.True(Vector3.Distance(thug.transform.position, point0) < 20.5f);
+    }
+
+    // The wanderer's turns change only its heading (a random yaw): its model keeps a tilt of 20 degrees (19).
+    [Fact]
+    public void TheWandererTurnsItsHeadingAndKeepsItsModelsTilt()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_NpcTest");
+        var model = Find("Wanderer").GetComponent<Target>().TargetModel.transform;
+        model.rotation = Quaternion.Euler(20, 0, 0);
+        // A whole cycle: at most 3 s before walking, 4 s walking and 3 s before turning.
+        Wait(10.5f);
+        Assert.InRange(Vector3.Angle(model.up, Vector3.up), 19.5f, 20.5f);
+    }
+
     // ---------- job 22: citizens and phone booths ----------
 
     [Fact]
@@ -159,6 +195,22 @@ public class CityTests : GameTest
         Wait(4.5f);
         Assert.False(citizen.aiRefreshBuffer);
         Assert.True(citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
+    }
+
+    // In a stage without phone booths a scared citizen runs to its safe point (20).
+    [Fact]
+    public void WithoutABoothAScaredCitizenRunsToItsSafePoint()
+    {
+        // The booths are gone before the citizens' Start picks one.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_NpcTest");
+        StageManager.current.phoneBooths = new Transform[0];
+        var smart = Find("Citizen_Smart").GetComponent<CitizenBehavior>();
+        Do("press Interact", "press Alpha1", "wait 0.5");
+        Put(smart.transform.position + new Vector3(0, 0.5f, 12));
+        Wait(3f);
+        Assert.True(smart.isScared);
+        Vector3 left = smart.setSafePoint.position - smart.transform.position;
+        Assert.True(new Vector3(left.x, 0, left.z).magnitude < 1f);
     }
 
     // ---------- job 23: cars ----------

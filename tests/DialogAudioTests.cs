@@ -102,6 +102,18 @@ public class DialogAudioTests : GameTest
         Assert.StartsWith(Shown, "The park has frozen over.");
     }
 
+    // A line with no voice still types, silently and without errors.
+    [Fact]
+    public void ALineWithoutAVoiceTypesSilently()
+    {
+        Load("Scene_GlacierPark");
+        Find("SummonDialog").GetComponent<DialogEvent>().dialog[0].voiceInf = null;
+        Do("wait 0.2", "press Interact", "wait 1.6");
+        Assert.Equal("Your weapons are on the glyph. Grab them!", Shown);
+        Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("sound: vox_"));
+        NoErrors();
+    }
+
     // ---------- job 26 ----------
 
     [Fact]
@@ -184,6 +196,47 @@ public class DialogAudioTests : GameTest
         Assert.Same(pool, ObjectPool.current);
         Assert.All(clouds, o => Assert.False(o.activeSelf));
         Assert.Null(ObjectPool.Spawn(-1, Vector3.one, Quaternion.identity));
+    }
+
+    // A pool made on demand is built once and keeps tracking what it spawned; a second pool leaves the
+    // live one's copies alone; a plain PlaySound on a reused source plays at full volume.
+    [Fact]
+    public void PoolMadeOnDemandIsBuiltOnceASecondPoolLeavesItsCopiesAloneAndPlainSoundsPlayAtFullVolume()
+    {
+        Load("Scene_MainMenu");
+        var cloud = ObjectPool.Spawn(Common.Clouds, Vector3.one, Quaternion.identity);
+        Wait(Commands.Frame);
+        var pool = ObjectPool.current;
+        Assert.Contains(cloud, pool.objectLists[pool.objects.IndexOf(Common.Clouds)]);
+        Assert.All(pool.objectLists, l => Assert.Equal(pool.listSize, l.Count));
+        Assert.Equal(pool.objectLists.Sum(l => l.Count), pool.transform.Cast<Transform>().Count());
+
+        var second = Object.Instantiate(Resources.Load<GameObject>("ObjectPooling/ObjectPool"), Vector3.zero, Quaternion.identity);
+        Wait(0.1f);
+        Assert.True(second == null);
+        Assert.Same(pool, ObjectPool.current);
+        Assert.True(cloud.activeSelf);
+
+        var blip = Build.Clip("blip", 0.5f);
+        ObjectPool.PlaySound(blip, 0.3f);
+        var source = pool.objectLists[0].Single(o => o.activeSelf).GetComponent<AudioSource>();
+        Wait(0.6f);
+        Assert.False(source.gameObject.activeSelf);
+        ObjectPool.PlaySound(blip);
+        Assert.True(source.gameObject.activeSelf);
+        Assert.Equal(1f, source.volume);
+    }
+
+    // The intro music that follows the summon talk loops until the session starts.
+    [Fact]
+    public void IntroMusicKeepsLoopingUntilTheSessionStarts()
+    {
+        Begin();
+        Do("wait 0.1", "press Cancel", "wait 0.1");
+        var music = Stage.Music;
+        Wait(music.IntroTrack.length + 2f);
+        Assert.True(music.aSrc.isPlaying);
+        Assert.Same(music.IntroTrack, music.aSrc.clip);
     }
 
     [Fact]

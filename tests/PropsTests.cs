@@ -154,6 +154,54 @@ public class PropsTests : GameTest
         Assert.True(Vector3.Distance(rest, col.transform.localPosition) < 0.01f);
     }
 
+    // A camera without a target reticle still circles during the shop and focuses, without errors.
+    [Fact]
+    public void CameraWithoutAReticleStillCirclesAndFocuses()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Scene_GlacierPark");
+        Cam.UI_TargetReticle = null;
+        float start = Cam.rotY;
+        Wait(0.5f);
+        Assert.True(Cam.loopAroundPlayer && Cam.rotY > start + 5f);
+        Do("press Interact", "wait 0.2");
+        if (!P.playerMov.enabled) Do("press Cancel", "wait 0.2");
+        Do("hold Fire2", "wait 1");
+        Assert.True(Cam.isFocused);
+        Assert.InRange(Cam.CameraObj.fieldOfView, Stage.Fists.povZoom, Stage.Fists.povZoom + 2f);
+        NoErrors();
+    }
+
+    // A shake kept on stays within its intensity of where it began, and settles exactly there when turned off.
+    [Fact]
+    public void AlwaysShakeStaysAroundItsOriginAndSettlesBackOnIt()
+    {
+        Begin();
+        var wall = Find("CameraWall").transform;
+        var (pos, rot) = (wall.localPosition, wall.rotation);
+        var shake = wall.gameObject.AddComponent<ObjectShake>();
+        shake.AlwaysShake = true;
+        float far = 0f;
+        for (int i = 0; i < 120; i++) { Wait(Commands.Frame); far = Mathf.Max(far, Vector3.Distance(pos, wall.localPosition)); }
+        Assert.InRange(far, 0.01f, shake.shake_intensity + 0.01f);
+        shake.AlwaysShake = false;
+        Wait(3f);
+        Assert.Equal((pos, rot), (wall.localPosition, wall.rotation));
+    }
+
+    // (Job 8) A HUD element shaken again while it shakes settles back where it was.
+    [Fact]
+    public void AHudElementShakenTwiceSettlesBackWhereItWas()
+    {
+        Begin();
+        var icon = Find("WeaponIcon").GetComponent<RectTransform>();
+        var rest = icon.anchoredPosition;
+        CharacterUI.current.UIShake(5f, icon.gameObject);
+        Wait(0.05f);
+        CharacterUI.current.UIShake(5f, icon.gameObject);
+        Wait(0.5f);
+        Assert.Equal(rest, icon.anchoredPosition);
+    }
+
     // ---------- job 15 ----------
 
     [Fact]
@@ -244,6 +292,12 @@ public class PropsTests : GameTest
         Wait(1f);
         Assert.NotEqual(x, P.transform.position.x, 1);
         Assert.Equal(offset, P.transform.position.x - platform.position.x, 1);
+        // Carried, a punch still hits what stands in front of the player.
+        var crate = Find("IceCrate").GetComponent<Target>();
+        crate.transform.position = P.transform.position + P.transform.forward * 8f;
+        int health = crate.Health;
+        Do("press Fire1", "event Attack");
+        Assert.True(crate.Health < health);
         Put(platform.position + new Vector3(0, 2, 30));
         Wait(0.2f);
         Assert.Null(P.transform.parent);
