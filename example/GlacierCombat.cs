@@ -1,4 +1,4 @@
-// Scene_GlacierPark's combat part (jobs 16-20): an ice crate that cracks (DurabilityVisual) and opens a gate when
+// Scene_GlacierPark's combat part: an ice crate that cracks (DurabilityVisual) and opens a gate when
 // broken, a creep that leaves when the player dies, ice spikes that hurt up close, and a HUD hint hidden on death.
 // The weapons are the bank's (example/Pool.cs); the summon shop and glyph are the stage base's.
 using UnityEngine;

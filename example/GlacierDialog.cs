@@ -1,4 +1,4 @@
-// Scene_GlacierPark's dialog part (job 25): Rilin's talk that follows the summon, and the guide's talk that a
+// Scene_GlacierPark's dialog part: Rilin's talk that follows the summon, and the guide's talk that a
 // trigger field south of the spawn begins. Voices are blank syllable clips; faces are named sprites.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Scene_GlacierPark's flow part: the results portal, a gate across the way west of the spawn; the player in it ends the stage (job 7).
+// Scene_GlacierPark's flow part: the results portal, a gate across the way west of the spawn; the player in it ends the stage.
 using UnityEngine;
 
 public static partial class Scenes

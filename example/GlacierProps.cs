@@ -1,5 +1,5 @@
-// Scene_GlacierPark's movement props: the grind rail and the node rail (job 12), the camera's billboard and
-// wall (job 13) and the stage props (job 15), each on its own spot of the floor, away from the spawn.
+// Scene_GlacierPark's movement props: the grind rail and the node rail, the camera's billboard and
+// wall and the stage props, each on its own spot of the floor, away from the spawn.
 using System.Collections.Generic;
 using PathCreation;
 using UnityEngine;

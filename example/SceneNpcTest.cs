@@ -81,7 +81,7 @@ public static partial class Scenes
 
     static Sprite[] CitySprites(string name) => new[] { Build.Sprite(name + "_0"), Build.Sprite(name + "_1") };
 
-    // ---------- enemies (job 21) ----------
+    // ---------- enemies ----------
 
     /// <summary>A patrolling thug, a shooter, a gotchem, a turret and a wanderer around the spawn; a cop patrols far off.</summary>
     static void CityEnemies(TargetInfo copInfo)
@@ -176,7 +176,7 @@ public static partial class Scenes
         Build.Add<WanderAI>(wanderer);
     }
 
-    // ---------- citizens and the phone booth (job 22) ----------
+    // ---------- citizens and the phone booth ----------
 
     /// <summary>
     /// A smart citizen south-east and a stupid one south-west of the spawn, 60 apart, each walking between its own three
@@ -263,7 +263,7 @@ public static partial class Scenes
         });
     }
 
-    // ---------- traffic (job 23) ----------
+    // ---------- traffic ----------
 
     /// <summary>
     /// The car spawner with two car prefabs and two straight roads under "---Instantiated" (a car at the end starts
@@ -331,7 +331,7 @@ public static partial class Scenes
         });
     });
 
-    // ---------- police (job 24) ----------
+    // ---------- police ----------
 
     /// <summary>The cop fortress: at wanted level fair (1) its NpcSpawner sends a cop every 2 s, up to 3.</summary>
     static void CityPolice(TargetInfo copInfo)

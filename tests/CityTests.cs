@@ -2,13 +2,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Scene_NpcTest: enemies (job 21), citizens and booths (22), cars (23), police (24).</summary>
+/// <summary>Scene_NpcTest: enemies, citizens and booths, cars, police.</summary>
 public class CityTests : GameTest
 {
     static void Off(params string[] names) { foreach (var n in names) Find(n)?.SetActive(false); }
     static int Count(string sound) => EngineHost.Log.Count(l => l == "sound: " + sound);
 
-    // ---------- job 21: enemies ----------
+    // ---------- enemies ----------
 
     [Fact]
     public void EnemiesPatrolSpotChaseShootLungeAndWander()
@@ -87,7 +87,7 @@ public class CityTests : GameTest
         Assert.True(Reported("sound", "turret_search"));
     }
 
-    // Resting at a waypoint, a thug hurt from afar (22) or spotting and losing the player (18) goes on with its patrol.
+    // Resting at a waypoint, a thug hurt from afar or spotting and losing the player goes on with its patrol.
     [Fact]
     public void APatrolGoesOnAfterTheEnemyIsHurtOrLosesThePlayerWhileResting()
     {
@@ -111,7 +111,7 @@ public class CityTests : GameTest
         Assert.True(Vector3.Distance(thug.transform.position, point0) < 20.5f);
     }
 
-    // The wanderer's turns change only its heading (a random yaw): its model keeps a tilt of 20 degrees (19).
+    // The wanderer's turns change only its heading (a random yaw): its model keeps a tilt of 20 degrees.
     [Fact]
     public void TheWandererTurnsItsHeadingAndKeepsItsModelsTilt()
     {
@@ -123,7 +123,7 @@ public class CityTests : GameTest
         Assert.InRange(Vector3.Angle(model.up, Vector3.up), 19.5f, 20.5f);
     }
 
-    // ---------- job 22: citizens and phone booths ----------
+    // ---------- citizens and phone booths ----------
 
     [Fact]
     public void ArmedPlayerScaresCitizensWhoCallTheCopsFromTheBooth()
@@ -197,7 +197,7 @@ public class CityTests : GameTest
         Assert.True(citizen.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled);
     }
 
-    // In a stage without phone booths a scared citizen runs to its safe point (20).
+    // In a stage without phone booths a scared citizen runs to its safe point.
     [Fact]
     public void WithoutABoothAScaredCitizenRunsToItsSafePoint()
     {
@@ -213,7 +213,7 @@ public class CityTests : GameTest
         Assert.True(new Vector3(left.x, 0, left.z).magnitude < 1f);
     }
 
-    // ---------- job 23: cars ----------
+    // ---------- cars ----------
 
     [Fact]
     public void CarsSpawnUpToMaxCarsFollowTheirRoadsAndStopOrSpeedForThePlayer()
@@ -312,7 +312,7 @@ public class CityTests : GameTest
         Assert.True(Reported("sound", "Car_death"));
     }
 
-    // ---------- job 24: police ----------
+    // ---------- police ----------
 
     [Fact]
     public void FullInfluenceRaisesTheWantedLevelStarsAndOpensTheFortress()

@@ -1,4 +1,4 @@
-// Jobs 16 (fists), 17 (guns and inventory), 18 (melee and curses), 19 (summon store and pickups) and 20 (targets)
+// Fists, guns and inventory, melee and curses, the summon store and pickups, and targets
 // in Scene_GlacierPark.
 using System.Linq;
 using System.Threading.Tasks;
@@ -37,7 +37,7 @@ public class CombatTests : GameTest
         return before - target.Health;
     }
 
-    // ---------- job 16 ----------
+    // ---------- fists ----------
 
     [Fact]
     public void FistsComboPunchPunchKickThenStartsOverHittingByTheAttacksStats()
@@ -77,7 +77,7 @@ public class CombatTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 17 ----------
+    // ---------- guns and inventory ----------
 
     [Fact]
     public void KeysSwitchWeaponsAndTheBlasterFiresWithHeatAndExp()
@@ -220,7 +220,7 @@ public class CombatTests : GameTest
         Assert.Equal(1, Wep.currentWeapon);
     }
 
-    // ---------- job 18 ----------
+    // ---------- melee and curses ----------
 
     [Fact]
     public void MeleeSwingsHitInReachAndTheWickCursesAndBurnsItsMarks()
@@ -278,7 +278,7 @@ public class CombatTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 19 ----------
+    // ---------- summon store and pickups ----------
 
     [Fact]
     public void SummonShopOffersUnlockedWeaponsAndPickupsFillTheInventory()
@@ -344,7 +344,7 @@ public class CombatTests : GameTest
         finally { snowball.WeaponObject = model; }
     }
 
-    // ---------- job 20 ----------
+    // ---------- targets ----------
 
     [Fact]
     public void HitTargetRewardsThePlayerAndItsDeathRunsOnceThenItIsRemoved()

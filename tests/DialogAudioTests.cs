@@ -1,4 +1,4 @@
-// Jobs 25 (dialog) and 26 (audio and the object pool).
+// The dialog, and audio with the object pool.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,7 +16,7 @@ public class DialogAudioTests : GameTest
         Do("wait 0.2", "press Interact");
     }
 
-    // ---------- job 25 ----------
+    // ---------- dialog ----------
 
     [Fact]
     public void SummonDialogTypesItsLinesWithVoiceAndItsLastLineHandsEverythingBack()
@@ -114,7 +114,7 @@ public class DialogAudioTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 26 ----------
+    // ---------- audio and the object pool ----------
 
     [Fact]
     public void NamedAndPooledSoundsPlayAndStopAndTheAudioManagerSurvivesLoads()

@@ -1,4 +1,4 @@
-// Jobs 12 (rails), 13 (camera) and 15 (stage props) in Scene_GlacierPark.
+// Rails, the camera and the stage props in Scene_GlacierPark.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +23,7 @@ public class PropsTests : GameTest
         for (int i = 0; i < 600 && P.transform.position.x < x; i++) Wait(0.05f);
     }
 
-    // ---------- job 12 ----------
+    // ---------- rails ----------
 
     [Fact]
     public void RailsCarryThePlayerAlongTheirPathsAndBoostAtTheEnd()
@@ -86,7 +86,7 @@ public class PropsTests : GameTest
         Assert.Equal(boosts, EngineHost.Log.Count(l => l == "sound: speedboost"));
     }
 
-    // ---------- job 13 ----------
+    // ---------- camera ----------
 
     [Fact]
     public void CameraCirclesDuringTheShopThenTurnsWithinClampsFollowsFocusesAndLeans()
@@ -188,7 +188,7 @@ public class PropsTests : GameTest
         Assert.Equal((pos, rot), (wall.localPosition, wall.rotation));
     }
 
-    // (Job 8) A HUD element shaken again while it shakes settles back where it was.
+    // A HUD element shaken again while it shakes settles back where it was.
     [Fact]
     public void AHudElementShakenTwiceSettlesBackWhereItWas()
     {
@@ -202,7 +202,7 @@ public class PropsTests : GameTest
         Assert.Equal(rest, icon.anchoredPosition);
     }
 
-    // ---------- job 15 ----------
+    // ---------- stage props ----------
 
     [Fact]
     public void WalkingThePropRowLaunchesBoostsHurtsHealsOpensTheGatePressesTheSwitchAndEndsTheTrack()

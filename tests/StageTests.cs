@@ -1,4 +1,4 @@
-// Jobs 8 (stage session and HUD), 9 (on foot), 10 (climbing), 11 (hoverboard) and 14 (score) in Scene_GlacierPark;
+// The stage session and HUD, on foot, climbing, the hoverboard and the score in Scene_GlacierPark;
 // the countdown stage is Scene_NpcTest.
 using System.Linq;
 using UnityEngine;
@@ -29,7 +29,7 @@ public class StageTests : GameTest
     }
 
 
-    // ---------- job 8 ----------
+    // ---------- stage session and HUD ----------
 
     [Fact]
     public void StageSessionStartsOnTheFirstHitAndTheHudFollowsThePlayer()
@@ -119,7 +119,7 @@ public class StageTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 9 ----------
+    // ---------- on foot ----------
 
     [Fact]
     public void OnFootThePlayerStandsWalksAlongTheCameraSprintsJumpsAndSwitchesCharacter()
@@ -228,7 +228,7 @@ public class StageTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 10 ----------
+    // ---------- climbing ----------
 
     static bool Climbing => P.playerMov.currentAction == PlayerMovement.OnFootAction.climbing;
 
@@ -294,7 +294,7 @@ public class StageTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 11 ----------
+    // ---------- hoverboard ----------
 
     [Fact]
     public void HoverboardMountsDashesAcceleratesDriftsRamsGrindsAndDismounts()
@@ -373,7 +373,7 @@ public class StageTests : GameTest
         NoErrors();
     }
 
-    // ---------- job 14 ----------
+    // ---------- score ----------
 
     [Fact]
     public void ScoreChainsKillsBanksTricksAndMovesTheBankIntoTheScoreWithItsLabel()
