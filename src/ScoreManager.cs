@@ -52,7 +52,7 @@ public class ScoreManager : MonoBehaviour
     if (!GameManager.instance.gameSessionStarted)
       return;
     GameManager.instance.currentStageScore = this.currentScore;
-    this.comboPointText.text = "+" + (object) this.scoreBank;
+    this.comboPointText.text = "+" + this.scoreBank;
     this.scoreText.text = this.currentScore.ToString();
     // Once the bank holds points and no transfer is running, the transfer starts on the next
     // frame.
@@ -84,7 +84,7 @@ public class ScoreManager : MonoBehaviour
       if (this.currentChain > 2)
         AudioManager.instance.Play("exppickup");
       this.comboNameText.color = this.chainColor;
-      this.comboNameText.text = this.currentChain.ToString() + " Chain!! (+" + (object) (this.currentChain * 10) + ")";
+      this.comboNameText.text = this.currentChain.ToString() + " Chain!! (+" + (this.currentChain * 10) + ")";
       this.scoreBank += this.currentChain * 10;
     }
     if (this.isChaining)
@@ -94,21 +94,20 @@ public class ScoreManager : MonoBehaviour
 
   private IEnumerator ChainBuild()
   {
-    ScoreManager scoreManager = this;
-    scoreManager.isChaining = true;
-    scoreManager.chainMeter.fillAmount = 1f;
+    this.isChaining = true;
+    this.chainMeter.fillAmount = 1f;
     // The meter loses 0.008 per step, so it empties after about 125 steps, which is 12.5 seconds
     // at the default rate of 0.1 s.
-    while ((double) scoreManager.chainMeter.fillAmount > 0.0)
+    while (this.chainMeter.fillAmount > 0.0f)
     {
-      scoreManager.chainMeter.fillAmount -= 0.008f;
-      yield return (object) new WaitForSeconds(scoreManager.chainRate);
+      this.chainMeter.fillAmount -= 0.008f;
+      yield return new WaitForSeconds(this.chainRate);
     }
-    scoreManager.currentChain = 0;
-    scoreManager.isChaining = false;
-    scoreManager.isBankingScore = false;
-    scoreManager.chainMeter.fillAmount = 0.0f;
-    scoreManager.comboNameText.color = scoreManager.normalColor;
+    this.currentChain = 0;
+    this.isChaining = false;
+    this.isBankingScore = false;
+    this.chainMeter.fillAmount = 0.0f;
+    this.comboNameText.color = this.normalColor;
   }
 
   public void FormTrick(string trickName, int score, float scoreRate)
@@ -119,8 +118,8 @@ public class ScoreManager : MonoBehaviour
     this.StopCoroutine("AccumulateScore");
     if (this.isChaining)
       this.chainMeter.fillAmount += 0.003f;
-    this.comboNameText.text = trickName + " (+" + (object) score + ")";
-    if ((double) scoreRate != (double) this.rateHold)
+    this.comboNameText.text = trickName + " (+" + score + ")";
+    if (scoreRate != this.rateHold)
     {
       this.isBuildingScore = false;
       if (this.buildRoutine != null)
@@ -129,7 +128,7 @@ public class ScoreManager : MonoBehaviour
     this.rateHold = scoreRate;
     // A rate of 0 banks the score at once. A nonzero rate banks it only if no BuildScore coroutine
     // is already running, otherwise the score is dropped.
-    if ((double) scoreRate == 0.0)
+    if (scoreRate == 0.0f)
       this.scoreBank += score;
     else if (!this.isBuildingScore)
       this.buildRoutine = this.StartCoroutine(this.BuildScore(score, scoreRate));
@@ -140,12 +139,10 @@ public class ScoreManager : MonoBehaviour
   {
     this.isBuildingScore = true;
     this.incomingScore = score;
-    ScoreManager scoreManager = this;
-    int num = scoreManager.scoreBank + scoreManager.incomingScore;
-    scoreManager.scoreBank = num;
+    this.scoreBank += this.incomingScore;
     while (this.incomingScore > 0)
     {
-      yield return (object) new WaitForSeconds(rate);
+      yield return new WaitForSeconds(rate);
       this.incomingScore = 0;
     }
     this.isBuildingScore = false;
@@ -153,38 +150,37 @@ public class ScoreManager : MonoBehaviour
 
   private IEnumerator AccumulateScore()
   {
-    ScoreManager scoreManager = this;
-    int scoreCheck = scoreManager.scoreBank;
-    scoreManager.comboDisplayAnim.SetBool("isOn", true);
-    scoreManager.isBankingScore = true;
-    yield return (object) new WaitForSeconds(scoreManager.displayLength);
-    while (scoreManager.scoreBank > 0)
+    int scoreCheck = this.scoreBank;
+    this.comboDisplayAnim.SetBool("isOn", true);
+    this.isBankingScore = true;
+    yield return new WaitForSeconds(this.displayLength);
+    while (this.scoreBank > 0)
     {
-      ++scoreManager.currentScore;
-      --scoreManager.scoreBank;
+      ++this.currentScore;
+      --this.scoreBank;
       // Once the bank is above 300, the rest is moved in a single step instead of one point per
       // tick.
-      if (scoreManager.scoreBank > 300)
+      if (this.scoreBank > 300)
       {
-        scoreManager.currentScore += scoreManager.scoreBank;
-        scoreManager.scoreBank = 0;
+        this.currentScore += this.scoreBank;
+        this.scoreBank = 0;
       }
-      yield return (object) new WaitForSeconds(0.0001f);
+      yield return new WaitForSeconds(0.0001f);
     }
     // The label uses the bank amount from the start of the transfer.
-    if (scoreCheck < 100)
-      scoreManager.comboNameText.text = "Ok!";
-    if (scoreCheck >= 100)
-      scoreManager.comboNameText.text = "Good!";
-    if (scoreCheck > 300)
-      scoreManager.comboNameText.text = "Nice!";
-    if (scoreCheck > 500)
-      scoreManager.comboNameText.text = "Awesome!!";
-    if (scoreCheck > 800)
-      scoreManager.comboNameText.text = "Devious Chang...";
-    yield return (object) new WaitForSeconds(0.6f);
-    scoreManager.comboDisplayAnim.SetBool("isOn", false);
-    scoreManager.isBankingScore = false;
+    if (scoreCheck < (int) ScoreSet.midrange)
+      this.comboNameText.text = "Ok!";
+    if (scoreCheck >= (int) ScoreSet.midrange)
+      this.comboNameText.text = "Good!";
+    if (scoreCheck > (int) ScoreSet.decent)
+      this.comboNameText.text = "Nice!";
+    if (scoreCheck > (int) ScoreSet.high)
+      this.comboNameText.text = "Awesome!!";
+    if (scoreCheck > (int) ScoreSet.insane)
+      this.comboNameText.text = "Devious Chang...";
+    yield return new WaitForSeconds(0.6f);
+    this.comboDisplayAnim.SetBool("isOn", false);
+    this.isBankingScore = false;
   }
 
   public enum ScoreSet
