@@ -55,15 +55,15 @@ public class WickWeapon : MonoBehaviour
     for (int index = 0; index < this.targets.Count; ++index)
     {
       Target target = this.targets[index];
-      if (target.Health == 0 || (UnityEngine.Object) target == (UnityEngine.Object) null)
+      if (target.Health == 0 || target == null)
         this.targets.Remove(target);
     }
     for (int index = 0; index < this.curses.Count; ++index)
     {
       Transform curse = this.curses[index];
-      if ((UnityEngine.Object) curse != (UnityEngine.Object) null && curse.GetComponentInParent<Target>().Health == 0)
-        UnityEngine.Object.Destroy((UnityEngine.Object) curse.gameObject);
-      if ((UnityEngine.Object) curse == (UnityEngine.Object) null)
+      if (curse != null && curse.GetComponentInParent<Target>().Health == 0)
+        UnityEngine.Object.Destroy(curse.gameObject);
+      if (curse == null)
         this.curses.Remove(curse);
     }
   }
@@ -87,31 +87,31 @@ public class WickWeapon : MonoBehaviour
     for (int index = 0; index < this.curses.Count; ++index)
     {
       Transform curse = this.curses[index];
-      if ((UnityEngine.Object) curse != (UnityEngine.Object) null)
+      if (curse != null)
       {
-        TrailRenderer component = curse.GetComponent<TrailRenderer>();
+        TrailRenderer trail = curse.GetComponent<TrailRenderer>();
         // Draws a trail from each curse back to the target before it, which links the cursed
         // enemies into a chain.
-        if (index > 0 && (UnityEngine.Object) this.curses[index - 1] != (UnityEngine.Object) null)
+        if (index > 0 && this.curses[index - 1] != null)
         {
-          Transform transform = this.targets[index - 1].transform;
-          if ((UnityEngine.Object) transform != (UnityEngine.Object) null)
-            component.AddPosition(transform.position + new Vector3(0.0f, 15f, 0.0f));
-          component.numCapVertices = 0;
-          component.time = 0.3f;
-          component.startWidth = 5f;
-          component.endWidth = 2f;
+          Transform previousTarget = this.targets[index - 1].transform;
+          if (previousTarget != null)
+            trail.AddPosition(previousTarget.position + new Vector3(0.0f, 15f, 0.0f));
+          trail.numCapVertices = 0;
+          trail.time = 0.3f;
+          trail.startWidth = 5f;
+          trail.endWidth = 2f;
         }
       }
     }
     Vector3 position = new Vector3(target.transform.position.x, target.transform.position.y + 15f, target.transform.position.z);
-    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.curseEffects[this.CurrentLevel - 1], position, Quaternion.identity, target.transform);
-    gameObject.AddComponent<TrailRenderer>().material = this.trailMaterial;
-    this.curses.Add(gameObject.transform);
+    GameObject curseObj = UnityEngine.Object.Instantiate<GameObject>(this.curseEffects[this.CurrentLevel - 1], position, Quaternion.identity, target.transform);
+    curseObj.AddComponent<TrailRenderer>().material = this.trailMaterial;
+    this.curses.Add(curseObj.transform);
     // Each new curse restarts the shared timer, so the whole chain expires curseTime seconds after
     // the last curse or hit.
     this.StopAllCoroutines();
-    this.StartCoroutine("CurseTimer", (object) this.curseTime[this.CurrentLevel - 1]);
+    this.StartCoroutine("CurseTimer", this.curseTime[this.CurrentLevel - 1]);
   }
 
   /// <summary>
@@ -120,13 +120,12 @@ public class WickWeapon : MonoBehaviour
   /// </summary>
   private IEnumerator CurseTimer(float time)
   {
-    yield return (object) new WaitForSeconds(time);
+    yield return new WaitForSeconds(time);
     foreach (Transform curse in this.curses)
     {
-      if ((UnityEngine.Object) curse != (UnityEngine.Object) null)
+      if (curse != null)
       {
-        GameObject gameObject = curse.gameObject;
-        UnityEngine.Object.Destroy((UnityEngine.Object) gameObject);
+        UnityEngine.Object.Destroy(curse.gameObject);
       }
     }
     this.curses.Clear();
@@ -143,11 +142,11 @@ public class WickWeapon : MonoBehaviour
     if (this.targets.Count > 0)
     {
       this.StopAllCoroutines();
-      this.StartCoroutine("CurseTimer", (object) this.curseTime[this.CurrentLevel - 1]);
+      this.StartCoroutine("CurseTimer", this.curseTime[this.CurrentLevel - 1]);
     }
     foreach (Target target in this.targets)
     {
-      if ((UnityEngine.Object) target != (UnityEngine.Object) null)
+      if (target != null)
       {
         target.RecieveDamage(5, true);
         target.RecieveUpwardsForce(100f);
@@ -155,24 +154,24 @@ public class WickWeapon : MonoBehaviour
     }
     foreach (Transform curse in this.curses)
     {
-      if ((UnityEngine.Object) curse != (UnityEngine.Object) null)
+      if (curse != null)
       {
         curse.GetComponent<ParticleSystem>().Play();
         // Experience and karma are granted once for each live curse, so one hit on a chain of
         // three gives 7.5 exp and 1.5 karma.
-        if ((double) this.playerWep.weapons[this.playerWep.currentWeapon].WeaponExp < (double) this.playerWep.MaxExp)
+        if (this.playerWep.weapons[this.playerWep.currentWeapon].WeaponExp < this.playerWep.MaxExp)
           this.playerWep.GainExp(2.5f);
         this.playerInf.GainKarma(0.5f);
       }
     }
     for (int index = 0; index < this.curses.Count; ++index)
     {
-      Transform curse1 = this.curses[index];
-      if (index > 0 && (UnityEngine.Object) this.curses[index - 1] != (UnityEngine.Object) null)
+      Transform curse = this.curses[index];
+      if (index > 0 && this.curses[index - 1] != null)
       {
-        Transform transform = this.curses[index - 1].transform;
-        if ((UnityEngine.Object) transform != (UnityEngine.Object) null && (UnityEngine.Object) curse1 != (UnityEngine.Object) null)
-          curse1.GetComponent<TrailRenderer>().AddPosition(transform.position + new Vector3(0.0f, 15f, 0.0f));
+        Transform previousCurse = this.curses[index - 1].transform;
+        if (previousCurse != null && curse != null)
+          curse.GetComponent<TrailRenderer>().AddPosition(previousCurse.position + new Vector3(0.0f, 15f, 0.0f));
       }
     }
   }
