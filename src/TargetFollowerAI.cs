@@ -78,11 +78,11 @@ public class TargetFollowerAI : MonoBehaviour
 	{
 		void DetectFX()
 		{
-			if ((bool)targetInf.sighted)
+			if (targetInf.sighted)
 			{
 				ObjectPool.PlaySound(targetInf.sighted, 0.2f);
 			}
-			if ((bool)targetAnim)
+			if (targetAnim)
 			{
 				targetAnim.SetTrigger("Sighted");
 			}
@@ -95,7 +95,7 @@ public class TargetFollowerAI : MonoBehaviour
 		{
 			// Inside navSwitchRadius the body is driven by physics; outside it the NavMeshAgent
 			// takes over and the body goes kinematic.
-			if (Vector3.Distance(base.transform.position, playerTarget.position) < navSwitchRadius)
+			if (Vector3.Distance(transform.position, playerTarget.position) < navSwitchRadius)
 			{
 				targetRB.isKinematic = false;
 				targetAgent.enabled = false;
@@ -118,9 +118,9 @@ public class TargetFollowerAI : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = playerTarget.position - base.transform.position;
-		vector.y = 0f;
-		Vector3 normalized = vector.normalized;
+		Vector3 toPlayer = playerTarget.position - transform.position;
+		toPlayer.y = 0f;
+		Vector3 lookDir = toPlayer.normalized;
 		if (waypoints.Length != 0)
 		{
 			PatrolAI();
@@ -129,7 +129,7 @@ public class TargetFollowerAI : MonoBehaviour
 		{
 			StopAllCoroutines();
 			targetAnim.SetTrigger("isCheering");
-			base.transform.rotation = Quaternion.LookRotation(normalized);
+			transform.rotation = Quaternion.LookRotation(lookDir);
 		}
 		else
 		{
@@ -143,7 +143,7 @@ public class TargetFollowerAI : MonoBehaviour
 			}
 			if (targetInf.targetType != Target.TargetType.Cop || NotorietyManager.instance.currentNotoreity >= 0)
 			{
-				if (Vector3.Distance(base.transform.position, playerTarget.position) < targetMov.tempRadius)
+				if (Vector3.Distance(transform.position, playerTarget.position) < targetMov.tempRadius)
 				{
 					if (!detectedPlayer)
 					{
@@ -172,9 +172,9 @@ public class TargetFollowerAI : MonoBehaviour
 						targetMov.tempRadius -= 1f;
 					}
 					detectedPlayer = false;
-					if ((bool)targetAnim)
+					if (targetAnim)
 					{
-						targetAnim.SetBool("isRunning", value: false);
+						targetAnim.SetBool("isRunning", false);
 					}
 				}
 				if (canNavSwitch)
@@ -198,7 +198,7 @@ public class TargetFollowerAI : MonoBehaviour
 			{
 				currentPoint = 0;
 			}
-			if (Vector3.Distance(waypoints[currentPoint].position, base.transform.position) < 20.5f && !patrolRest)
+			if (Vector3.Distance(waypoints[currentPoint].position, transform.position) < 20.5f && !patrolRest)
 			{
 				StartCoroutine("PatrolCycle");
 			}
@@ -241,13 +241,13 @@ public class TargetFollowerAI : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = playerTarget.position - base.transform.position;
-		vector.y = 0f;
-		Vector3 normalized = vector.normalized;
-		float num = Vector3.Distance(playerTarget.position, base.transform.position);
+		Vector3 toPlayer = playerTarget.position - transform.position;
+		toPlayer.y = 0f;
+		Vector3 lookDir = toPlayer.normalized;
+		float playerDistance = Vector3.Distance(playerTarget.position, transform.position);
 		// A cop notices an armed player inside its radius if the weapon is active or the player is
 		// within 7.5 units.
-		if (num < targetMov.tempRadius && targetInf.targetType == Target.TargetType.Cop && playerInf.playerWep.currentWeapon > 0 && (playerInf.playerWep.isWeaponActive || num <= 7.5f))
+		if (playerDistance < targetMov.tempRadius && targetInf.targetType == Target.TargetType.Cop && playerInf.playerWep.currentWeapon > 0 && (playerInf.playerWep.isWeaponActive || playerDistance <= 7.5f))
 		{
 			detectedPlayer = true;
 			if (NotorietyManager.instance.currentNotoreity < 0)
@@ -256,10 +256,10 @@ public class TargetFollowerAI : MonoBehaviour
 				NotorietyManager.instance.currentNotoreity = 0;
 			}
 		}
-		if (detectedPlayer || (targetInf.targetType == Target.TargetType.Cop && num < 8.5f))
+		if (detectedPlayer || (targetInf.targetType == Target.TargetType.Cop && playerDistance < 8.5f))
 		{
-			base.transform.rotation = Quaternion.LookRotation(normalized);
-			target.TargetModel.transform.rotation = Quaternion.LookRotation(normalized);
+			transform.rotation = Quaternion.LookRotation(lookDir);
+			target.TargetModel.transform.rotation = Quaternion.LookRotation(lookDir);
 			// ModelAdjust corrects the model's own facing after it is aimed at the player.
 			target.TargetModel.transform.rotation *= Quaternion.Euler(target.ModelAdjust);
 		}
@@ -274,22 +274,22 @@ public class TargetFollowerAI : MonoBehaviour
 		if (detectedPlayer)
 		{
 			RaycastHit hitInfo;
-			Vector3 origin = new Vector3(base.transform.position.x, base.transform.position.y - 0.8f, base.transform.position.z);
+			Vector3 origin = new Vector3(transform.position.x, transform.position.y - 0.8f, transform.position.z);
 			// A cast from slightly below centre finds static or NavMeshObstacle blockers within 3
 			// units ahead, then jumps and pushes forward.
-			if (Physics.SphereCast(origin, 3.5f, base.transform.forward, out hitInfo, 3f) && (hitInfo.collider.gameObject.isStatic || (bool)hitInfo.collider.gameObject.GetComponent<NavMeshObstacle>()))
+			if (Physics.SphereCast(origin, 3.5f, transform.forward, out hitInfo, 3f) && (hitInfo.collider.gameObject.isStatic || hitInfo.collider.gameObject.GetComponent<NavMeshObstacle>()))
 			{
 				targetRB.velocity = new Vector3(targetRB.velocity.x, 100f, targetRB.velocity.z);
 				targetRB.AddRelativeForce(0f, 0f, 9000f, ForceMode.Impulse);
 				// Sidesteps toward whichever side is clear, checking right first; the speed is set
 				// along the body's own right axis.
-				if (!Physics.SphereCast(origin, 3.5f, base.transform.right, out hitInfo, 3.5f))
+				if (!Physics.SphereCast(origin, 3.5f, transform.right, out hitInfo, 3.5f))
 				{
-					targetRB.velocity += base.transform.right * (-70f - Vector3.Dot(targetRB.velocity, base.transform.right));
+					targetRB.velocity += transform.right * (-70f - Vector3.Dot(targetRB.velocity, transform.right));
 				}
-				else if (!Physics.SphereCast(origin, 3.5f, -base.transform.right, out hitInfo, 3.5f))
+				else if (!Physics.SphereCast(origin, 3.5f, -transform.right, out hitInfo, 3.5f))
 				{
-					targetRB.velocity += base.transform.right * (70f - Vector3.Dot(targetRB.velocity, base.transform.right));
+					targetRB.velocity += transform.right * (70f - Vector3.Dot(targetRB.velocity, transform.right));
 				}
 			}
 			if (!disableRBFollow)

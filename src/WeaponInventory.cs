@@ -52,7 +52,7 @@ public class WeaponInventory : MonoBehaviour
 	/// <summary>
 	/// Starts at 4 so the first frame the wheel is open can register a change of selection.
 	/// </summary>
-	private int m_wep = 4;
+	private int m_prevSelect = 4;
 
 	private void Awake()
 	{
@@ -64,19 +64,18 @@ public class WeaponInventory : MonoBehaviour
 		playerInf = Player.current;
 		playerWep = playerInf.playerWep;
 		qCrush = Camera.main.GetComponent<Scr_QualityCrush>();
-		Image[] array = wepSlots;
-		foreach (Image image in array)
+		foreach (Image image in wepSlots)
 		{
 			image.color = unSelectedSlot;
 		}
-		wepInvCanvas.SetActive(value: false);
+		wepInvCanvas.SetActive(false);
 	}
 
 	private void Update()
 	{
 		if (playerInf.isDead || GameManager.instance.isPaused)
 		{
-			wepInvCanvas.SetActive(value: false);
+			wepInvCanvas.SetActive(false);
 			return;
 		}
 		// The assignment also sets the weapon's switch buffer, keeping it in step with the switch
@@ -97,7 +96,7 @@ public class WeaponInventory : MonoBehaviour
 		{
 			// Converts stick direction to degrees; the +18 offset centres each 72-degree sector on
 			// a slot, so 0 to 35 degrees rounds to slot 0.
-			m_angle = 57.29578f * Mathf.Atan2(Input.GetAxisRaw("Joy_LStick Vertical"), Input.GetAxisRaw("Joy_LStick Horizontal")) + 18f;
+			m_angle = Mathf.Rad2Deg * Mathf.Atan2(Input.GetAxisRaw("Joy_LStick Vertical"), Input.GetAxisRaw("Joy_LStick Horizontal")) + 18f;
 		}
 		else
 		{
@@ -107,7 +106,7 @@ public class WeaponInventory : MonoBehaviour
 		}
 		if (m_angleSmoothing.magnitude > 2f)
 		{
-			m_angle = 57.29578f * Mathf.Atan2(m_angleSmoothing.y, m_angleSmoothing.x) + 18f;
+			m_angle = Mathf.Rad2Deg * Mathf.Atan2(m_angleSmoothing.y, m_angleSmoothing.x) + 18f;
 		}
 		if (toSelect == currentWeapon)
 		{
@@ -125,7 +124,7 @@ public class WeaponInventory : MonoBehaviour
 			if (i < playerWep.weapons.Count && playerWep.weapons[i].isOverheating)
 			{
 				wepSlots[i].color = overheatedSlot;
-				lvlTags[i].SetActive(value: false);
+				lvlTags[i].SetActive(false);
 			}
 			else if (i == toSelect)
 			{
@@ -134,11 +133,11 @@ public class WeaponInventory : MonoBehaviour
 			else
 			{
 				wepSlots[i].color = unSelectedSlot;
-				lvlTags[i].SetActive(value: false);
+				lvlTags[i].SetActive(false);
 			}
 			if (i == toSelect && i < playerWep.weapons.Count)
 			{
-				lvlTags[i].SetActive(value: true);
+				lvlTags[i].SetActive(true);
 				// Assumes WeaponLvl runs from 1 to lvlNumGFX.Length.
 				lvlNums[i].sprite = lvlNumGFX[playerWep.weapons[i].WeaponLvl - 1];
 			}
@@ -187,7 +186,7 @@ public class WeaponInventory : MonoBehaviour
 				toSelect = currentWeapon;
 				wepInvEnabled = true;
 			}
-			wepInvCanvas.SetActive(value: true);
+			wepInvCanvas.SetActive(true);
 			// Lowers colour depth by one per frame down to 5, fading in the low-colour look.
 			if (qCrush.colorResolution > 5f)
 			{
@@ -210,19 +209,19 @@ public class WeaponInventory : MonoBehaviour
 			}
 			// Removes the +18 sector offset so the pointer faces the raw input direction.
 			pointer.transform.rotation = Quaternion.Slerp(pointer.transform.rotation, Quaternion.Euler(0f, 0f, m_angle - 18f), 0.2f);
-			if (m_wep != toSelect)
+			if (m_prevSelect != toSelect)
 			{
 				isSwitching = true;
 				SelectWeapon();
 			}
-			m_wep = toSelect;
+			m_prevSelect = toSelect;
 			wepSwitchIco.sprite = wepSlots[toSelect].sprite;
 		}
 		else if (wepInvEnabled)
 		{
 			selectGFX.fillAmount = 0f;
 			wepInvAnim.SetTrigger("disableInv");
-			wepInvCanvas.SetActive(value: false);
+			wepInvCanvas.SetActive(false);
 			Time.timeScale = 1f;
 			AudioManager.instance.Stop("wepMenu");
 			// Restores full colour depth at once when the wheel closes.

@@ -7,7 +7,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Rad2Deg = 180f / PI;
+        public const float Rad2Deg = 57.29578f;
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
