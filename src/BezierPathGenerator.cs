@@ -21,9 +21,9 @@ public class BezierPathGenerator : MonoBehaviour
 
         lineRend = this.GetComponent<LineRenderer>();
 
-        foreach(Transform k in waypoints)
+        foreach(Transform waypoint in waypoints)
         {
-            setPoints.Add(k.localPosition);
+            setPoints.Add(waypoint.localPosition);
         }
 
         if(lineRend != null) { LineRendInit(); }

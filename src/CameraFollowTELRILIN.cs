@@ -259,8 +259,8 @@ public class CameraFollowTELRILIN : MonoBehaviour
         }
         else if (isHoverboard)
         {
-            Vector3 drifting = new Vector3(unfocusedDistance.x, unfocusedDistance.y + 3f, unfocusedDistance.z);
-            CameraFollowObj.transform.localPosition = drifting;
+            Vector3 hoverPos = new Vector3(unfocusedDistance.x, unfocusedDistance.y + 3f, unfocusedDistance.z);
+            CameraFollowObj.transform.localPosition = hoverPos;
         }
         else
         {

@@ -9,12 +9,12 @@ public class CameraSkip : MonoBehaviour
     public StageSelectManager stageSelection;
 
     // Pressed or Unpressed.
-    bool m_b;
+    bool m_pressed;
 
     void Update()
     {
-        // m_b stays true after the first press, so the skip only fires once for each instance.
-        if(!m_b) if(Input.GetButtonDown("Jump"))
+        // m_pressed stays true after the first press, so the skip only fires once for each instance.
+        if(!m_pressed) if(Input.GetButtonDown("Jump"))
         {
             this.GetComponent<Animator>().SetTrigger("skip");
 
@@ -26,7 +26,7 @@ public class CameraSkip : MonoBehaviour
             }
             // Either selection screen may be missing; each one is opened only if it is assigned.
             if(stageSelection) stageSelection.StartCoroutine("Buffer");
-            m_b = true;
+            m_pressed = true;
         }
     }
 }

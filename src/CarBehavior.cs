@@ -179,10 +179,10 @@ public class CarBehavior : MonoBehaviour
         }
        
             
-        foreach(RotateObject k in wheels)
+        foreach(RotateObject wheel in wheels)
         {
             // Wheel spin is tied to speed and negated for the wheel's axis.
-            k.rotX = currentSpeed * -1;
+            wheel.rotX = currentSpeed * -1;
         }
 
         // A stopped car honks after a random delay, except temperament 2; HonkBuffer allows only

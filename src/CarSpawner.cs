@@ -32,10 +32,10 @@ public class CarSpawner : MonoBehaviour
         // Remove cars of of the list so that it can remove prefabs and spawn new ones
         for (int i = 0; i < Cars.Count; i++)
         {
-            GameObject cars = Cars[i];
+            GameObject car = Cars[i];
             // Destroyed cars compare equal to null under Unity's ==, so dropping them frees slots
             // under MaxCars.
-            if (cars == null) { Cars.Remove(cars); }
+            if (car == null) { Cars.Remove(car); }
         }
     }
 

@@ -73,8 +73,8 @@ public class DialogManager : MonoBehaviour
         int pressesUntilEnd = 3;
 
         //Speed of the voice..
-        float mashSpeed = 0.18f;
-        float regularSpeed = 0.1f;
+        float regularSpeed = 0.18f;
+        float mashSpeed = 0.1f;
 
         if (isDialogEnabled)
         {
@@ -143,11 +143,11 @@ public class DialogManager : MonoBehaviour
         //Fast forward
         if (Input.GetButton("Interact"))
         {
-            voxSpeed = regularSpeed;
+            voxSpeed = mashSpeed;
         }
         else
         {
-            voxSpeed = mashSpeed;
+            voxSpeed = regularSpeed;
         }
     }
 

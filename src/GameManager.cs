@@ -240,12 +240,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void ResetStage()
     {
-        // This local name hides the setStage field, so the stored stage index is not changed by a
-        // reset.
-        Scene setStage = SceneManager.GetActiveScene();
+        // A reset reloads the active scene; the stored stage index (setStage) stays as it is.
+        Scene activeScene = SceneManager.GetActiveScene();
         AudioManager.instance.StopAllLoops();
         gameSessionStarted = false;
-        SceneManager.LoadScene(setStage.buildIndex);
+        SceneManager.LoadScene(activeScene.buildIndex);
     }
 
     #endregion

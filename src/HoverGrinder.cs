@@ -27,13 +27,12 @@ public class HoverGrinder : MonoBehaviour
     {
         if (playerInf.EnableHBoard is true && soundEmitter.Length != 0 && playerInf.OnRail)
         {
-            // The loop variable shadows the array name, but each emitter in the array is still
-            // set.
-            foreach (PlaySoundOnCollide soundEmitter in soundEmitter) { soundEmitter.Volume = 1; }
+            // Each emitter in the array is set.
+            foreach (PlaySoundOnCollide emitter in soundEmitter) { emitter.Volume = 1; }
         }
         else
         {
-            if (soundEmitter.Length !=0) { foreach(PlaySoundOnCollide soundEmitter in soundEmitter) { soundEmitter.Volume = 0; } }
+            if (soundEmitter.Length !=0) { foreach(PlaySoundOnCollide emitter in soundEmitter) { emitter.Volume = 0; } }
         }
         // isEffect allows one pulse at a time. The width drops to 0.1 for 0.01 s and then returns
         // to 1, repeating while on this path.

@@ -103,9 +103,9 @@ public class NotorietyManager : MonoBehaviour
 
     public void AlterNotoreity() //Declaring
     {
-        foreach (Image k in stars)
+        foreach (Image star in stars)
         {
-            k.sprite = unfilledStar;
+            star.sprite = unfilledStar;
         }
 
         // Plays the level's clip once per change; the index must stay below the clip array length.

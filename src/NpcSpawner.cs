@@ -44,7 +44,7 @@ public class NpcSpawner : MonoBehaviour
 
 	IEnumerator SpawnSession (GameObject npcObject) {
 
-		GameObject spawnObject = (GameObject)Instantiate (npcObject, transform.position, transform.rotation);
+		GameObject spawnObject = Instantiate (npcObject, transform.position, transform.rotation);
 		spawnedNpcs.Add (spawnObject);
 
 		// Assumes the spawned prefab has a Rigidbody; the impulse is in the spawner's local frame.

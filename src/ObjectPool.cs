@@ -403,13 +403,13 @@ public class ObjectPool : MonoBehaviour
             return obj;
         }
 
-        GameObject obj1 = Instantiate(current.audiotool, Vector3.zero, current.objects[0].transform.rotation);
-        obj1.transform.SetParent(current.gameObject.transform);
-        current.objectLists[0].Add(obj1);
-        obj1.GetComponent<Transform>().position = position;
-        obj1.GetComponent<Transform>().rotation = rotation;
-        obj1.SetActive(true);
-        return obj1;
+        GameObject audioObj = Instantiate(current.audiotool, Vector3.zero, current.objects[0].transform.rotation);
+        audioObj.transform.SetParent(current.gameObject.transform);
+        current.objectLists[0].Add(audioObj);
+        audioObj.GetComponent<Transform>().position = position;
+        audioObj.GetComponent<Transform>().rotation = rotation;
+        audioObj.SetActive(true);
+        return audioObj;
     }
 
     [Header("Object Pool - Settings")]

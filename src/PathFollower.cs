@@ -20,14 +20,14 @@ public class PathFollower : MonoBehaviour
   {
     // The body is made kinematic so physics does not fight the position that is set directly every
     // frame.
-    if (!(bool) ((Object) this.rb))
+    if (!this.rb)
       return;
     this.rb.isKinematic = true;
   }
 
   private void Update()
   {
-    if (!((Object) this.pathCreator != (Object) null))
+    if (this.pathCreator == null)
       return;
     this.transform.position = this.pathCreator.path.GetPointAtDistance(this.distanceTravelled, this.endInstruction);
     if (this.RotateFollower)

@@ -398,8 +398,8 @@ public class Player : MonoBehaviour
         {
             if (!piercesArmor)
             {
-                float waveMultiplier = 0.66f;
-                int damageToArmor = Mathf.Min(System.Convert.ToInt32(damage * waveMultiplier), Armor);
+                float armorAbsorb = 0.66f;
+                int damageToArmor = Mathf.Min(System.Convert.ToInt32(damage * armorAbsorb), Armor);
                 damage -= damageToArmor;
                 Armor -= damageToArmor;
             }

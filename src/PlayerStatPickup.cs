@@ -46,7 +46,7 @@ public class PlayerStatPickup : MonoBehaviour
 				pickUpVisual.SetActive (false);
 				pickupAnim.SetTrigger ("onPickup");
 
-				GameObject textDisp = (GameObject)Instantiate (Resources.Load<GameObject> ("resource_textMesh/3DtextDisp"),
+				GameObject textDisp = Instantiate (Resources.Load<GameObject> ("resource_textMesh/3DtextDisp"),
 					transform.position,
 					Quaternion.identity);
 

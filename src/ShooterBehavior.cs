@@ -156,8 +156,8 @@ public class ShooterBehavior : MonoBehaviour
 		while (setShots > 0) {
 			aSrc.PlayOneShot (shootSFX, .5f);
 		
-			GameObject obj = ObjectPool.Spawn (projectile.name, gunEnd.position, Quaternion.identity);
-			obj.GetComponent<EnemyProjectile> ().SetLookRotation (gunEnd);
+			GameObject bullet = ObjectPool.Spawn (projectile.name, gunEnd.position, Quaternion.identity);
+			bullet.GetComponent<EnemyProjectile> ().SetLookRotation (gunEnd);
 			setShots--;
 
 			yield return new WaitForSeconds (fireRate);

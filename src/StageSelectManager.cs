@@ -47,7 +47,7 @@ public class StageSelectManager : MonoBehaviour
     {
         Time.timeScale = 1.0f;                              // Let Time be normal.
         missionSelectScreen.SetActive(false);               // Let mission select display be disabled by default.
-        selectedMission = 1;                                // Let middle stage be pre-selected.
+        selectedMission = (int)Missions.Lust;               // Let middle stage be pre-selected.
         fadeAnim.SetTrigger("OpenFade");                    // Fade transition upon entering Scene.
         // Input is ignored for 0.4 s while the opening fade plays.
         StartCoroutine("Buffer");                           // A small time interval to allow for a smoother menu transition.
@@ -214,7 +214,7 @@ public class StageSelectManager : MonoBehaviour
         // Only conditions 0, 1 and 2 are handled; any other value ignores all input.
         switch (currentCondition)                                                        // Conditions for Player to interact with menu.
         {
-            case 0:
+            case (int)SelectionCondition.district:
                 districtText.enabled = true;
                 if (!buffer)
                 {
@@ -222,7 +222,7 @@ public class StageSelectManager : MonoBehaviour
                 }
                 break;
 
-            case 1:
+            case (int)SelectionCondition.stage:
                 districtText.enabled = false;
                 missionSelectScreen.SetActive(false);
                 if (!buffer)
@@ -231,7 +231,7 @@ public class StageSelectManager : MonoBehaviour
                 }
                 break;
 
-            case 2:
+            case (int)SelectionCondition.mission:
                 if (!buffer)
                 {
                     MissionSelection();

@@ -45,7 +45,7 @@ public class SummonGlyph : MonoBehaviour
             {
                 // Each pickup appears 4 units above its spot; summonSpots must have as many
                 // entries as weapons.
-                GameObject spawnedWep = (GameObject)Instantiate(weaponPickupEntity, summonSpots[weaponQueue].transform.position + new Vector3(0, 4f, 0), Quaternion.identity);
+                GameObject spawnedWep = Instantiate(weaponPickupEntity, summonSpots[weaponQueue].transform.position + new Vector3(0, 4f, 0), Quaternion.identity);
                 WeaponPickup pickupInf = spawnedWep.GetComponent<WeaponPickup>();
                 pickupInf.PickupInit(setWeapons[weaponQueue]);
                 pickupInf.pickupRB.velocity = new Vector3(0, 15f, 0f);

@@ -140,7 +140,7 @@ public class Target : MonoBehaviour
     {
         // Unity adds a ParticleSystemRenderer together with the ParticleSystem, which is why
         // GetComponent for the renderer below finds one.
-        blood = gameObject.AddComponent<ParticleSystem>() as ParticleSystem;
+        blood = gameObject.AddComponent<ParticleSystem>();
         // Stopped straight away so the freshly added system does not emit until the target is
         // hurt.
         blood.Stop();

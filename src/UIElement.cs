@@ -15,6 +15,6 @@ public class UIElement : MonoBehaviour
 	/// </summary>
 	private void ShakeEffect()
 	{
-		UI.UIShake(ShakeVelocity, base.gameObject);
+		UI.UIShake(ShakeVelocity, gameObject);
 	}
 }
