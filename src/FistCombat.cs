@@ -130,12 +130,12 @@ public class FistCombat : MonoBehaviour
         {
             if (hit.collider.CompareTag("target"))
             {
-                Target takeD = hit.collider.GetComponentInParent<Target>();
+                Target hitTarget = hit.collider.GetComponentInParent<Target>();
                 // Random.Range with ints excludes maxDmg, so damage runs from minDmg up to maxDmg
                 // minus 1.
-                takeD.RecieveDamage(Random.Range(minDmg, maxDmg), true);
-                if (useForce) takeD.RecieveForce(force);
-                if (useForce) takeD.RecieveUpwardsForce(Upforce);
+                hitTarget.RecieveDamage(Random.Range(minDmg, maxDmg), true);
+                if (useForce) hitTarget.RecieveForce(force);
+                if (useForce) hitTarget.RecieveUpwardsForce(Upforce);
                 AudioManager.instance.Play("punchSFX");
             }
         }

@@ -54,17 +54,17 @@ public class MeleeWeapon : MonoBehaviour
     {
         if (weaponInf.ShootSounds[lvl]) { playerWep.WeaponSounds.PlayOneShot(weaponInf.ShootSounds[lvl]); }
 
-        foreach (Target takeD in playerWep.TargetsInLine(weaponInf, lvl))
+        foreach (Target hitTarget in playerWep.TargetsInLine(weaponInf, lvl))
         {
-            takeD.RecieveDamage(Random.Range(weaponInf.RayCastMinDamage[lvl], weaponInf.RayCastMaxDamage[lvl] + 1), true);
-            if (weaponInf.sendsForce) { takeD.RecieveForce(weaponInf.RayCastForce[lvl]); }
-            takeD.RecieveUpwardsForce(weaponInf.RayCastUpwardsForce[lvl]);
+            hitTarget.RecieveDamage(Random.Range(weaponInf.RayCastMinDamage[lvl], weaponInf.RayCastMaxDamage[lvl] + 1), true);
+            if (weaponInf.sendsForce) { hitTarget.RecieveForce(weaponInf.RayCastForce[lvl]); }
+            hitTarget.RecieveUpwardsForce(weaponInf.RayCastUpwardsForce[lvl]);
 
             if (weaponInf.UniqueBehavior)
             {
                 // The curse script sits on the player or one of its children.
                 if (wickWep == null) { wickWep = playerInf.GetComponentInChildren<WickWeapon>(); }
-                if (wickWep != null) { wickWep.ApplyCurse(takeD); }
+                if (wickWep != null) { wickWep.ApplyCurse(hitTarget); }
             }
         }
     }

@@ -101,13 +101,13 @@ public class Weapon : MonoBehaviour
 
         if (wepInf.isRaycast)
         {
-            foreach (Target takeD in TargetsInLine(wepInf, lvl))
+            foreach (Target hitTarget in TargetsInLine(wepInf, lvl))
             {
-                takeD.RecieveDamage(Random.Range(wepInf.RayCastMinDamage[lvl], wepInf.RayCastMaxDamage[lvl] + 1), true);
+                hitTarget.RecieveDamage(Random.Range(wepInf.RayCastMinDamage[lvl], wepInf.RayCastMaxDamage[lvl] + 1), true);
                 if (wepInf.sendsForce)
                 {
-                    takeD.RecieveForce(wepInf.RayCastForce[lvl]);
-                    takeD.RecieveUpwardsForce(wepInf.RayCastUpwardsForce[lvl]);
+                    hitTarget.RecieveForce(wepInf.RayCastForce[lvl]);
+                    hitTarget.RecieveUpwardsForce(wepInf.RayCastUpwardsForce[lvl]);
                 }
                 // Without piercing only the nearest target is hit.
                 if (!wepInf.PiercingRayCast) { break; }
@@ -173,8 +173,8 @@ public class Weapon : MonoBehaviour
         foreach (RaycastHit hit in hits)
         {
             if (!hit.collider.CompareTag("target")) { continue; }
-            Target takeD = hit.collider.GetComponentInParent<Target>();
-            if (takeD != null && !found.Contains(takeD)) { found.Add(takeD); }
+            Target hitTarget = hit.collider.GetComponentInParent<Target>();
+            if (hitTarget != null && !found.Contains(hitTarget)) { found.Add(hitTarget); }
         }
         return found;
     }
